@@ -1,0 +1,58 @@
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Prinonia
+{
+    namespace Test
+    {
+        namespace Structure
+        {
+            public class CreateMd5
+            {
+                /// <summary>
+                /// The digest is kept in a field, so a missing file or an IOException returns the
+                /// previous file's digest, or null on first use.
+                /// </summary>
+                private string digest;
+
+                /// <summary>
+                ///     Gets an MD5 hash from a file with the absolute path in the
+                ///     filesystem.
+                /// </summary>
+                /// <param name="file">Absolute path of the file to be processed.</param>
+                /// <returns>An MD5 hash as a string.</returns>
+                public string md5(string file)
+                {
+                    var sb = new StringBuilder();
+
+                    if (new FileInfo(file).Exists)
+                    {
+                        try
+                        {
+                            FileStream fileStream = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read);
+
+                            // Each byte becomes two uppercase hex digits, giving a 32-character
+                            // string for the 16-byte MD5 hash.
+                            foreach (byte b in new MD5CryptoServiceProvider().ComputeHash(fileStream))
+                            {
+                                sb.Append(b.ToString("X2"));
+                                digest = sb.ToString();
+                            }
+
+                            fileStream.Flush();
+                            fileStream.Close();
+                        }
+                        catch (IOException)
+                        {
+                        }
+
+                        return digest;
+                    }
+
+                    return digest;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using NHibernate.Connection;
+using System.Data;
+
+namespace Prinonia
+{
+    class PrinoniaAttachedSqliteConnectionProvider : DriverConnectionProvider
+    {
+        public override IDbConnection GetConnection()
+        {
+            // Every connection this provider returns has already run the ATTACH, so attached
+            // tables are reachable on each one.
+            var connection = base.GetConnection();
+            var command = connection.CreateCommand();
+            command.CommandText = @"ATTACH DATABASE FOO";
+            var s = command.ExecuteNonQuery();
+            return connection;
+        }
+    }
+}
