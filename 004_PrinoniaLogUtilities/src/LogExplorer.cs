@@ -14,7 +14,7 @@ namespace Prinonia.LogUtilities
         {
             var documentIdsByType = new Dictionary<string, int>();
             string appLocation = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string filePath = Path.Combine(appLocation, @"Sample Agency\PRINONIA\prinonia_debug.restart.log");
+            string filePath = Path.Combine(appLocation, "Sample Agency", "PRINONIA", "prinonia_debug.restart.log");
             if (File.Exists(filePath))
             {
                 // Get the validation logs related to the specified AV name
