@@ -109,7 +109,7 @@ namespace SQLtool.UC_SQLtool {
                 // failed attach leaves the main connection open and returns attachTestDBError.
                 if(!String.IsNullOrWhiteSpace(testDBfile)) {
                     SQLiteCommand command = conn.CreateCommand();
-                    string sql = Default.attachDBSQL;
+                    string sql = SQLtool.Default.attachDBSQL;
                     sql = sql.Replace("{dbPath}", testDBfile);
                     command.CommandText = sql;
                     try {

@@ -28,23 +28,24 @@ namespace SQLtool.UC_SQLtool{
                 SQLiteCommand command = conn.CreateCommand();
                 string sql = string.Empty;
                 try {
-                    // Functional descriptions keyed by table name, then by column number; a second
-                    // row with the same table and column number throws ArgumentException, which
-                    // the SQLiteException handler does not catch.
-                    Dictionary<string, Dictionary<string, string>> funcDescDictionary = new Dictionary<string, Dictionary<string, string>>();
-                    command.CommandText = Default.getFuncDescSQL;
+                    // Functional descriptions keyed by table name, then listed as column number and
+                    // description pairs, so one column may have several. They live in the test
+                    // database, so they are read only when it is attached.
+                    Dictionary<string, List<KeyValuePair<string, string>>> funcDescDictionary = new Dictionary<string, List<KeyValuePair<string, string>>>();
+                    command.CommandText = SQLtool.Default.getFuncDescSQL;
+                    if(SQLtool.Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached)
                     using(SQLiteDataReader reader = command.ExecuteReader()) {
                         while(reader.Read()) {
                             if(!funcDescDictionary.ContainsKey(reader.GetValue("tableName").ToString())) {
-                                funcDescDictionary.Add(reader.GetValue("tableName").ToString(), new Dictionary<string, string>());
+                                funcDescDictionary.Add(reader.GetValue("tableName").ToString(), new List<KeyValuePair<string, string>>());
                             }
                             // Keyed on colNumber, so fields are matched to descriptions by
                             // position, not by name.
-                            funcDescDictionary[reader.GetValue("tableName").ToString()].Add(reader.GetValue("colNumber").ToString(), reader.GetValue("functionalDescription").ToString());
+                            funcDescDictionary[reader.GetValue("tableName").ToString()].Add(new KeyValuePair<string, string>(reader.GetValue("colNumber").ToString(), reader.GetValue("functionalDescription").ToString()));
                         }
                     }
 
-                    command.CommandText = Default.getTabelsSQL;
+                    command.CommandText = SQLtool.Default.getTabelsSQL;
                     using (SQLiteDataReader reader = command.ExecuteReader()) {
                         while(reader.Read()) {
                             #region variabler
@@ -58,9 +59,9 @@ namespace SQLtool.UC_SQLtool{
                             Dictionary<string, string> colDescription = new Dictionary<string, string>();
                             Dictionary<string, string> colDefaultValue = new Dictionary<string, string>();
                             Dictionary<string, bool> colNullable = new Dictionary<string, bool>();
-                            Dictionary<string, string> funcDescList = new Dictionary<string, string>();
+                            List<KeyValuePair<string, string>> funcDescList = new List<KeyValuePair<string, string>>();
 
-                            // Tables without any functional description keep the empty dictionary,
+                            // Tables without any functional description keep the empty list,
                             // so the later loop simply adds nothing.
                             if(funcDescDictionary.ContainsKey(reader.GetValue("tbl_name").ToString()))
                                 funcDescList = funcDescDictionary[reader.GetValue("tbl_name").ToString()];
@@ -77,9 +78,9 @@ namespace SQLtool.UC_SQLtool{
                                 // Metadata from the attached database is read only when the
                                 // connection type is SQLiteWtest and the attach succeeded;
                                 // otherwise fields stays empty.
-                                if(Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached) {
+                                if(SQLtool.Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached) {
                                     fk = DataClass.getForeignKeys(reader.GetValue("tbl_name").ToString());
-                                    sql = Default.getAllFieldDataSQL;
+                                    sql = SQLtool.Default.getAllFieldDataSQL;
                                     sql = sql.Replace("{table}", reader.GetValue("tbl_name").ToString());
                                     command2.CommandText = sql;
                                     sql = null;
@@ -105,7 +106,7 @@ namespace SQLtool.UC_SQLtool{
                             }
                             string tablename2 = reader.GetValue("tbl_name").ToString(); 
                             SQLiteCommand command3 = conn.CreateCommand();
-                            sql = Default.getStructureSQL;
+                            sql = SQLtool.Default.getStructureSQL;
                             sql = sql.Replace("{table}", reader.GetValue("tbl_name").ToString());
                             command3.CommandText = sql;
                             using(SQLiteDataReader reader3 = command3.ExecuteReader()) {
@@ -117,7 +118,7 @@ namespace SQLtool.UC_SQLtool{
                                     // Same condition as above; when it holds, type, nullability
                                     // and descriptions come from the attached metadata instead of
                                     // the table's own structure.
-                                    if(Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached) {
+                                    if(SQLtool.Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached) {
                                         string fieldName = reader3.GetValue("name").ToString();
                                         // A field missing from the metadata gets no attributes
                                         // here and is also left out of the table below.
@@ -131,9 +132,9 @@ namespace SQLtool.UC_SQLtool{
                                                 }
                                             foreach (var item in fk) {
                                                 if(String.Equals(item.Key, fieldName, StringComparison.OrdinalIgnoreCase))
-                                                    foreignKey = fk[fieldName];
+                                                    foreignKey = item.Value;
                                                 if(String.Equals(item.Key, "\"" + fieldName + "\"", StringComparison.OrdinalIgnoreCase))
-                                                    foreignKey = fk["\"" + fieldName + "\""];
+                                                    foreignKey = item.Value;
                                             }
                                                 
                                             f.FieldType = colType[fieldName];
@@ -154,17 +155,18 @@ namespace SQLtool.UC_SQLtool{
                                             }
                                         }
                                     } else {
-                                        // Without metadata only pk = 1 marks a key, and the
-                                        // constraint name is left empty.
-                                        if(reader3.GetValue("pk").ToString() == "1") { f.PrimaryKey = new PrimaryKey(string.Empty); }
+                                        // Without metadata pk gives the column's place in the
+                                        // primary key (0 = none), and the constraint name is left
+                                        // empty.
+                                        if(reader3.GetValue("pk").ToString() != "0") { f.PrimaryKey = new PrimaryKey(string.Empty); }
                                         f.FieldType = reader3.GetValue("type").ToString();
                                         f.FieldOriginalType = reader3.GetValue("type").ToString();
                                     }
                                     f.ForeignKey = foreignKey;
-                                    // Only fields found in the metadata are added; without an
-                                    // attached metadata database fields is empty, so every table
-                                    // comes back with no fields.
-                                    if(fields.Contains(reader3.GetValue("name").ToString())) {
+                                    // With the metadata attached only fields found in it are
+                                    // added; without it every field of the table's own structure
+                                    // is.
+                                    if(!(SQLtool.Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached) || fields.Contains(reader3.GetValue("name").ToString())) {
                                         t.Fields.Add(f);
                                     }
                                 }
@@ -259,14 +261,14 @@ namespace SQLtool.UC_SQLtool{
         }
         /// <summary>
         /// Reads folder, row count and description for one table from getTableInfoSQL; it does
-        /// nothing unless the connection type is SQLiteWtest.
+        /// nothing unless the connection type is SQLiteWtest and the test database is attached.
         /// </summary>
         public static void LoadTableInformation(Structure.Table t) {
             SQLiteConnection conn = DBconnection.getInstance().getConnection;
-            if(conn != null && t != null && Default.connectionType == ConnectionType.SQLiteWtest) {
+            if(conn != null && t != null && SQLtool.Default.connectionType == ConnectionType.SQLiteWtest && DBconnection.getInstance().TestDBattached) {
                 try {
                     SQLiteCommand command = conn.CreateCommand();
-                    string sql = Default.getTableInfoSQL;
+                    string sql = SQLtool.Default.getTableInfoSQL;
                     sql = sql.Replace("{table}", t.TableName);
                     command.CommandText = sql;
                     sql = null;
@@ -298,7 +300,7 @@ namespace SQLtool.UC_SQLtool{
 
             // Throws if no connection has been made, since conn is used without a null check.
             SQLiteCommand command1 = conn.CreateCommand();
-            string sql = Default.getFKConstraintNames;
+            string sql = SQLtool.Default.getFKConstraintNames;
             sql = sql.Replace("{table}", table);
             command1.CommandText = sql;
             sql = null;
@@ -313,10 +315,10 @@ namespace SQLtool.UC_SQLtool{
             foreach (string fk in constraintNames) {
                 SQLiteCommand command2 = conn.CreateCommand();
                 SQLiteCommand command3 = conn.CreateCommand();
-                sql = Default.getFKConstraintColumns;
+                sql = SQLtool.Default.getFKConstraintColumns;
                 sql = sql.Replace("{constraintName}",fk);
                 command2.CommandText = sql;
-                sql = Default.getFKConstraintRefColumns;
+                sql = SQLtool.Default.getFKConstraintRefColumns;
                 sql = sql.Replace("{constraintName}", fk);
                 command3.CommandText = sql;
                 // Both readers stay open together on the one connection so the constrained columns
@@ -350,7 +352,7 @@ namespace SQLtool.UC_SQLtool{
         public static Dictionary<string,PrimaryKey> getPrimaryKeys(string table) {
             SQLiteConnection conn = DBconnection.getInstance().getConnection;
             SQLiteCommand command2 = conn.CreateCommand();
-            string sql = Default.getPKinfoSQL;
+            string sql = SQLtool.Default.getPKinfoSQL;
             sql = sql.Replace("{table}", table);
             command2.CommandText = sql;
             sql = null;
@@ -376,7 +378,7 @@ namespace SQLtool.UC_SQLtool{
             if(row > 0) { row -= 1; }
             Dictionary<string,string> rowDictionary = new Dictionary<string, string>();
             SQLiteCommand command = conn.CreateCommand();
-            string sql = Default.getOneRowSQL;
+            string sql = SQLtool.Default.getOneRowSQL;
             sql = sql.Replace("{table}", table);
             command.CommandText = sql;
             sql = null;
@@ -403,7 +405,7 @@ namespace SQLtool.UC_SQLtool{
             int rows = 0;
 
             SQLiteCommand command = conn.CreateCommand();
-            string sql = Default.getOneRowSQL;
+            string sql = SQLtool.Default.getOneRowSQL;
             sql = sql.Replace("{table}", table);
             command.CommandText = sql;
             sql = null;
@@ -428,7 +430,7 @@ namespace SQLtool.UC_SQLtool{
             // These bookkeeping columns of the SQLiteWtest layout are hidden from the grid in both
             // the header and the row values.
             List<string> collectionToIngore = new List<string>();
-            if(Default.connectionType == ConnectionType.SQLiteWtest) {
+            if(SQLtool.Default.connectionType == ConnectionType.SQLiteWtest) {
                 collectionToIngore = new List<string>() { "tableRecordCounter", "binaryPosStart", "binaryPosEnd" };
             }
 

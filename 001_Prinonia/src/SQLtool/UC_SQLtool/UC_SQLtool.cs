@@ -32,8 +32,8 @@ namespace SQLtool.UC_SQLtool
                 && !String.IsNullOrWhiteSpace(pathToDBFolder))
             {
                 // For example, folder C:\db and version AV1 give C:\db\AV1.av and C:\db\AV1.test.
-                _dbFile = pathToDBFolder + "\\" + arkiveringsVersion + ".av";
-                _testDbFile = pathToDBFolder + "\\" + arkiveringsVersion + ".test";
+                _dbFile = System.IO.Path.Combine(pathToDBFolder, arkiveringsVersion + ".av");
+                _testDbFile = System.IO.Path.Combine(pathToDBFolder, arkiveringsVersion + ".test");
                 _ready = true;
                 // An arkiveringsversion always expects a test database, so the mode is always
                 // SQLiteWtest here.
@@ -148,8 +148,10 @@ namespace SQLtool.UC_SQLtool
                 }
                
                 msg = a.setTestDBfile(_testDbFile);
-                if (msg == DBconnection.statusMsg.DBFileConflict
+                // Only a mode with a test database asks for it.
+                if ((msg == DBconnection.statusMsg.DBFileConflict
                     || msg == DBconnection.statusMsg.TestDBFileMissing)
+                    && SQLtool.Default.connectionType == ConnectionType.SQLiteWtest)
                 {
                     DialogResult dialogResult =
                         MessageBox.Show("Test databasen til :\r\n"
@@ -158,11 +160,12 @@ namespace SQLtool.UC_SQLtool
                             "Database findes ikke",
                             MessageBoxButtons.YesNo,
                             MessageBoxIcon.Question);
-                    // After either answer msg still holds the conflict or missing status, so the
-                    // else branch below calls openDB without the test database.
+                    // After Yes msg still holds the conflict or missing status, so the else branch
+                    // below calls openDB without the test database; No leaves it closed.
                     if (dialogResult == DialogResult.No)
                     {
                         reset();
+                        return;
                     }
                 }
 

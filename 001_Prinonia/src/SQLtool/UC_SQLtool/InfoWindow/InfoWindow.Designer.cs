@@ -28,7 +28,7 @@ namespace SQLtool.UC_SQLtool.InfoWindow
         /// </summary>
         private void InitializeComponent()
         {
-            this.uC_InfoDialog1 = new SQLtool.UC_SQLtool.UC_InfoDialog.UC_InfoDialog();
+            this.uC_InfoDialog1 = new global::SQLtool.UC_SQLtool.UC_InfoDialog.UC_InfoDialog();
             this.SuspendLayout();
             // 
             // uC_InfoDialog1
@@ -64,6 +64,6 @@ namespace SQLtool.UC_SQLtool.InfoWindow
 
         #endregion
 
-        private UC_SQLtool.UC_InfoDialog.UC_InfoDialog uC_InfoDialog1;
+        private global::SQLtool.UC_SQLtool.UC_InfoDialog.UC_InfoDialog uC_InfoDialog1;
     }
 }

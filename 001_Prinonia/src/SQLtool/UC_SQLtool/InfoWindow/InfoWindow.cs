@@ -6,9 +6,8 @@ namespace SQLtool.UC_SQLtool.InfoWindow
     using System.Data;
     using System.Windows.Forms;
     using Telvevio.Common;
-    using Telvevio.Common.Log;
-    using SQLtool.UC_SQLtool.Structure;
-    using SQLtool.UC_SQLtool.UC_InfoDialog;
+    using global::SQLtool.UC_SQLtool.Structure;
+    using global::SQLtool.UC_SQLtool.UC_InfoDialog;
 
     public partial class InfoWindow : Form
     {
@@ -35,7 +34,7 @@ namespace SQLtool.UC_SQLtool.InfoWindow
             InfoWindowSettings.Default.Save();
         }
 
-        public void ShowField(SQLtool.UC_SQLtool.Structure.Field field)
+        public void ShowField(global::SQLtool.UC_SQLtool.Structure.Field field)
         {
             InfoDialogList infos = DataClass.getFieldStructure(field);
 

@@ -10,6 +10,7 @@ namespace Prinonia.UI.Winforms
         public MainForm()
         {
             InitializeComponent();
+            AddSqlTab();
         }
     }
 }
