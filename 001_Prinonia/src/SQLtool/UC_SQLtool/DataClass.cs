@@ -296,7 +296,7 @@ namespace SQLtool.UC_SQLtool{
         /// <returns>Dictionary med feltnavn som key og forekomster af ForeignKey klassen i en liste</returns>
         public static Dictionary<string, List<ForeignKey>> getForeignKeys(string table) {
             SQLiteConnection conn = DBconnection.getInstance().getConnection;
-            Dictionary<string, List<ForeignKey>> fkDictionary = new Dictionary<string, List<ForeignKey>>();
+            Dictionary<string, List<ForeignKey>> fkDictionary = new Dictionary<string, List<ForeignKey>>(StringComparer.OrdinalIgnoreCase);
 
             // Throws if no connection has been made, since conn is used without a null check.
             SQLiteCommand command1 = conn.CreateCommand();
