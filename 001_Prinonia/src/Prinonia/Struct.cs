@@ -17,6 +17,13 @@ namespace Prinonia
     /// </summary>
     public delegate void PrinoniaOpenDocDelegate(object Sender, PrinoniaOpenDocEventArgs args);
 
+    /// <summary>
+    /// Arguments of a request to open a document.
+    /// </summary>
+    public class PrinoniaOpenDocEventArgs : System.EventArgs
+    {
+    }
+
 
     /// <summary>
     /// iDEA interface for MDIParent. It declars that whoever implements interface

@@ -669,15 +669,15 @@ namespace Prinonia
                         zipLogPath,  //log file
 
                         1000,     //mb 
-                        ObtaLin.SplitningsMethod.Udvalgte,
-                        ObtaLin.CompressionLevel.Ingen,
+                        ObtaLin.SplitningsMethod.LogiskOgKomponent,
+                        ObtaLin.CompressionLevel.None,
                         0,         //media Overhead size in mb (set to 0 if no overhandtering)
                         0,			//skip backup of source file tree
                         "",
                         false,		//skip writing to file log
                         false,		//skip writing to detail log
                         true,    //skip creation of "pakket" for files not to be zipped
-                        ObtaLin.SplitNameformat.AV_DP //keep default for file name structure
+                        ObtaLin.SplitNameformat.WinZip //keep default for file name structure
                     )
                 );
 
@@ -911,7 +911,7 @@ namespace Prinonia
             try
             {
 
-                string fil2Find = Path.Combine(firstMediaPath, @"Indices\archiveIndex.xml");
+                string fil2Find = Path.Combine(firstMediaPath, "Indices", "archiveIndex.xml");
 
                 if (!File.Exists(fil2Find))
                 {
