@@ -11,19 +11,14 @@ namespace Prinonia
             public class CreateMd5
             {
                 /// <summary>
-                /// The digest is kept in a field, so a missing file or an IOException returns the
-                /// previous file's digest, or null on first use.
-                /// </summary>
-                private string digest;
-
-                /// <summary>
                 ///     Gets an MD5 hash from a file with the absolute path in the
                 ///     filesystem.
                 /// </summary>
                 /// <param name="file">Absolute path of the file to be processed.</param>
-                /// <returns>An MD5 hash as a string.</returns>
+                /// <returns>An MD5 hash as a string, or null for a missing file or an IOException.</returns>
                 public string md5(string file)
                 {
+                    string digest = null;
                     var sb = new StringBuilder();
 
                     if (new FileInfo(file).Exists)

@@ -98,18 +98,18 @@ namespace Prinonia
                 // fingerprint.
                 string dir = (strDir.ToUpper() + @"\");
                 this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(dir.Substring(this.HeadLen)));
-                foreach (string str3 in Directory.GetFiles(dir))
+                foreach (string str3 in Directory.GetFiles(strDir))
                 {
                     this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(str3.Substring(this.HeadLen).ToUpper()));
                     this.MD5Value = this.HEX_SUM(this.MD5Value, this.FileToMD5(str3));
                 }
+                this.ExamineDir(strDir, startLevel);
             }
             catch
             {
                 this.MD5Value = "";
                 return this.MD5Value;
             }
-            this.ExamineDir(strDir, startLevel);
             return this.MD5Value;
         }
 
@@ -121,7 +121,7 @@ namespace Prinonia
                 {
                     string dir = (str.ToUpper() + @"\");
                     this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(dir.Substring(this.HeadLen)));
-                    foreach (string str3 in Directory.GetFiles(dir))
+                    foreach (string str3 in Directory.GetFiles(str))
                     {
                         this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(str3.Substring(this.HeadLen).ToUpper()));
                         this.MD5Value = this.HEX_SUM(this.MD5Value, this.FileToMD5(str3));
@@ -131,7 +131,9 @@ namespace Prinonia
             }
             catch
             {
+                // A failure below the root ends the whole fingerprint in "" (HentFingeraftryk).
                 this.MD5Value = "";
+                throw;
             }
         }
     }

@@ -77,7 +77,7 @@ namespace Prinonia
                     int num3 = num - (0x510 * num2);
                     int num4 = num3 / 0x24;
                     int num5 = num3 - (0x24 * num4);
-                    str2 = ((char) (0x37 + num2)).ToString();
+                    str2 = num2 > 9 ? ((char) (0x37 + num2)).ToString() : num2.ToString();
                     if (num4 > 9)
                     {
                         str2 = str2 + ((char) (0x37 + num4)).ToString();
@@ -140,13 +140,9 @@ namespace Prinonia
                     int num;
                     int num2;
                     int num3;
-                    // A leading digit marks a code as decimal, and a mixed code with a leading
-                    // digit is rejected.
-                    if (this.IsStringInteger(str[0].ToString()))
-                    {
-                        return "-1";
-                    }
-                    int num4 = (str[0] - '7') * 0x510;
+                    // A mixed code with a leading digit stands for 1000 to 1063 ("9Y8" to "9ZZ");
+                    // any other such code is rejected below.
+                    int num4 = (this.IsStringInteger(str[0].ToString()) ? Convert.ToInt32(str[0].ToString()) : str[0] - '7') * 0x510;
                     if (this.IsStringInteger(str[1].ToString()))
                     {
                         num = Convert.ToInt32(str[1].ToString()) * 0x24;
@@ -166,6 +162,10 @@ namespace Prinonia
                     // Removes the 11896 offset. For example, "XI7" gives 42768 + 648 + 7 − 11896 =
                     // 31527.
                     num3 = ((num4 + num) + num2) - 0x2e78;
+                    if (num3 < 0x3e8)
+                    {
+                        return "-1";
+                    }
                     str2 = num3.ToString();
                 }
             }

@@ -475,7 +475,7 @@ namespace Prinonia
         public bool Skab_datapakker(List<string> dp_1007_List, string firstMediaPath)
         {
             //Læs archiveindex og find listen med filer
-            string p = @"Indices\fileIndex.xml";
+            string p = Path.Combine("Indices", "fileIndex.xml");
             string fileIndexSti = Path.Combine(firstMediaPath, p);
             SortedList<string, string> fileIndexList = ReadFileIndex(fileIndexSti);
             if (fileIndexList == null)
@@ -560,7 +560,7 @@ namespace Prinonia
                         for (int k = 0; k < fileFragmentList.Count; k++)
                         {
                             //Check om der skal skiftes DP
-                            if (dp_info.count + dp_info.slack + fileFragmentList[k].fileLength + (2 * 1024) > maxDPSize)
+                            if (dp_info.count > 0 && dp_info.count + dp_info.slack + fileFragmentList[k].fileLength + (2 * 1024) > maxDPSize)
                             {
                                 DP_Info_List.Add(dp_info);
                                 LOG("Datapakke " + dp_info.DP + " skabt");
@@ -711,7 +711,7 @@ namespace Prinonia
             else if(Prinonia.Properties.Settings.Default.AViD_Prefix == "AVID.THI.")
                 sharedFolderUNCPath = ShareDrive(destFullPath, "DEA_mappe", "Delt mappe overførsel DEA", "USERS");
 
-            if (sharedFolderUNCPath == "")
+            if (string.IsNullOrEmpty(sharedFolderUNCPath))
             {
                 LOG("Fejl i forbindelse med setup af share til DEA!");
                 MessageBox.Show("Fejl i forbindelse med setup af share til DEA!");
@@ -785,7 +785,7 @@ namespace Prinonia
             //læs metadata
             try
             {
-                string archiveIndexFile = Path.Combine(firstMediaPath, @"Indices\archiveIndex.xml");
+                string archiveIndexFile = Path.Combine(firstMediaPath, "Indices", "archiveIndex.xml");
                 if (!File.Exists(archiveIndexFile))
                 {
                     System.Windows.Forms.MessageBox.Show("Kunne ikke finde " + firstMediaPath, @"Indices\archiveIndex.xml");
@@ -946,7 +946,7 @@ namespace Prinonia
 
                     fragmentInput.Position = 0;
                     int count = 0;
-                    while (fragmentInput.Position < fragmentInput.Length - 1)
+                    while (fragmentInput.Position < fragmentInput.Length)
                     {
                         count = fragmentInput.Read(buffer, 0, 2 * 1024 * 1024);
                         if (fragmentInput.Position == fragmentInput.Length && i == fileFragmentList.Count - 1)
