@@ -10,6 +10,27 @@ namespace Prinonia.UI.Winforms
         public MainForm()
         {
             InitializeComponent();
+            AddDeaTab("DEA (datapakker)", new UC_DEA3());
+            AddDeaTab("DEA (ZIP)", new UC_DEA4());
+        }
+
+        /// <summary>
+        /// Places a DEA hand-over screen on its own tab, with a field for the AViD to hand over;
+        /// the screen's own "Overfør til DEA" button starts the hand-over of that AViD.
+        /// </summary>
+        private void AddDeaTab(string title, iDEA dea)
+        {
+            TabPage page = new TabPage(title);
+            dea.Location = new System.Drawing.Point(0, 0);
+            page.Controls.Add((Control)dea);
+
+            Label avidLabel = new Label { Text = "AViD:", AutoSize = true, Location = new System.Drawing.Point(10, dea.Size.Height + 12) };
+            TextBox avidTextBox = new TextBox { Name = "AViDTextBox", Location = new System.Drawing.Point(60, dea.Size.Height + 9), Width = 200, Text = Prinonia.Properties.Settings.Default.AViD_Prefix };
+            page.Controls.Add(avidLabel);
+            page.Controls.Add(avidTextBox);
+
+            dea.Controls["Overfoer_til_DEA_button"].Click += (sender, e) => dea.Send_Til_DEA_Start(avidTextBox.Text);
+            tabControl.TabPages.Add(page);
         }
     }
 }
