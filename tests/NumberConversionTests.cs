@@ -9,6 +9,10 @@ namespace Prinonia.Tests
         [Theory]
         [InlineData("005", "005")]
         [InlineData("31527", "XI7")]
+        [InlineData("999", "999")]
+        [InlineData("1000", "9Y8")]
+        [InlineData("1063", "9ZZ")]
+        [InlineData("1064", "A00")]
         public void NumberAndCodeConvertBothWays(string number, string code)
         {
             Assert.Equal(code, conversion.NR_til_SANR(number));
@@ -26,6 +30,7 @@ namespace Prinonia.Tests
 
         [Theory]
         [InlineData("1X7")]
+        [InlineData("9Y7")]
         [InlineData("xi7")]
         [InlineData("XI")]
         public void IllegalCodeGivesMinusOne(string code)
