@@ -37,10 +37,8 @@ namespace Xceed.Zip
     {
         public ZipArchive(AbstractFile zipFile) : base(null, @"\")
         {
-            ZipFile = zipFile;
         }
 
-        public AbstractFile ZipFile { get; private set; }
         public AbstractFolder TempFolder { get; set; }
         public long SplitSize { get; set; }
         public ExtraHeaders ExtraHeaders { get; set; }
