@@ -150,10 +150,10 @@ namespace Prinonia.Utilities.ODT
             {
                 TableCell tableCell;
                 // Only row 0 of a table with a header is bold and centred. All other cells get 10
-                // pt text.
+                // pt text. Every cell gets its own copy of the text colour.
                 if (IsHeader && i == 0)
                 {
-                    RunProperties runProperties = new RunProperties { Bold = new Bold() };
+                    RunProperties runProperties = new RunProperties { Bold = new Bold(), Color = (Color)textColor.CloneNode(true) };
                     ParagraphProperties paragraphProperties = new ParagraphProperties()
                     {
                         Justification = new Justification() { Val = JustificationValues.Center }
@@ -162,7 +162,7 @@ namespace Prinonia.Utilities.ODT
                 }
                 else
                 {
-                    RunProperties runProperties = new RunProperties();
+                    RunProperties runProperties = new RunProperties { Color = (Color)textColor.CloneNode(true) };
                     runProperties = MakeSizeProperties(runProperties, 10);
                     tableCell = MakeCell(MakeParagraph(item, null, runProperties));
                 }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using Prinonia.Utilities.ODT.Interfaces;
 using log4net;
-using Prinonia.Utilities.Exceptions;
 
 namespace Prinonia.Utilities.ODT
 {
@@ -60,8 +59,8 @@ namespace Prinonia.Utilities.ODT
                 }
                 else
                 {
-                    // The FileAllreadyExistsException is raised and caught here, so the caller
-                    // only sees a log entry. Execution then continues to CreateReport.
+                    // The FileAllreadyExistsException is logged and passed on to the caller, so
+                    // the existing file is left as it is and no report is created.
                     try
                     {
                         throw new FileAllreadyExistsException(filePath);
@@ -69,6 +68,7 @@ namespace Prinonia.Utilities.ODT
                     catch (Exception ex)
                     {
                         Log.Error(ex);
+                        throw;
                     }
 
                 }

@@ -181,7 +181,7 @@ namespace Prinonia.Utilities.ODT
         }
         
         /// <summary>
-        /// The heading row and the error row form a two-row table drawn in red (ARGB FFFF0000).
+        /// The heading row and the error row form a two-row table drawn in red (RGB FF0000).
         /// Nothing is added when no non-empty errors were recorded.
         /// </summary>
         private void InsertListOfErrors()
@@ -189,7 +189,7 @@ namespace Prinonia.Utilities.ODT
             var ErrorModel =
                 new Color()
                 {
-                    Val = StringValue.FromString("FFFF0000")
+                    Val = StringValue.FromString("FF0000")
                 };
 
             // One error per line, in the order GlobalSettings.ErrorsFound holds them; null and
@@ -220,7 +220,7 @@ namespace Prinonia.Utilities.ODT
         {
             AddContentsIfExists(ODTObject.AFLEVERENDEPART);
             AddContentsIfExists(ODTObject.CONTACTPERSON1DELIVER);
-            AddContentsIfExists(ODTObject.CONTACTPERSON1DELIVER);
+            AddContentsIfExists(ODTObject.CONTACTPERSON2DELIVER);
             AddContentsIfExists(ODTObject.LEVERANDØR);
             AddContentsIfExists(ODTObject.CONTACTPERSON1SUPPLIER);
             AddContentsIfExists(ODTObject.CONTACTPERSON2SUPPLIER);

@@ -70,9 +70,8 @@ namespace Prinonia.Utilities.ODT.Interfaces
         IODTCreatorAddText Add_KONTEKSTDOKUMENTNAVNE_SOM_VI_HAR_KOMMENTARER_TIL(IList<IList<string>> tableData);
         IODTCreatorAddText Add_TABELNAVNE_SOM_VI_HAR_KOMMENTARER_TIL(IList<IList<string>> tableData);
         /// <summary>
-        /// FORESPØRGSELNAVNE_SOM_VI_HAR_KOMMENTARER_TIL has a tag but no entry in
-        /// Templates.ParagraphDictionary, so a lookup by that key in that table throws
-        /// KeyNotFoundException.
+        /// The comments on the SQL queries; its texts are the FORESPØRGSELNAVNE_SOM_VI_HAR_KOMMENTARER_TIL
+        /// entry of Templates.ParagraphDictionary.
         /// </summary>
         IODTCreatorAddText Add_FORESPØRGSELNAVNE_SOM_VI_HAR_KOMMENTARER_TIL(IList<IList<string>> tableData);
         IODTCreatorAddText Add_TABELLER_MED_MANGELFULDE_BESKRIVELSER(IList<IList<string>> tableData);
