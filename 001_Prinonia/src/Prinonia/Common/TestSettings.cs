@@ -139,3 +139,30 @@ namespace Prinonia.Common
         public bool Status { get; set; }
     }
 }
+
+namespace Prinonia.Common
+{
+    /// <summary>
+    /// All settings of one AV test: one group per test area, the drives to look for media on,
+    /// and which document context the document steps work on.
+    /// </summary>
+    public class TestSettings
+    {
+        public TestSettings()
+        {
+            Documents = new DocumentTestSettings();
+            Documentation = new DocumentationTestSettings();
+            TableTest = new TableTestSettings();
+            FileIndex = new FileIndexTestSettings();
+            Drives = new DriveSettings();
+        }
+
+        public DocumentTestSettings Documents { get; set; }
+        public DocumentationTestSettings Documentation { get; set; }
+        public TableTestSettings TableTest { get; set; }
+        public FileIndexTestSettings FileIndex { get; set; }
+        public DriveSettings Drives { get; set; }
+
+        public Prinonia.Test.Documents.ContextFlag DocumentsOrDocumentationContext { get; set; }
+    }
+}

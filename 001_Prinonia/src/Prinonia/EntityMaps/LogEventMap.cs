@@ -14,7 +14,7 @@ namespace Prinonia.EntityMaps
             Map(c => c.FormattedText).Column("formattedText");
             // Inverse means each tag's ParentEvent reference sets the eventId column;
             // AllDeleteOrphan removes tags that are taken off the list or whose event is deleted.
-            HasMany(c => c.EventTags).Inverse().Cascade.AllDeleteOrphan();
+            HasMany(c => c.EventTags).KeyColumn("eventId").Inverse().Cascade.AllDeleteOrphan();
             Map(c => c.TimeStamp).Column("timeStamp");
             Map(c => c.SessionKey).Column("sessionKey");
             Table("logEvents");

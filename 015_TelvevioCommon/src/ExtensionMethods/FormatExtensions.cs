@@ -1,0 +1,32 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace Telvevio.Common.ExtensionMethods
+{
+    public static class FormatExtensions
+    {
+        /// <summary>
+        /// Replaces each {Name} in format by the value of source's property Name, for example
+        /// "LIMIT {Limit}".FormatWith(new { Limit = 10 }) gives "LIMIT 10".
+        /// </summary>
+        public static string FormatWith(this string format, object source)
+        {
+            return Regex.Replace(format, @"\{(\w+)\}", m =>
+            {
+                var property = source.GetType().GetProperty(m.Groups[1].Value);
+                if (property == null)
+                    return m.Value;
+                return Convert.ToString(property.GetValue(source, null));
+            });
+        }
+
+        /// <summary>
+        /// The first folder of a relative path, for example "AVID.SA.18005.1" for
+        /// "AVID.SA.18005.1\Tables\table1".
+        /// </summary>
+        public static string GetRootFolder(this string path)
+        {
+            return path.TrimStart('\\', '/').Split('\\', '/')[0];
+        }
+    }
+}
