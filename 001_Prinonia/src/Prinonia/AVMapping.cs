@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Prinonia
 {
@@ -57,6 +58,18 @@ namespace Prinonia
         {
             string root = Path.GetDirectoryName(_media[media]);
             return root.EndsWith(Path.DirectorySeparatorChar.ToString()) ? root : root + Path.DirectorySeparatorChar;
+        }
+    
+        /// <summary>
+        /// The folder of a file inside its media folder, in the delivery's own form with "\"
+        /// before each folder: "\Tables\table1" for ".../AVID.SA.18005.1/Tables/table1/table1.xml",
+        /// and "" for a file in the media folder itself.
+        /// </summary>
+        public static string GetRelativePath(string fullName)
+        {
+            var folders = Path.GetDirectoryName(fullName).Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            int media = Array.FindLastIndex(folders, f => Regex.IsMatch(f, @"^AVID\.[^.]+\.\d+\.\d+$", RegexOptions.IgnoreCase));
+            return string.Concat(folders.Skip(media + 1).Select(f => "\\" + f));
         }
     }
 }

@@ -34,6 +34,7 @@ namespace JALMENIA.Remoting
             _timer.Elapsed += new System.Timers.ElapsedEventHandler(_timer_Elapsed);
             forwardingEnabled = false;
             this.Paused = false;
+            this.deploymentStatus = CommandDeploymentStatus.Unavailable;
             this.ID = template.ID;
             this.updateBroadCastProperties(template);
         }
@@ -41,6 +42,7 @@ namespace JALMENIA.Remoting
         protected Command(string ID)
         {
             this.ID = ID + this.GetType();        
+            this.deploymentStatus = CommandDeploymentStatus.Activating;
         }
 
         public bool Error { get; private set; }

@@ -3,7 +3,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Security.Cryptography;
 using Prinonia.Common.Resolving.Manager;
-using Prinonia.Common.Error;
+using static Prinonia.Common.Error;
 using Prinonia.Core;
 using Prinonia.Remoting;
 using JALMENIA.Internal.Xml.Linq;

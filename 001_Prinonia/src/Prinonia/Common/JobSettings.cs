@@ -6,7 +6,6 @@ using Telvevio.Common.Repository;
 using Telvevio.Common.Repository.NHibernate;
 using Telvevio.DomainEntities;
 using Ra.EntityMappings.NHibernate.TableIndex;
-using Telvevio.Common.NHibernate;
 using NHibernate;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Prinonia.Common.Error;
+using static Prinonia.Common.Error;
 using Prinonia.Common.Log;
 using Prinonia.Core;
 

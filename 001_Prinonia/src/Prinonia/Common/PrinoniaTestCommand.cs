@@ -94,6 +94,8 @@ namespace Prinonia.Common {
                         dataSource.Close();
                     }
                 } else {
+                    // Defined once every step named here is in the build (README, "Not yet in the build").
+#if ALL_TEST_STEPS
                     if (GetType() == typeof(DocumentTestCommand) && !Settings.TestSettings.Documents.Active
                         || (GetType() == typeof(DocIndexTestCommand) && !Settings.TestSettings.Documents.Active)
                         || (GetType() == typeof(DocumentationTestCommand) && !Settings.TestSettings.Documentation.Active)
@@ -111,6 +113,9 @@ namespace Prinonia.Common {
                         || (GetType() == typeof(RewriteFileIndexCommand) && !Settings.TestSettings.TableTest.Active)) {
                         dataLogger.Skip("Test slået fra", false, Target);
                     } else { dataLogger.Skip("Test ej nødvendig", false, Target); }
+#else
+                    dataLogger.Skip("Test ej nødvendig", false, Target);
+#endif
                     forwardingEnabled = false;
                     dataSource.Close();
                 }
@@ -179,7 +184,7 @@ namespace Prinonia.Common {
                 return false;
             if (!(obj is PrinoniaTestCommand))
                 return false;
-            return this.GetType() == (obj as PrinoniaTestCommand).GetType();
+            return Equals(obj as Command);
         }
 
         public static bool operator ==(PrinoniaTestCommand a, PrinoniaTestCommand b) {
@@ -187,7 +192,7 @@ namespace Prinonia.Common {
                 return true;
             if (((object)a == null) || ((object)b == null))
                 return false;
-            return a.GetType() == b.GetType();
+            return a.Equals(b);
         }
 
         public static bool operator !=(PrinoniaTestCommand a, PrinoniaTestCommand b) {

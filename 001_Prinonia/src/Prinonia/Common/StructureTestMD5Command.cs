@@ -1,7 +1,6 @@
 using System;
 using System.IO;
-using Prinonia.Common.Error;
-using Prinonia.Common.StructureTestsTables;
+using static Prinonia.Common.Error;
 using System.Reflection;
 using Prinonia.Common.Log;
 using Prinonia.Core;

@@ -1,6 +1,5 @@
 using System;
-using Prinonia.Common.Error;
-using Prinonia.Common.StructureTestsTables;
+using static Prinonia.Common.Error;
 using System.Reflection;
 using Prinonia.Common.Log;
 using log4net;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using Prinonia.Common;
 using System.ComponentModel;
 using Telvevio.Common.Async;
-using JALMENIA.Remoting.Proxies;
-using Prinonia.DataTypes;
 
 namespace Prinonia.Core
 {

@@ -90,7 +90,7 @@ namespace Prinonia.Core
             lock( this ) {
                 try 
                 {
-                    if (request.Type == RequestType.Query) 
+                    if (request.Type == RequestType.Fill) 
                     {
                         // if we have seen it before we may need to clear the list before inserting
                         if (_tables.ContainsKey(request.TableName))

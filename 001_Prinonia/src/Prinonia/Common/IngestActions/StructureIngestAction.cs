@@ -1,7 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
-using IPrinoniaAction = Prinonia.Common.TestActions.IPrinoniaAction;
+using IPrinoniaAction = Prinonia.Common.IPrinoniaAction;
 
 namespace Prinonia.Common.IngestActions
 {
@@ -9,7 +9,7 @@ namespace Prinonia.Common.IngestActions
     /// Records every file and folder on each active drive, then records each medium together with
     /// whether Tables and Documents folders were seen.
     /// </summary>
-    public class StructureIngestAction : Prinonia.Common.TestActions.IPrinoniaAction 
+    public class StructureIngestAction : IPrinoniaAction 
     {
         public void Run(Job job)
         {

@@ -1,5 +1,4 @@
 using System;
-using Prinonia.Common.Repository.NHibernate;
 using Prinonia.Entities.Archive;
 using Prinonia.Test.Structure;
 using Telvevio.Common.Repository.NHibernate;

@@ -1,4 +1,4 @@
-namespace Prinonia.Common.IngestActions.Prinonia.PRINONIA.Common.IngestActions
+namespace Prinonia.PRINONIA.Common.IngestActions
 {
     /// <summary>
     /// Holds the fields of one document index entry.
