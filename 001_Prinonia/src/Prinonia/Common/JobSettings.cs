@@ -66,11 +66,13 @@ namespace Prinonia.Common
 
         private readonly Dictionary<string, ISessionFactory> _testDbSessionFactories;
         private readonly Dictionary<string, ISessionFactory> _avDbSessionFactories;
+        private readonly Dictionary<string, ISessionFactory> _logDbSessionFactories;
 
         private PrinoniaUowFactory()
         {
             _testDbSessionFactories = new Dictionary<string, ISessionFactory>();
             _avDbSessionFactories = new Dictionary<string, ISessionFactory>();
+            _logDbSessionFactories = new Dictionary<string, ISessionFactory>();
         }
 
         /// <summary>
@@ -93,12 +95,12 @@ namespace Prinonia.Common
         public IUnitOfWork GetLogDbUnitOfWork(AViD avid)
         {
             ISessionFactory fac;
-            if (_testDbSessionFactories.ContainsKey(avid.FullID))
-                fac = _testDbSessionFactories[avid.FullID];
+            if (_logDbSessionFactories.ContainsKey(avid.FullID))
+                fac = _logDbSessionFactories[avid.FullID];
             else
             {
                 fac = MakeSessionFactory(avid.FullID, "log");
-                _testDbSessionFactories.Add(avid.FullID, fac);
+                _logDbSessionFactories.Add(avid.FullID, fac);
             }
 
             return new UnitOfWork(fac);

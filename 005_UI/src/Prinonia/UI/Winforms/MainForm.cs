@@ -7,6 +7,11 @@ namespace Prinonia.UI.Winforms
     /// </summary>
     public partial class MainForm : Form
     {
+        /// <summary>
+        /// The test settings the settings views edit and an AV test runs with.
+        /// </summary>
+        public static Prinonia.Common.TestSettings settings = new Prinonia.Common.TestSettings();
+
         public MainForm()
         {
             InitializeComponent();
