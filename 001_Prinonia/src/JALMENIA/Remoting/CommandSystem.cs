@@ -651,7 +651,6 @@ namespace JALMENIA.Remoting
 
             _remotedObjectCount++;
             _remoting = true;
-System.Windows.Forms.MessageBox.Show(this.Uri.ToString() + "Fejltype 31");
         }
 
         public void EndRemoting()
@@ -665,7 +664,7 @@ System.Windows.Forms.MessageBox.Show(this.Uri.ToString() + "Fejltype 31");
 
         public void Refresh()
         {
-            this.SendMessage(null);
+            this.SendMessage(new MessageEventArgs());
         }
         
         public void Subscribe(Uri uri)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace JALMENIA.Remoting
 {
@@ -17,7 +18,7 @@ namespace JALMENIA.Remoting
             // Connects to the remote object by the proxy's URI, then builds a new proxy of the
             // same proxy type.
             Messenger rmt = (Messenger)Activator.GetObject(typeof(Messenger), pxy.Uri.ToString());
-            return CreateProxy(rmt, pxy.GetType());
+            return CreateProxy(rmt, dic.FirstOrDefault(m => m.Value == pxy.GetType()).Key ?? typeof(Messenger));
         }
         public MessengerProxy CreateProxy(Messenger realObject)
         {

@@ -41,7 +41,7 @@ namespace Prinonia.Common
             context.DataProxy.LoadTable("Documents", "SELECT dID, medieNumber, relativePath, pID, originalFileName, originalExtension, gmlXSD " +
                                                         "FROM Documents", false, true);
 
-            context.DataProxy.LoadTable("Overview", "SELECT A.originalExtension As FileType ,COUNT(DISTINCT A.dID) as Total, COUNT(DISTINCT A.diD= B.pID) " +
+            context.DataProxy.LoadTable("Overview", "SELECT A.originalExtension As FileType ,COUNT(DISTINCT A.dID) as Total, COUNT(DISTINCT B.pID) " +
                                                         "As Children FROM Documents as A LEFT JOIN Documents as B ON A.dID = B.pID GROUP BY A.originalExtension", false);
 
             var documentTest = new Prinonia_Test_Documents();
@@ -68,7 +68,7 @@ namespace Prinonia.Common
                                 " (" + ratio.ToString("0.00") + "%) med underdokumenter\n\t"; 
             }
             // With no Overview rows the logged report is an empty string.
-            OldJob.Log(Documents.DocumentInfo, "", reportString);
+            OldJob.Log(Documents.DocumentInfo, "", reportString, 0);
         }
 
 

@@ -31,8 +31,8 @@ namespace Prinonia.Common
         {
             // Indices
             XmlEventFilter xmlEventHandler = new XmlEventFilter();
-            string xmlPath = context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1\\Indices\\fileIndex.xml";
-            string xmlSchemaPath = context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1\\Schemas\\Standard\\\\fileIndex.xsd";
+            string xmlPath = System.IO.Path.Combine(context.LocalMapping.GetLocalPath(1), context.LocalMapping.AVID.FullID + ".1", "Indices", "fileIndex.xml");
+            string xmlSchemaPath = System.IO.Path.Combine(context.LocalMapping.GetLocalPath(1), context.LocalMapping.AVID.FullID + ".1", "Schemas", "Standard", "fileIndex.xsd");
             var unitOfWork = PrinoniaUowFactory.Instance.GetTestDbUnitOfWork(context.LocalMapping.AVID);
             IPrinoniaTestLog log = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, default(System.Guid), this.GetType());
 

@@ -69,7 +69,7 @@ namespace Prinonia.Common
                 // number outside the short range.
                 string filename = context.LocalMapping.GetLocalPath(Convert.ToInt16(row[0].ToString())) +
                                   context.LocalMapping.AVID.FullID + "."
-                                  + row[0] + row[1] + "\\" + row[2] + row[3];
+                                  + row[0] + (row[1] + "\\" + row[2] + row[3]).Replace('\\', Path.DirectorySeparatorChar);
                 if (File.Exists(filename))
                 {
                     string md5 = CreateMD5Test.md5(filename);

@@ -38,8 +38,7 @@ namespace Prinonia.Core
             AVMapping mapping = AVMapping.CreateMapping(AVID, whiteList);
             if (mapping != null)
             {
-                if (localMappings.Find(m => m.AVID.FullID == AVID.FullID) != null)
-                    localMappings.Clear();
+                localMappings.RemoveAll(m => m.AVID.FullID == AVID.FullID);
                 localMappings.Add(mapping);
             }
         }

@@ -1,0 +1,168 @@
+-- The tables of an AV's test database ("<FullID>.test") that the test steps read and write, the
+-- event types they log and the stored checks they run. Dispatcher.GetDB runs this script when it
+-- creates the file.
+
+-- Old-style findings (OldJob.Log): testCode is the ErrorGroup, errorCode the Error code within it.
+CREATE TABLE TestLog (logKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+    testCode INTEGER, errorCode INTEGER, errorCodePosOrCount INTEGER, errorText TEXT, accumulated BOOLEAN,
+    timeStamp TEXT, sessionKey TEXT);
+
+-- New-style findings (Job.Log): one row per event, its tags in eventTags.
+CREATE TABLE eventTypes (eventTypeId TEXT PRIMARY KEY, eventText TEXT, severity INTEGER);
+CREATE TABLE logEvents (eventID INTEGER PRIMARY KEY, eventTypeId TEXT, formattedText TEXT, timeStamp TEXT,
+    sessionKey TEXT);
+CREATE TABLE eventTags (tagId INTEGER PRIMARY KEY, eventId INTEGER REFERENCES logEvents(eventID), tagType TEXT,
+    tagText TEXT);
+CREATE TABLE testQueries (queryKey INTEGER PRIMARY KEY, testID TEXT, query TEXT, "desc" TEXT);
+
+-- What lies on the media (StructureTestReadFileCommand) and the MD5 of each file
+-- (StructureTestMD5Command fills filesOnDiskTemp, which then replaces filesOnDisk).
+CREATE TABLE media (mediaNumber INTEGER PRIMARY KEY, rootFolder TEXT, drive TEXT, hasDocuments TEXT,
+    hasTables TEXT, sessionKey TEXT);
+CREATE TABLE foldersOnDisk (folderKey INTEGER PRIMARY KEY, mediaNumber INTEGER, fullPath TEXT, folderName TEXT,
+    parent TEXT, timeStamp TEXT, sessionKey TEXT);
+CREATE TABLE filesOnDisk (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+    extension TEXT, md5 TEXT, size INTEGER, timeStamp TEXT, sessionKey TEXT);
+CREATE TABLE filesOnDiskTemp (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+    extension TEXT, md5 TEXT, size INTEGER, timeStamp TEXT, sessionKey TEXT);
+
+-- The contents of fileIndex.xml (ReadFileIndexTestCommand).
+CREATE TABLE files (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+    extension TEXT, md5 TEXT, timeStamp TEXT, sessionKey TEXT);
+
+-- The expected MD5 and version of each standard schema (filled by StartUpHelper.InsertSchemaValues).
+CREATE TABLE indexSchemas (name TEXT PRIMARY KEY, MD5 TEXT, version TEXT);
+
+-- Event types: the text of each event id; {X} is filled with the values of the event's X tags.
+INSERT INTO eventTypes VALUES ('0.1', 'Uventet fejl i {Module}: {Exception}', 3);
+INSERT INTO eventTypes VALUES ('0.2', 'XML-bemærkning i {Path} linje {Line}, position {Position}: {XmlError}', 1);
+INSERT INTO eventTypes VALUES ('0.3', 'Der er ikke plads nok på drevet {DriveName}: tabellerne kræver {SpaceNeeded} MB', 3);
+INSERT INTO eventTypes VALUES ('4.B.1_1', 'Medienumrene er ikke fortløbende fra 1: medie {Medie} findes, men ikke medie {Mangler}', 3);
+INSERT INTO eventTypes VALUES ('4.B.1_2', 'Mappen Indices mangler på medie {Medie}', 3);
+INSERT INTO eventTypes VALUES ('4.B.1_3', 'Mappen Schemas\Standard mangler på medie {Medie}', 3);
+INSERT INTO eventTypes VALUES ('4.B.2_1', 'Mappen Tables mangler på medie {Medie}', 3);
+INSERT INTO eventTypes VALUES ('4.B.2_2', 'Mappen ContextDocumentation mangler på medie {Medie}', 3);
+INSERT INTO eventTypes VALUES ('4.B.2_3', 'Uønsket mappe {Mappe} på medie {Medie}', 2);
+INSERT INTO eventTypes VALUES ('4.B.2_4', 'Mappen Indices eller Schemas findes på medie {Medie}, men hører kun til på medie 1', 3);
+INSERT INTO eventTypes VALUES ('4.B.2_5', 'Tom mappe {Mappe} på medie {Medie}', 2);
+INSERT INTO eventTypes VALUES ('4.B.2_6', 'Tabelmappen {Mappe} på medie {Medie} er ikke navngivet tableN', 2);
+INSERT INTO eventTypes VALUES ('4.B.2_7', 'Tabelmappen {Mappe} på medie {Medie} mangler {Fil}', 2);
+INSERT INTO eventTypes VALUES ('4.B.2_8', 'Dokumentsamlingen {Mappe} på medie {Medie} er ikke navngivet docCollectionN', 2);
+INSERT INTO eventTypes VALUES ('4.B.2_9', 'Uønsket fil {Fil} i roden af medie {Medie}', 2);
+INSERT INTO eventTypes VALUES ('4.C_1', 'Indeksfilen fileIndex.xml mangler i Indices på medie 1', 3);
+INSERT INTO eventTypes VALUES ('4.C_2', 'Indeksfilen archiveIndex.xml mangler i Indices på medie 1', 3);
+INSERT INTO eventTypes VALUES ('4.C_3', 'Indeksfilen contextDocumentationIndex.xml mangler i Indices på medie 1', 3);
+INSERT INTO eventTypes VALUES ('4.C_4', 'Indeksfilen tableIndex.xml mangler i Indices på medie 1', 3);
+INSERT INTO eventTypes VALUES ('4.C_5', 'Indeksfilen docIndex.xml mangler i Indices på medie 1, men der er dokumenter', 3);
+INSERT INTO eventTypes VALUES ('4.E_1', 'Dokumentmappen {Mappe} på medie {Medie} indeholder ingen fil', 3);
+INSERT INTO eventTypes VALUES ('4.E_2', 'Dokumentmappen {Mappe} på medie {Medie} indeholder {Antal} filer', 2);
+INSERT INTO eventTypes VALUES ('4.E_3', 'Dokumentet {Fil} på medie {Medie} har en ikke tilladt filtype', 3);
+INSERT INTO eventTypes VALUES ('4.E_4', 'Dokumentsamlingen {Mappe} på medie {Medie} rummer {Antal} dokumenter (højst 10000)', 3);
+INSERT INTO eventTypes VALUES ('4.E_9', 'Kontekstdokumentet {Fil} på medie {Medie} har en ikke tilladt filtype', 3);
+INSERT INTO eventTypes VALUES ('4.E_11', 'Dokumentsamlingen {Mappe} i ContextDocumentation på medie {Medie} rummer {Antal} dokumenter (højst 10000)', 3);
+INSERT INTO eventTypes VALUES ('4.F_1', 'Skemaet {Fil} mangler i Schemas\Standard på medie 1', 3);
+INSERT INTO eventTypes VALUES ('4.F_6', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
+INSERT INTO eventTypes VALUES ('4.F_8', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
+INSERT INTO eventTypes VALUES ('4.G_2', 'Navnet {Navn} på medie {Medie} indeholder tegn uden for A-Z, a-z, 0-9, punktum og bindestreg', 2);
+INSERT INTO eventTypes VALUES ('4.G_4', 'Filen {Fil} på medie {Medie} er tom', 2);
+INSERT INTO eventTypes VALUES ('4.G_12', 'Filen {Fil} på medie {Medie} har ingen filendelse', 2);
+INSERT INTO eventTypes VALUES ('4.C.1_1', 'Ukendt attribut i {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_2', 'Ukendt navnerum eller skemaplacering i {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_11', 'Ukendt xmlns i {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_12', 'Ukendt element i {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.2_1', 'Filen {Fil} på medie {Medie} står i fileIndex.xml, men findes ikke', 3);
+INSERT INTO eventTypes VALUES ('4.C.2_2', 'Filen {Fil} på medie {Medie} findes, men står ikke i fileIndex.xml', 3);
+INSERT INTO eventTypes VALUES ('4.C.2_3', 'Filen {Fil} på medie {Medie} har MD5 {Faktisk}, men fileIndex.xml angiver {Forventet}', 3);
+
+-- Stored checks (PrinoniaSingleQueryAction): each row of a query is one event of that id, its
+-- columns the event's tags. Paths are compared in the delivery's form, with "\" between folders.
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.1_1', 'Medienumre fortløbende fra 1',
+ 'SELECT CAST(m.mediaNumber AS TEXT) AS Medie, CAST(m.mediaNumber - 1 AS TEXT) AS Mangler FROM media m
+  WHERE m.mediaNumber > 1 AND NOT EXISTS (SELECT 1 FROM media p WHERE p.mediaNumber = m.mediaNumber - 1)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.1_2', 'Indices på medie 1',
+ 'SELECT ''1'' AS Medie WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Indices'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.1_3', 'Schemas\Standard på medie 1',
+ 'SELECT ''1'' AS Medie WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Schemas\Standard'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_1', 'Tables på medie 1',
+ 'SELECT ''1'' AS Medie WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath LIKE ''\Tables\%'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_2', 'ContextDocumentation på medie 1',
+ 'SELECT ''1'' AS Medie WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath LIKE ''\ContextDocumentation\%'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_3', 'Kun Indices, Schemas, Tables, Documents og ContextDocumentation i mediets rod',
+ 'SELECT f.folderName AS Mappe, CAST(f.mediaNumber AS TEXT) AS Medie FROM foldersOnDisk f JOIN media m ON m.mediaNumber = f.mediaNumber
+  WHERE replace(f.parent, ''/'', ''\'') LIKE ''%'' || m.rootFolder AND f.folderName NOT IN (''Indices'', ''Schemas'', ''Tables'', ''Documents'', ''ContextDocumentation'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_4', 'Indices og Schemas kun på medie 1',
+ 'SELECT DISTINCT CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk WHERE mediaNumber > 1 AND (relativePath LIKE ''\Indices%'' OR relativePath LIKE ''\Schemas%'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_5', 'Ingen tomme mapper',
+ 'SELECT f.folderName AS Mappe, CAST(f.mediaNumber AS TEXT) AS Medie FROM foldersOnDisk f
+  WHERE NOT EXISTS (SELECT 1 FROM foldersOnDisk c WHERE c.mediaNumber = f.mediaNumber AND c.parent = f.fullPath)
+    AND NOT EXISTS (SELECT 1 FROM filesOnDisk d JOIN media m ON m.mediaNumber = d.mediaNumber WHERE d.mediaNumber = f.mediaNumber
+                    AND replace(f.fullPath, ''/'', ''\'') LIKE ''%'' || m.rootFolder || d.relativePath)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_6', 'Tabelmapper hedder tableN',
+ 'SELECT DISTINCT substr(relativePath, 9) AS Mappe, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk
+  WHERE relativePath LIKE ''\Tables\%'' AND NOT (substr(relativePath, 9) GLOB ''table[1-9]*'' AND substr(relativePath, 14) NOT GLOB ''*[^0-9]*'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_7', 'Tabelmapper rummer tableN.xml og tableN.xsd',
+ 'SELECT t.folder AS Mappe, CAST(t.mediaNumber AS TEXT) AS Medie, t.folder || x.ext AS Fil
+  FROM (SELECT DISTINCT mediaNumber, substr(relativePath, 9) AS folder, relativePath FROM filesOnDisk WHERE relativePath LIKE ''\Tables\%'') t
+  CROSS JOIN (SELECT ''.xml'' AS ext UNION SELECT ''.xsd'') x
+  WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk f WHERE f.mediaNumber = t.mediaNumber AND f.relativePath = t.relativePath
+                    AND f.fileName = t.folder COLLATE NOCASE AND f.extension = x.ext COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_8', 'Dokumentsamlinger hedder docCollectionN',
+ 'SELECT DISTINCT substr(relativePath, 12, instr(substr(relativePath, 12) || ''\'', ''\'') - 1) AS Mappe, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk
+  WHERE relativePath LIKE ''\Documents\%'' AND substr(relativePath, 12, instr(substr(relativePath, 12) || ''\'', ''\'') - 1) NOT GLOB ''docCollection[1-9]*''');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.B.2_9', 'Ingen filer i mediets rod',
+ 'SELECT fileName || extension AS Fil, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk WHERE relativePath = ''''');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C_1', 'fileIndex.xml',
+ 'SELECT ''fileIndex.xml'' AS Fil WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Indices'' COLLATE NOCASE AND fileName || extension = ''fileIndex.xml'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C_2', 'archiveIndex.xml',
+ 'SELECT ''archiveIndex.xml'' AS Fil WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Indices'' COLLATE NOCASE AND fileName || extension = ''archiveIndex.xml'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C_3', 'contextDocumentationIndex.xml',
+ 'SELECT ''contextDocumentationIndex.xml'' AS Fil WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Indices'' COLLATE NOCASE AND fileName || extension = ''contextDocumentationIndex.xml'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C_4', 'tableIndex.xml',
+ 'SELECT ''tableIndex.xml'' AS Fil WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Indices'' COLLATE NOCASE AND fileName || extension = ''tableIndex.xml'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C_5', 'docIndex.xml når der er dokumenter',
+ 'SELECT ''docIndex.xml'' AS Fil WHERE EXISTS (SELECT 1 FROM media WHERE hasDocuments = ''True'')
+  AND NOT EXISTS (SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = ''\Indices'' COLLATE NOCASE AND fileName || extension = ''docIndex.xml'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_1', 'Dokumentmapper rummer en fil',
+ 'SELECT f.folderName AS Mappe, CAST(f.mediaNumber AS TEXT) AS Medie FROM foldersOnDisk f
+  WHERE replace(f.parent, ''/'', ''\'') GLOB ''*\Documents\docCollection*'' AND replace(f.parent, ''/'', ''\'') NOT GLOB ''*\Documents\docCollection*\*''
+    AND NOT EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.mediaNumber = f.mediaNumber AND replace(f.fullPath, ''/'', ''\'') LIKE ''%'' || d.relativePath)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_2', 'Dokumentmapper rummer ikke flere filer',
+ 'SELECT relativePath AS Mappe, CAST(mediaNumber AS TEXT) AS Medie, CAST(COUNT(*) AS TEXT) AS Antal FROM filesOnDisk
+  WHERE relativePath GLOB ''\Documents\docCollection*\*'' AND lower(extension) NOT IN (''.gml'', ''.xsd'') GROUP BY mediaNumber, relativePath HAVING COUNT(*) > 1');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_3', 'Tilladte dokumentformater',
+ 'SELECT relativePath || ''\'' || fileName || extension AS Fil, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk
+  WHERE relativePath LIKE ''\Documents\%'' AND lower(extension) NOT IN (''.tif'', ''.jp2'', ''.mp3'', ''.wav'', ''.mpg'', ''.mp4'', ''.gml'', ''.xsd'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_4', 'Højst 10000 dokumenter i en dokumentsamling',
+ 'SELECT substr(relativePath, 12, instr(substr(relativePath, 12) || ''\'', ''\'') - 1) AS Mappe, CAST(mediaNumber AS TEXT) AS Medie, CAST(COUNT(DISTINCT relativePath) AS TEXT) AS Antal
+  FROM filesOnDisk WHERE relativePath LIKE ''\Documents\%\%'' GROUP BY mediaNumber, Mappe HAVING COUNT(DISTINCT relativePath) > 10000');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_9', 'Tilladte formater i kontekstdokumentationen',
+ 'SELECT relativePath || ''\'' || fileName || extension AS Fil, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk
+  WHERE relativePath LIKE ''\ContextDocumentation\%'' AND lower(extension) NOT IN (''.tif'', ''.jp2'', ''.mp3'', ''.wav'', ''.mpg'', ''.mp4'')');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_11', 'Højst 10000 dokumenter i en kontekstdokumentsamling',
+ 'SELECT substr(relativePath, 23, instr(substr(relativePath, 23) || ''\'', ''\'') - 1) AS Mappe, CAST(mediaNumber AS TEXT) AS Medie, CAST(COUNT(DISTINCT relativePath) AS TEXT) AS Antal
+  FROM filesOnDisk WHERE relativePath LIKE ''\ContextDocumentation\%\%'' GROUP BY mediaNumber, Mappe HAVING COUNT(DISTINCT relativePath) > 10000');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.F_1', 'Skemaet til hvert indeks',
+ 'SELECT i.fileName || ''.xsd'' AS Fil FROM filesOnDisk i WHERE i.mediaNumber = 1 AND i.relativePath = ''\Indices'' COLLATE NOCASE AND i.extension = ''.xml'' COLLATE NOCASE
+  AND NOT EXISTS (SELECT 1 FROM filesOnDisk s WHERE s.mediaNumber = 1 AND s.relativePath = ''\Schemas\Standard'' COLLATE NOCASE
+                  AND s.fileName = i.fileName COLLATE NOCASE AND s.extension = ''.xsd'' COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.G_2', 'Tilladte tegn i navne',
+ 'SELECT fileName || extension AS Navn, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk WHERE fileName || extension GLOB ''*[^A-Za-z0-9.-]*''
+  UNION SELECT folderName, CAST(mediaNumber AS TEXT) FROM foldersOnDisk WHERE folderName GLOB ''*[^A-Za-z0-9.-]*''');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.G_4', 'Ingen tomme filer',
+ 'SELECT relativePath || ''\'' || fileName || extension AS Fil, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk WHERE size = 0');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.G_12', 'Filer har en filendelse',
+ 'SELECT relativePath || ''\'' || fileName AS Fil, CAST(mediaNumber AS TEXT) AS Medie FROM filesOnDisk WHERE ifnull(extension, '''') = ''''');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_1', 'Filer i fileIndex.xml findes',
+ 'SELECT x.relativePath || ''\'' || x.fileName || x.extension AS Fil, CAST(x.mediaNumber AS TEXT) AS Medie FROM files x
+  WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.mediaNumber = x.mediaNumber AND d.relativePath = x.relativePath COLLATE NOCASE
+                    AND d.fileName = x.fileName COLLATE NOCASE AND d.extension = x.extension COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_2', 'Filer på mediet står i fileIndex.xml',
+ 'SELECT d.relativePath || ''\'' || d.fileName || d.extension AS Fil, CAST(d.mediaNumber AS TEXT) AS Medie FROM filesOnDisk d
+  WHERE NOT (d.mediaNumber = 1 AND d.relativePath = ''\Indices'' COLLATE NOCASE AND d.fileName || d.extension = ''fileIndex.xml'' COLLATE NOCASE)
+    AND NOT EXISTS (SELECT 1 FROM files x WHERE x.mediaNumber = d.mediaNumber AND x.relativePath = d.relativePath COLLATE NOCASE
+                    AND x.fileName = d.fileName COLLATE NOCASE AND x.extension = d.extension COLLATE NOCASE)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_3', 'MD5 som i fileIndex.xml',
+ 'SELECT d.relativePath || ''\'' || d.fileName || d.extension AS Fil, CAST(d.mediaNumber AS TEXT) AS Medie, upper(x.md5) AS Forventet, upper(ifnull(d.md5, '''')) AS Faktisk
+  FROM filesOnDisk d JOIN files x ON x.mediaNumber = d.mediaNumber AND x.relativePath = d.relativePath COLLATE NOCASE
+    AND x.fileName = d.fileName COLLATE NOCASE AND x.extension = d.extension COLLATE NOCASE
+  WHERE upper(x.md5) <> upper(ifnull(d.md5, ''''))');

@@ -45,9 +45,9 @@ namespace Prinonia.PRINONIA.Repos
         {
             string drive = di.Root.ToString();
             // Paths are stored without the drive root. For example, "D:\AVID.SA.1\Docs" with root
-            // "D:\" is stored as "AVID.SA.1\Docs".
-            string parentPath = di.Parent.FullName.Replace(drive, string.Empty);
-            string relativePath = di.FullName.Replace(drive, string.Empty);
+            // "D:\" is stored as "AVID.SA.1\Docs" (on Linux "/x/AVID.SA.1/Docs" as "x/AVID.SA.1/Docs").
+            string parentPath = di.Parent.FullName.Substring(drive.Length);
+            string relativePath = di.FullName.Substring(drive.Length);
             string commandText = "INSERT INTO foldersOnDisk(mediaNumber, fullPath, folderName, parent, [timestamp], sessionKey) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)";
             ExecuteNonQuery(connection, commandText,
                 mediaNumber,
