@@ -34,6 +34,7 @@ namespace JALMENIA.Remoting
             _timer.Elapsed += new System.Timers.ElapsedEventHandler(_timer_Elapsed);
             forwardingEnabled = false;
             this.Paused = false;
+            this.deploymentStatus = CommandDeploymentStatus.Unavailable;
             this.ID = template.ID;
             this.updateBroadCastProperties(template);
         }
@@ -41,6 +42,7 @@ namespace JALMENIA.Remoting
         protected Command(string ID)
         {
             this.ID = ID + this.GetType();        
+            this.deploymentStatus = CommandDeploymentStatus.Activating;
         }
 
         public bool Error { get; private set; }
@@ -649,7 +651,6 @@ namespace JALMENIA.Remoting
 
             _remotedObjectCount++;
             _remoting = true;
-System.Windows.Forms.MessageBox.Show(this.Uri.ToString() + "Fejltype 31");
         }
 
         public void EndRemoting()
@@ -663,7 +664,7 @@ System.Windows.Forms.MessageBox.Show(this.Uri.ToString() + "Fejltype 31");
 
         public void Refresh()
         {
-            this.SendMessage(null);
+            this.SendMessage(new MessageEventArgs());
         }
         
         public void Subscribe(Uri uri)

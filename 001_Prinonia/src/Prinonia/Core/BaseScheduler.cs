@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using Prinonia.Common;
 using System.ComponentModel;
 using Telvevio.Common.Async;
-using JALMENIA.Remoting.Proxies;
-using Prinonia.DataTypes;
 
 namespace Prinonia.Core
 {
@@ -40,8 +38,7 @@ namespace Prinonia.Core
             AVMapping mapping = AVMapping.CreateMapping(AVID, whiteList);
             if (mapping != null)
             {
-                if (localMappings.Find(m => m.AVID.FullID == AVID.FullID) != null)
-                    localMappings.Clear();
+                localMappings.RemoveAll(m => m.AVID.FullID == AVID.FullID);
                 localMappings.Add(mapping);
             }
         }
