@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using Prinonia.UI.Wpf.Common.Configuration;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.IO;
 using System.Reflection;
 
@@ -18,7 +18,6 @@ namespace Prinonia.UI.Wpf.Common
         /// </summary>
         private static readonly List<string> WpfAssemblyNames = new List<string> {
             "Prinonia.UI.Wpf.Common",
-            "Prinonia.UI.Wpf.ProgressManagement",
             "Prinonia.UI.Wpf.Workflow"};
 
         private class ConfigurationNode
