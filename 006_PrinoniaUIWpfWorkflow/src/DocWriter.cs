@@ -119,7 +119,7 @@ namespace Prinonia.UI.Wpf.Workflow
             var listOfDocsWithWarnings = new List<IList<string>>();
             var columnNamesDocsWithWarnings = new List<string> {"ID", "Dokumenttitel"};
             listOfDocsWithWarnings.Add(columnNamesDocsWithWarnings);
-            int questionIndexDocWarnings = 1;
+            int questionIndexDocWarnings = 0;
             var foundAtLeastOneDocumentWithWarnings = false;
 
             var nodeIndexDocWarnings = 0;
@@ -127,10 +127,9 @@ namespace Prinonia.UI.Wpf.Workflow
             // forward by one, and docType itself is never read.
             foreach (var docType in NavigationData.Instance.GetSortedListOfDocumentTypes(true, 5))
             {
-                // The question index is not reset for each document type. The next node continues
-                // from where the previous node's scan stopped, and the scan for a node ends at the
-                // first index with no entry.
-                for (; QuestionHelper.GetQuestionsEntry(NodeType.TestInfo, nodeIndexDocWarnings,
+                // The question index starts again for each document type, and the scan for a node
+                // ends at the first index with no entry.
+                for (questionIndexDocWarnings = 0; QuestionHelper.GetQuestionsEntry(NodeType.TestInfo, nodeIndexDocWarnings,
                            questionIndexDocWarnings, 0) != null;
                      questionIndexDocWarnings++)
                 {
@@ -162,13 +161,13 @@ namespace Prinonia.UI.Wpf.Workflow
             listOfDocsWithWarnings = new List<IList<string>>();
             columnNamesDocsWithWarnings = new List<string> {"ID", "Dokumenttitel"};
             listOfDocsWithWarnings.Add(columnNamesDocsWithWarnings);
-            questionIndexDocWarnings = 1;
+            questionIndexDocWarnings = 0;
             foundAtLeastOneDocumentWithWarnings = false;
 
             nodeIndexDocWarnings = 0;
             foreach (var docType in NavigationData.Instance.GetSortedListOfDocumentTypes(true, 5))
             {
-                for (; QuestionHelper.GetQuestionsEntry(NodeType.TestInfo, nodeIndexDocWarnings,
+                for (questionIndexDocWarnings = 0; QuestionHelper.GetQuestionsEntry(NodeType.TestInfo, nodeIndexDocWarnings,
                            questionIndexDocWarnings, 1) != null;
                      questionIndexDocWarnings++)
                 {
@@ -197,14 +196,13 @@ namespace Prinonia.UI.Wpf.Workflow
             listOfDocsWithWarnings = new List<IList<string>>();
             columnNamesDocsWithWarnings = new List<string> {"ID", "Dokumenttitel", "Kommentar/spørgsmål"};
             listOfDocsWithWarnings.Add(columnNamesDocsWithWarnings);
-            // The comment pass starts scanning at index 0, while the two passes above start at 1.
             questionIndexDocWarnings = 0;
             foundAtLeastOneDocumentWithWarnings = false;
 
             nodeIndexDocWarnings = 0;
             foreach (var docType in NavigationData.Instance.GetSortedListOfDocumentTypes(true, 5))
             {
-                for (; QuestionHelper.GetQuestionsEntry(NodeType.TestInfo, nodeIndexDocWarnings,
+                for (questionIndexDocWarnings = 0; QuestionHelper.GetQuestionsEntry(NodeType.TestInfo, nodeIndexDocWarnings,
                            questionIndexDocWarnings, 2) != null;
                      questionIndexDocWarnings++)
                 {
@@ -392,7 +390,7 @@ namespace Prinonia.UI.Wpf.Workflow
             var listOfDocsWithWarnings = new List<IList<string>>();
             var columnNamesDocsWithWarnings = new List<string> {"ID", "Dokumenttitel"};
             listOfDocsWithWarnings.Add(columnNamesDocsWithWarnings);
-            var questionIndexDocWarnings = 1;
+            var questionIndexDocWarnings = 0;
             var foundAtLeastOneDocumentWithWarnings = false;
 
             // Scanning stops at the first index with no entry, so a gap ends the list.
@@ -421,7 +419,7 @@ namespace Prinonia.UI.Wpf.Workflow
             listOfDocsWithWarnings = new List<IList<string>>();
             columnNamesDocsWithWarnings = new List<string> {"ID", "Dokumenttitel"};
             listOfDocsWithWarnings.Add(columnNamesDocsWithWarnings);
-            questionIndexDocWarnings = 1;
+            questionIndexDocWarnings = 0;
             foundAtLeastOneDocumentWithWarnings = false;
 
             for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 1) != null;

@@ -9,7 +9,7 @@ namespace Prinonia.UI.Wpf.Workflow
     using System.Windows.Media.Imaging;
     using Castle.Core.Internal;
     using log4net;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using ToolTip = System.Windows.Controls.ToolTip;
 
     /// <summary>

@@ -258,7 +258,7 @@ namespace Prinonia.UI.Wpf.Workflow
         // leaves it set.
         Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
 
-        var docViewer = new DocViewer(QuestionParameters.DocPath(), files?.Current, readonlyMode: true);
+        var docViewer = new DocViewer(QuestionParameters.DocPath(), files?.Current, usePath: true);
         QuestionParameters.ThePopupElementHost.Child = docViewer;
 
         docViewer.FlowDocumentViewer.SetPageCount();

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Prinonia.BootstrapClasses.UIThings.Wpf;
-using Prinonia.GlobalHelper;
-using Prinonia.Repositories.Navigation;
 using Prinonia.UI.Wpf.Workflow;
-using Telvevio.Common.PageHeader;
 using Telvevio.DomainEntities.Navigation;
 using Telvevio.DomainEntities.TableIndex;
 using Remotion.Linq.Collections;
+using System.Collections.ObjectModel;
 
 namespace Prinonia.UI.Wpf.Workflow
 {

@@ -28,11 +28,11 @@ namespace Prinonia.UI.Wpf.Workflow
         /// </summary>
         private readonly IEnumerator<ContextDocumentationDocument> documents;
         /// <summary>
-        /// One-based position of the current document within the enumerated sequence. Question
-        /// entries are looked up with documentNo - 1, so the first document reached here uses entry
-        /// index 0.
+        /// One-based position of the current document among all context documents; it starts at
+        /// the skipped first document, so the first document reached here is number 2 and uses
+        /// entry index 1, the node built from it.
         /// </summary>
-        private int documentNo;
+        private int documentNo = 1;
 
         public Question8(QuestionParameters qp) : base(qp)
         {
@@ -289,10 +289,9 @@ namespace Prinonia.UI.Wpf.Workflow
 
         private void SetDocumentDetails(ContextDocumentationDocument currentContextDocumentationDocument)
         {
-            // documentNo is already one-based after FindNextDocument, and +1 accounts for the
-            // skipped first document. For example, the first shown document with four nodes reads
-            // "2/4".
-            var numberOutOfNumberText = $"{documentNo +1}/{documentCount}";
+            // documentNo already counts the skipped first document. For example, the first shown
+            // document with four nodes reads "2/4".
+            var numberOutOfNumberText = $"{documentNo}/{documentCount}";
             TitleLabel.Content = $"Kontektsdokument {numberOutOfNumberText} har titlen:";
             DateLabel.Content = $"Kontektsdokument {numberOutOfNumberText} har datoen:";
             DescriptionLabel.Content = $"Kontektsdokument {numberOutOfNumberText} har beskrivelsen:";

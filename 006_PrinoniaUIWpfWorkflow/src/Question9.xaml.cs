@@ -193,7 +193,7 @@ namespace Prinonia.UI.Wpf.Workflow
         /// <summary>
         ///     The property to hold the database FK table viewer instance
         /// </summary>
-        public static TableIndexViewer ForeignKeyTableViewer { set; get; }
+        public static TableIndexViewer.Views.TableIndexViewer ForeignKeyTableViewer { set; get; }
 
         private protected override QuestionBase Predecessor => new Question8(QuestionParameters);
 
@@ -217,7 +217,7 @@ namespace Prinonia.UI.Wpf.Workflow
         /// <summary>
         ///     The property to hold the database table viewer instance
         /// </summary>
-        public static TableIndexViewer TableViewer { set; get; }
+        public static TableIndexViewer.Views.TableIndexViewer TableViewer { set; get; }
 
         private PopupWindow TableViewForm { get; set; }
 
@@ -606,7 +606,7 @@ namespace Prinonia.UI.Wpf.Workflow
 
         private void OnKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            var pressedKey = e.KeyCode;
+            var pressedKey = e.KeyData;
 
             if (pressedKey == (Keys.T | Keys.Control))
             {
@@ -829,14 +829,15 @@ namespace Prinonia.UI.Wpf.Workflow
                 return;
             }
 
-            // This passes 0, so after the decrement it reads Children[-1] of the first unanswered
-            // node.
-            answerHolder = GetQuestionValues(unansweredTableNodes.First(), 0);
+            answerHolder = GetQuestionValues(tableNodeCollection.Current, currentColumn.ColumnNo);
 
-            // Each FindColumn call moves one column forward and loads it. The loop condition only
-            // reads answerHolder, and FindColumn itself does not assign answerHolder.
+            // Each FindColumn call moves one column forward and loads it; the answers are read
+            // again for the column it lands on.
             while (answerHolder.ErroneouslyTranslation != null && answerHolder.ErroneouslyTranslation.IsAnswered)
+            {
                 FindColumn();
+                answerHolder = GetQuestionValues(tableNodeCollection.Current, currentColumn.ColumnNo);
+            }
         }
 
         internal void UpdateStatusText()

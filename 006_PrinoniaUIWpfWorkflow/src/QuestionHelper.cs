@@ -149,7 +149,11 @@ namespace Prinonia.UI.Wpf.Workflow
             }
         }
 
-       
+
+        public static QuestionsEntry GetGivenQuestionsEntry(NodeType nodeType, int groupWithIndex)
+        {
+            return GetGivenQuestionsEntry(nodeType, 0, groupWithIndex);
+        }
 
         public static ImageTypeEnum GetImageType(FileSystemInfo pathToFile)
         {
@@ -253,14 +257,15 @@ namespace Prinonia.UI.Wpf.Workflow
             #region Q12 & Q13
 
             var hasHandledNodes = false;
-            // The counter is reused as the sub-question index for Q12 and is not reset for each
-            // document type, so later types start at the index where the previous loop stopped.
+            // The counter is reused as the sub-question index for Q12 and starts again for each
+            // document type.
             q8Index = 0;
             var q13Index = 0;
             // One pass per document type returned; the type value itself is never read, only the
             // count of passes.
             foreach (var src in NavigationData.Instance.GetSortedListOfDocumentTypes(true, 5))
             {
+                q8Index = 0;
                 // Reaching index q13Index assumes the document node has at least as many children
                 // as there are document types.
                 var nodesEntries = GetQuestionsEntry(NodeType.Document, q13Index, q8Index, 0)?.Node?.Parent?.Children;
@@ -478,7 +483,7 @@ namespace Prinonia.UI.Wpf.Workflow
             questionsEntry.IsComment = commentHasText;
         }
 
-        public static void SetText(RichTextBox textbox, string data)
+        public static void SetText(this RichTextBox textbox, string data)
         {
             if (textbox != null)
             {

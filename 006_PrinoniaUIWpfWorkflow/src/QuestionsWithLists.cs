@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Xml.Serialization;
 using Telvevio.DomainEntities.Navigation;
 using Remotion.Linq.Collections;
+using System.Collections.ObjectModel;
 using Castle.Core.Internal;
 using MessageBox = System.Windows.Forms.MessageBox;
 using PreviewKeyDownEventArgs = System.Windows.Forms.PreviewKeyDownEventArgs;
@@ -99,7 +100,7 @@ namespace Prinonia.UI.Wpf.Workflow
             }
         }
 
-        protected static void DeserializeAndLoadListItems(QuestionsEntry entry, ObservableCollection<ListBoxItem>[] listOfObservableCollections)
+        protected static void DeserializeAndLoadListItems(QuestionsEntry entry, params ObservableCollection<ListBoxItem>[] listOfObservableCollections)
         {
             using (var stringReader = new StringReader(entry.AnswerAsText))
             {
@@ -285,7 +286,7 @@ namespace Prinonia.UI.Wpf.Workflow
             }
         }
 
-        protected void RefreshListboxes(object sender, ObservableCollection<ListBoxItem>[] listOfBoxes)
+        protected void RefreshListboxes(object sender, params ObservableCollection<ListBoxItem>[] listOfBoxes)
         {
             try
             {

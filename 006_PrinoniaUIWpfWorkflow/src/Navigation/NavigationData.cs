@@ -18,6 +18,7 @@ using Telvevio.DomainEntities.ContextDocumentationIndex;
 using Telvevio.DomainEntities.Documents;
 using Telvevio.DomainEntities.Navigation;
 using Telvevio.DomainEntities.TableIndex;
+using Telvevio.DomainEntities.TableIndex.Extensions;
 using Column = Telvevio.DomainEntities.TableIndex.Column;
 using Table = Telvevio.DomainEntities.TableIndex.Table;
 
@@ -153,7 +154,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
             using (var unitOfWork = prinoniaTestUowFactory.GetUnitOfWork())
             {
                 unitOfWork.BeginTransaction();
-                var rep2 = prinoniaTestUowFactory.GetUnitOfWork().GetRepository<NodeEntry>();
+                var rep2 = unitOfWork.GetRepository<NodeEntry>();
                 var start = new NodeEntry {Name = "Root", Id = 1, Description = "Top level"};
                 foreach (var node in MakeMainNodes())
                 {
@@ -349,9 +350,9 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
                 yield break;
             }
 
-            // With getOnlyAvView set, only views for which IsAvView is true are returned.
+            // With getOnlyAvView set, only views for which IsAvQuery is true are returned.
             if (getOnlyAvView)
-                foreach (var view in tableIndex.Views.Where(v => v.IsAvView()))
+                foreach (var view in tableIndex.Views.Where(v => v.IsAvQuery()))
                 {
                     yield return view;
                 }

@@ -155,9 +155,9 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
             {
                 foreach (var reference in foreignKey.References)
                 {
-                    // The first foreign key with a reference whose Referenced equals the column
-                    // name wins; later matches are ignored.
-                    if (reference.Referenced == columnName)
+                    // The first foreign key with a reference whose own-table Column equals the
+                    // column name wins; later matches are ignored.
+                    if (reference.Column == columnName)
                     {
                         foreignKeyInfo.ReferencedTable = foreignKey.ReferencedTable;
                         foreignKeyInfo.Info = $"1/{foreignKeysCount}";

@@ -92,11 +92,11 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation.ViewModel
         public Step()
         {
             // Default constructor
-            Members = new Remotion.Linq.Collections.ObservableCollection<NodeEntry>();
+            Members = new ObservableCollection<NodeEntry>();
         }
 
         public string Description { get; set; }
-        public Remotion.Linq.Collections.ObservableCollection<NodeEntry> Members { get; set; }
+        public ObservableCollection<NodeEntry> Members { get; set; }
         public string Name { get; set; }
         public string ShortDescription { get; set; }
     }
