@@ -394,11 +394,11 @@ namespace Prinonia.UI.Wpf.Workflow
             var foundAtLeastOneDocumentWithWarnings = false;
 
             // Scanning stops at the first index with no entry, so a gap ends the list.
-            for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 0) != null;
+            for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.ContextDocumentationReadable, questionIndexDocWarnings, 0) != null;
                  questionIndexDocWarnings++)
             {
                 questionsEntry =
-                    QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 0);
+                    QuestionHelper.GetGivenQuestionsEntry(NodeType.ContextDocumentationReadable, questionIndexDocWarnings, 0);
                 if (questionsEntry.IsAnswered && (questionsEntry.AnswerAsBoolean == false))
                 {
                     columnNamesDocsWithWarnings = new List<string>
@@ -422,11 +422,11 @@ namespace Prinonia.UI.Wpf.Workflow
             questionIndexDocWarnings = 0;
             foundAtLeastOneDocumentWithWarnings = false;
 
-            for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 1) != null;
+            for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.ContextDocumentationReadable, questionIndexDocWarnings, 1) != null;
                  questionIndexDocWarnings++)
             {
                 questionsEntry =
-                    QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 1);
+                    QuestionHelper.GetGivenQuestionsEntry(NodeType.ContextDocumentationReadable, questionIndexDocWarnings, 1);
                 if (questionsEntry.IsAnswered && (questionsEntry.AnswerAsBoolean == false))
                 {
                     columnNamesDocsWithWarnings = new List<string>
@@ -450,11 +450,11 @@ namespace Prinonia.UI.Wpf.Workflow
             questionIndexDocWarnings = 0;
             foundAtLeastOneDocumentWithWarnings = false;
 
-            for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 2) != null;
+            for (; QuestionHelper.GetGivenQuestionsEntry(NodeType.ContextDocumentationReadable, questionIndexDocWarnings, 2) != null;
                  questionIndexDocWarnings++)
             {
                 questionsEntry =
-                    QuestionHelper.GetGivenQuestionsEntry(NodeType.TestFilesInfo, questionIndexDocWarnings, 2);
+                    QuestionHelper.GetGivenQuestionsEntry(NodeType.ContextDocumentationReadable, questionIndexDocWarnings, 2);
                 if (questionsEntry.IsAnswered && (questionsEntry.AnswerAsBoolean == false))
                 {
                     columnNamesDocsWithWarnings = new List<string>

@@ -1,4 +1,3 @@
-using Prinonia.Repositories.Extensions;
 using Prinonia.UI.Wpf.Common;
 using Prinonia.UI.Wpf.Workflow.ViewModel;
 using GalaSoft.MvvmLight;

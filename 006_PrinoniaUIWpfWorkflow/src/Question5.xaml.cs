@@ -5,12 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Prinonia.Repositories.LocalXmlRepository;
-using Telvevio.Common.Utils;
 using Telvevio.DomainEntities.Navigation;
-using Telvevio.DomainEntities.ViewModels.Esdh;
 using Prinonia.UI.Wpf.Workflow.Navigation;
 using Remotion.Linq.Collections;
+using System.Collections.ObjectModel;
 
 
 namespace Prinonia.UI.Wpf.Workflow

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
-using Prinonia.Utilities.ClassExtensionMethodsODT;
 using Telvevio.DomainEntities.ContextDocumentationIndex;
 using Telvevio.DomainEntities.Navigation;
 

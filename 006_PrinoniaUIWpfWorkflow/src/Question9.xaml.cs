@@ -15,7 +15,6 @@ using Prinonia.UI.Wpf.Workflow.Navigation;
 using static Prinonia.UI.Wpf.Workflow.Navigation.TableNodeHandler;
 using Castle.Core.Internal;
 using GalaSoft.MvvmLight.Ioc;
-using Telvevio.Common.Services;
 using Telvevio.DomainEntities.Navigation;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;

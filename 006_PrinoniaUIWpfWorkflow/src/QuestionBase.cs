@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Telvevio.DomainEntities.Entities.Domain;
 using System.Windows.Controls;
 using System.Windows;
 using Prinonia.UI.Wpf.TableIndexViewer.Views;

@@ -8,9 +8,9 @@ using System.Windows.Input;
 using Prinonia.UI.Wpf.Common;
 using Prinonia.UI.Wpf.Workflow.Navigation;
 using Telvevio.DomainEntities.Navigation;
-using Telvevio.DomainEntities.Security;
 using Telvevio.DomainEntities.TableIndex;
 using Remotion.Linq.Collections;
+using System.Collections.ObjectModel;
 using Key = System.Windows.Input.Key;
 using Keys = System.Windows.Forms.Keys;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Telvevio.DomainEntities.Documents;
 
@@ -8,7 +7,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
 {
     /// <summary>
     /// Picks the documents the workflow shows: the document types are the original formats (the
-    /// extension of the original file name), and each call draws a new random sample of a type.
+    /// original file's extension), and each call draws a new random sample of a type.
     /// </summary>
     public class DocumentHandler
     {
@@ -23,7 +22,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
 
         private static string DocumentType(DocIndexEntry doc)
         {
-            return Path.GetExtension(doc.OriginalFileName ?? string.Empty).ToLowerInvariant();
+            return doc.OriginalExtension ?? string.Empty;
         }
 
         /// <summary>
