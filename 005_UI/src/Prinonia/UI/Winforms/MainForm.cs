@@ -15,6 +15,7 @@ namespace Prinonia.UI.Winforms
         public MainForm()
         {
             InitializeComponent();
+            AddWorkflowTabs();
         }
     }
 }
