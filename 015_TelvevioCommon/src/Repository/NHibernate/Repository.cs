@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using NHibernate;
 using NHibernate.Linq;
 
@@ -13,6 +14,14 @@ namespace Telvevio.Common.Repository.NHibernate
     {
         private readonly ISession _session;
 
+        /// <summary>
+        /// NHibernate's query provider holds its session only weakly; callers that drop the unit
+        /// of work right after All() still enumerate the query, so the session is kept alive for
+        /// as long as the query's provider lives.
+        /// </summary>
+        private static readonly ConditionalWeakTable<IQueryProvider, ISession> SessionsOfQueries =
+            new ConditionalWeakTable<IQueryProvider, ISession>();
+
         public Repository(ISession session)
         {
             _session = session;
@@ -20,7 +29,9 @@ namespace Telvevio.Common.Repository.NHibernate
 
         public IQueryable<T> All()
         {
-            return _session.Query<T>();
+            var query = _session.Query<T>();
+            SessionsOfQueries.GetValue(query.Provider, provider => _session);
+            return query;
         }
 
         public T FindBy(Expression<Func<T, bool>> expression)
