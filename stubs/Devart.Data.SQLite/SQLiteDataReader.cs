@@ -173,6 +173,12 @@ namespace Devart.Data.SQLite
             if (schema.Columns.Contains(SchemaTableColumn.BaseSchemaName))
                 foreach (DataRow row in schema.Rows)
                     row[SchemaTableColumn.BaseSchemaName] = DBNull.Value;
+            // A key the select leaves out (the inner provider adds it hidden) is shown, so that a
+            // command builder finds the row's key, as Devart's does for any table.
+            if (schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden))
+                foreach (DataRow row in schema.Rows)
+                    if (true.Equals(row[SchemaTableOptionalColumn.IsHidden]) && true.Equals(row[SchemaTableColumn.IsKey]))
+                        row[SchemaTableOptionalColumn.IsHidden] = false;
             return schema;
         }
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this, false); }

@@ -3,7 +3,7 @@
 -- creates the file.
 
 -- Old-style findings (OldJob.Log): testCode is the ErrorGroup, errorCode the Error code within it.
-CREATE TABLE TestLog (logKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+CREATE TABLE TestLog (logKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     testCode INTEGER, errorCode INTEGER, errorCodePosOrCount INTEGER, errorText TEXT, accumulated BOOLEAN,
     timeStamp TEXT, sessionKey TEXT);
 
@@ -21,9 +21,9 @@ CREATE TABLE media (mediaNumber INTEGER PRIMARY KEY, rootFolder TEXT, drive TEXT
     hasTables TEXT, sessionKey TEXT);
 CREATE TABLE foldersOnDisk (folderKey INTEGER PRIMARY KEY, mediaNumber INTEGER, fullPath TEXT, folderName TEXT,
     parent TEXT, timeStamp TEXT, sessionKey TEXT);
-CREATE TABLE filesOnDisk (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+CREATE TABLE filesOnDisk (fileKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     extension TEXT, md5 TEXT, size INTEGER, timeStamp TEXT, sessionKey TEXT);
-CREATE TABLE filesOnDiskTemp (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+CREATE TABLE filesOnDiskTemp (fileKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     extension TEXT, md5 TEXT, size INTEGER, timeStamp TEXT, sessionKey TEXT);
 
 -- The contents of fileIndex.xml (ReadFileIndexTestCommand).
