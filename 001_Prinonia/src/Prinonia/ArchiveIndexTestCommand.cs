@@ -2,15 +2,12 @@ using System;
 using System.IO;
 using JALMENIA.Remoting;
 using Prinonia.Core;
-using Prinonia.Static;
 using Prinonia.Common;
-using Prinonia.Common.Schema;
 using System.Data.Common;
 using System.Collections.Generic;
 using System.Xml.Schema;
 using Telvevio.Common;
 using Telvevio.Common.Xml;
-using Telvevio.Common.Xml.Exceptions;
 using Prinonia.Common.Log;
 using Prinonia.Common.IngestActions;
 using Prinonia.Common.TestActions;
@@ -41,9 +38,9 @@ namespace Prinonia
             XmlEventFilter filter = new XmlEventFilter();
             // The local path of media 1 is joined to the ID with no separator in between, so it
             // must already end with one.
-            string archiveIndexName = context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1\\Indices\\archiveIndex.XML";
+            string archiveIndexName = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "archiveIndex.xml");
 
-            string schemaName = context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1\\Schemas\\Standard\\" + @"\archiveIndex.xsd"; 
+            string schemaName = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "archiveIndex.xsd");
 
             IPrinoniaTestLog log = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, new Guid(), GetType(),1);
 

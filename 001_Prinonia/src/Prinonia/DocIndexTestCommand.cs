@@ -13,7 +13,6 @@ namespace Prinonia
     using Prinonia.Common.Log;
     using Prinonia.Common.TestActions;
     using Prinonia.Core;
-    using Prinonia.Severna;
 
     using global::JALMENIA.Remoting;
 
@@ -67,11 +66,9 @@ namespace Prinonia
         protected sealed override void TestIndex(CommandContext context)
         {
             XmlEventFilter filter = new XmlEventFilter();
-            // No separator is inserted after GetLocalPath, so its result must end in one. For
-            // example, the path is the local path, then FullID, then ".1\Indices\docIndex.xml".
-            string path = context.LocalMapping.GetLocalPath(Ics.Mzd) + context.LocalMapping.AVID.FullID + ".1\\Indices\\"
-                          + "docIndex.xml";
-            string schemaPath = context.LocalMapping.GetLocalPath(Ics.Mzd) + context.LocalMapping.AVID.FullID + ".1\\Schemas\\Standard\\\\" + "docIndex.xsd";
+            // For example, the path is the local path, then FullID, then ".1\Indices\docIndex.xml".
+            string path = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "docIndex.xml");
+            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "docIndex.xsd");
             PrinoniaUowFactory.Instance.GetTestDbUnitOfWork(context.LocalMapping.AVID);
             // The last argument is 0 here and 1 in the table index command. Keep each command's
             // own value.

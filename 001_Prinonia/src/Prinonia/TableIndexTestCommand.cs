@@ -12,11 +12,8 @@ namespace Prinonia
     using Prinonia.Common.TestActions;
     using Prinonia.Common.Log;
     using Prinonia.Common.IngestActions;
-    using Prinonia.Common.Descriptor;
     using Prinonia.Core;
-    using Prinonia.Severna;
 
-    using global::SA.Common.Data;
     using global::JALMENIA.Remoting;
 
     using Telvevio.Common;
@@ -67,9 +64,8 @@ namespace Prinonia
         protected override void TestIndex(CommandContext context)
         {
             XmlEventFilter filter = new XmlEventFilter();
-            string path = context.LocalMapping.GetLocalPath(Ics.Mzd) + context.LocalMapping.AVID.FullID + ".1\\Indices\\"
-                          + "tableIndex.XML";
-            string schemaPath = context.LocalMapping.GetLocalPath(Ics.Mzd) + context.LocalMapping.AVID.FullID + ".1\\Schemas\\Standard\\\\" + "tableIndex.xsd";
+            string path = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "tableIndex.xml");
+            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "tableIndex.xsd");
             // Unlike the document index command, there is no unit of work request before the log
             // is fetched, and this one passes 1 as the last argument.
             IPrinoniaTestLog testlog = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, default(Guid), this.GetType(), 1);

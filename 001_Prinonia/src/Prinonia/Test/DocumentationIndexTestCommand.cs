@@ -8,7 +8,6 @@ using Prinonia.Common.TestActions;
 using Prinonia.Common.IngestActions;
 using Telvevio.Common.Xml;
 using Telvevio.Common;
-using Telvevio.Common.Xml.Client;
 
 namespace Prinonia.Test
 {
@@ -32,7 +31,7 @@ namespace Prinonia.Test
             // The sum of matching TestLog rows and matching logEVENTS rows is what canRunQuery
             // yields, so both parts are counted together.
             this.canRunQuery = "SELECT (SELECT COUNT(*) FROM TestLog WHERE (testCode = 2 AND (errorCode = 0 OR errorCode = 7 OR errorCode = 9 OR errorCode = 11 or errorCode = 15))) + (select COUNT(*) FROM logEVENTS WHERE eventtypeid = '0.3' OR eventtypeid = '4.C_1' OR " +
-                " eventtypeid = '4.B.1_1' OR eventtypeid = '4.B.1_2' OR eventtypeid = '4.B.1_3' OR eventtypeid = '4.B.2_1' OR eventtypeid = '4.B.2_2' OR eventtypeid = '4.C.1_1' OR eventtypeid = '4.C.1_2' OR eventtypeid = '4.B.2.4' OR eventtypeid = '4.F_1' OR eventtypeid = '4.F_6' OR eventtypeid = '4.F_8' )";
+                " eventtypeid = '4.B.1_1' OR eventtypeid = '4.B.1_2' OR eventtypeid = '4.B.1_3' OR eventtypeid = '4.B.2_1' OR eventtypeid = '4.B.2_2' OR eventtypeid = '4.C.1_1' OR eventtypeid = '4.C.1_2' OR eventtypeid = '4.B.2_4' OR eventtypeid = '4.F_1' OR eventtypeid = '4.F_6' OR eventtypeid = '4.F_8' )";
         }
 
         /// <summary>
@@ -48,12 +47,10 @@ namespace Prinonia.Test
             //instantiate dummy ignore filter
             IXmlEventFilter ignoreFilter = new XmlEventFilter();
 
-            // The path is built by plain concatenation, so the IndexFolder path must already end
+            // The path is built by plain concatenation, so the media 1 path must already end
             // with a separator.
-            string indexXml = context.LocalMapping.GetLocalPath(MappingLocation.IndexFolder) + context.LocalMapping.AVID.FullID + ".1\\Indices\\contextDocumentationIndex.XML";
-            // The doubled backslash before the file name yields an empty path segment on purpose
-            // of nothing; the path still resolves on Windows.
-            string schemaPath = context.LocalMapping.GetLocalPath(MappingLocation.IndexFolder) + context.LocalMapping.AVID.FullID + ".1\\Schemas\\Standard\\\\contextDocumentationIndex.xsd";
+            string indexXml = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "contextDocumentationIndex.xml");
+            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "contextDocumentationIndex.xsd");
             IPrinoniaTestLog dummylog = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, Guid.Empty, this.GetType(), 1);
 
             // Maps each XML event type to the event code logged for it; relation and relation

@@ -64,41 +64,41 @@ namespace Prinonia.EntityLoaders
                 // are kept as read, and an empty list leaves the column with none.
                 switch (functionalDescriptionFromXml)
                 {
-                    case XmlTableIndex.FunctionalDescription.NOT_FK:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.NOT_FK);
+                    case XmlTableIndex.FunctionalDescription.Myndighedsidentifikation:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Myndighedsidentifikation);
                         break;
-                    case XmlTableIndex.FunctionalDescription.FK:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.FK);
+                    case XmlTableIndex.FunctionalDescription.Dokumentidentifikation:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Dokumentidentifikation);
                         break;
-                    case XmlTableIndex.FunctionalDescription.FK_LOGICAL:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.FK_LOGICAL);
+                    case XmlTableIndex.FunctionalDescription.Lagringsform:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Lagringsform);
                         break;
-                    case XmlTableIndex.FunctionalDescription.OPTION:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.OPTION);
+                    case XmlTableIndex.FunctionalDescription.Afleveret:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Afleveret);
                         break;
-                    case XmlTableIndex.FunctionalDescription.OPTION_LOGICAL:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.OPTION_LOGICAL);
+                    case XmlTableIndex.FunctionalDescription.Sagsidentifikation:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Sagsidentifikation);
                         break;
-                    case XmlTableIndex.FunctionalDescription.CODE:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.CODE);
+                    case XmlTableIndex.FunctionalDescription.Sagstitel:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Sagstitel);
                         break;
-                    case XmlTableIndex.FunctionalDescription.CODE_LOGICAL:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.CODE_LOGICAL);
+                    case XmlTableIndex.FunctionalDescription.Dokumenttitel:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Dokumenttitel);
                         break;
-                    case XmlTableIndex.FunctionalDescription.SIGN:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.SIGN);
+                    case XmlTableIndex.FunctionalDescription.Dokumentdato:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Dokumentdato);
                         break;
-                    case XmlTableIndex.FunctionalDescription.SIGN_LOGICAL:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.SIGN_LOGICAL);
+                    case XmlTableIndex.FunctionalDescription.Afsender_modtager:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Afsender_modtager);
                         break;
-                    case XmlTableIndex.FunctionalDescription.TECHNICAL:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.TECHNICAL);
+                    case XmlTableIndex.FunctionalDescription.Digital_signatur:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Digital_signatur);
                         break;
-                    case XmlTableIndex.FunctionalDescription.ABSOLUTELY_IRRELEVANT:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.ABSOLUTELY_IRRELEVANT);
+                    case XmlTableIndex.FunctionalDescription.FORM:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.FORM);
                         break;
-                    case XmlTableIndex.FunctionalDescription.SERIAL_ID:
-                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.SERIAL_ID);
+                    case XmlTableIndex.FunctionalDescription.Kassation:
+                        column.FunctionalDescriptions.Add(DomainTableIndex.FunctionalDescription.Kassation);
                         break;
                     default:
                         // Any enum value without a matching case stops the whole load instead of
