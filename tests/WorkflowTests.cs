@@ -40,10 +40,13 @@ namespace Prinonia.Tests
             Directory.CreateDirectory(Folder);
             Prinonia.Properties.Settings.Default.DBCreationFolder = Folder;
 
+            var avid = new AViD(FullId);
+            // The program's own .test (TestDatabase.sql, with the workflow's tables), then the index
+            // tables the index steps fill.
+            Prinonia.Core.Dispatcher.Instance.GetDB(avid);
             CreateTestDatabase(Path.Combine(Folder, FullId + ".test"));
             CreateAvDatabase(Path.Combine(Folder, FullId + ".av"));
 
-            var avid = new AViD(FullId);
             GlobalSettings.TestFactory = new PrinoniaTestUowFactory(avid);
             GlobalSettings.AvFactory = new PrinoniaAvUowFactory(avid);
             FillIndices();
@@ -61,7 +64,7 @@ namespace Prinonia.Tests
                 .BuildConfiguration();
             // Session keys are stored as text, as the program's own databases hold them.
             var statements = new List<string>();
-            new SchemaExport(configuration).Create(statements.Add, false);
+            new SchemaUpdate(configuration).Execute(statements.Add, false);
             Execute(path, statements.Select(sql => sql.Replace(" BLOB", " TEXT")).ToArray());
 
             // What the document steps leave of the files found on the media.

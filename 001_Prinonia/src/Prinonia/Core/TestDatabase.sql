@@ -166,3 +166,13 @@ INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_3', 'MD5 som i fi
   FROM filesOnDisk d JOIN files x ON x.mediaNumber = d.mediaNumber AND x.relativePath = d.relativePath COLLATE NOCASE
     AND x.fileName = d.fileName COLLATE NOCASE AND x.extension = d.extension COLLATE NOCASE
   WHERE upper(x.md5) <> upper(ifnull(d.md5, ''''))');
+
+-- The quality-control tree of the workflow (006 NavigationData): its nodes in order under their
+-- parent, each node's questions and answers in order, and the question templates per node type.
+CREATE TABLE Nodes (nodeKey INTEGER PRIMARY KEY AUTOINCREMENT, id INTEGER, name TEXT, description TEXT,
+    nodeType INTEGER, parentKey INTEGER REFERENCES Nodes(nodeKey), position INTEGER);
+CREATE TABLE Questions (questionKey INTEGER PRIMARY KEY AUTOINCREMENT, nodeKey INTEGER REFERENCES Nodes(nodeKey),
+    position INTEGER, question TEXT, description TEXT, isComment INTEGER, isAnswered INTEGER, isSkipped INTEGER,
+    answerAsBoolean INTEGER, answerAsText TEXT);
+CREATE TABLE QuestionsMaster (masterKey INTEGER PRIMARY KEY AUTOINCREMENT, nodeKey INTEGER, questionText TEXT,
+    description TEXT);
