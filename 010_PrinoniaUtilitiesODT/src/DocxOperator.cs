@@ -35,10 +35,6 @@ namespace Prinonia.Utilities.ODT
         }
 
         public WordprocessingDocument Document { get; }
-        ~DocxOperator()
-        {
-            Document?.Dispose();
-        }
 
         public void AddBoldParagraph(string text)
         {

@@ -3,7 +3,7 @@
 -- creates the file.
 
 -- Old-style findings (OldJob.Log): testCode is the ErrorGroup, errorCode the Error code within it.
-CREATE TABLE TestLog (logKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+CREATE TABLE TestLog (logKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     testCode INTEGER, errorCode INTEGER, errorCodePosOrCount INTEGER, errorText TEXT, accumulated BOOLEAN,
     timeStamp TEXT, sessionKey TEXT);
 
@@ -21,9 +21,9 @@ CREATE TABLE media (mediaNumber INTEGER PRIMARY KEY, rootFolder TEXT, drive TEXT
     hasTables TEXT, sessionKey TEXT);
 CREATE TABLE foldersOnDisk (folderKey INTEGER PRIMARY KEY, mediaNumber INTEGER, fullPath TEXT, folderName TEXT,
     parent TEXT, timeStamp TEXT, sessionKey TEXT);
-CREATE TABLE filesOnDisk (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+CREATE TABLE filesOnDisk (fileKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     extension TEXT, md5 TEXT, size INTEGER, timeStamp TEXT, sessionKey TEXT);
-CREATE TABLE filesOnDiskTemp (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
+CREATE TABLE filesOnDiskTemp (fileKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     extension TEXT, md5 TEXT, size INTEGER, timeStamp TEXT, sessionKey TEXT);
 
 -- The contents of fileIndex.xml (ReadFileIndexTestCommand).
@@ -166,3 +166,13 @@ INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_3', 'MD5 som i fi
   FROM filesOnDisk d JOIN files x ON x.mediaNumber = d.mediaNumber AND x.relativePath = d.relativePath COLLATE NOCASE
     AND x.fileName = d.fileName COLLATE NOCASE AND x.extension = d.extension COLLATE NOCASE
   WHERE upper(x.md5) <> upper(ifnull(d.md5, ''''))');
+
+-- The quality-control tree of the workflow (006 NavigationData): its nodes in order under their
+-- parent, each node's questions and answers in order, and the question templates per node type.
+CREATE TABLE Nodes (nodeKey INTEGER PRIMARY KEY AUTOINCREMENT, id INTEGER, name TEXT, description TEXT,
+    nodeType INTEGER, parentKey INTEGER REFERENCES Nodes(nodeKey), position INTEGER);
+CREATE TABLE Questions (questionKey INTEGER PRIMARY KEY AUTOINCREMENT, nodeKey INTEGER REFERENCES Nodes(nodeKey),
+    position INTEGER, question TEXT, description TEXT, isComment INTEGER, isAnswered INTEGER, isSkipped INTEGER,
+    answerAsBoolean INTEGER, answerAsText TEXT);
+CREATE TABLE QuestionsMaster (masterKey INTEGER PRIMARY KEY AUTOINCREMENT, nodeKey INTEGER, questionText TEXT,
+    description TEXT);

@@ -18,6 +18,7 @@ namespace Prinonia.UI.Winforms
             AddSqlTab();
             AddDeaTab("DEA (datapakker)", new UC_DEA3());
             AddDeaTab("DEA (ZIP)", new UC_DEA4());
+            AddWorkflowTabs();
         }
 
         /// <summary>
