@@ -32,6 +32,8 @@ namespace Prinonia.Tests
             {
                 if (_started) return;
                 Directory.CreateDirectory(WorkFolder);
+                // The program's host registers what a new test database gets (its static constructor).
+                Assert.NotNull(Prinonia.UI.Winforms.MainForm.settings);
                 Prinonia.Properties.Settings.Default.DBCreationFolder = WorkFolder;
                 Director.Instance.Subscribe(Dispatcher.Instance);
                 Provider.Instance.Subscribe(Dispatcher.Instance);
@@ -122,7 +124,11 @@ namespace Prinonia.Tests
             };
             (List<LogEventArgs>, Command) last = (null, null);
             for (int i = 0; i < count; i++)
+            {
                 last = Run(steps[i]());
+                if (i == 1)
+                    ApproveOwnFileIndexSchema();
+            }
             return last;
         }
 
@@ -148,6 +154,17 @@ namespace Prinonia.Tests
             return rows;
         }
 
+        /// <summary>
+        /// The test AV brings its own fileIndex.xsd; it stands in indexSchemas as the approved one
+        /// of its delivery format.
+        /// </summary>
+        public void ApproveOwnFileIndexSchema()
+        {
+            string xsd = Path.Combine(Media(1), "Schemas", "Standard", "fileIndex.xsd");
+            string md5 = BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(xsd))).Replace("-", "");
+            Query("UPDATE indexSchemas SET MD5 = @p0 WHERE name = 'fileIndex.xsd'", md5);
+        }
+
         public List<string> EventIds() => !File.Exists(Path.Combine(ChainHost.WorkFolder, Id.FullID + ".test")) ? new List<string>() : Query("SELECT eventTypeId FROM logEvents ORDER BY eventID").Select(r => r[0].ToString()).ToList();
     }
 
@@ -157,6 +174,7 @@ namespace Prinonia.Tests
         public readonly AV Av = ChainHost.CopyAv();
         public readonly Dictionary<Type, (List<LogEventArgs> Log, Command Copy)> Steps = new Dictionary<Type, (List<LogEventArgs>, Command)>();
         public readonly Dictionary<Type, List<string>> EventsAfter = new Dictionary<Type, List<string>>();
+        public readonly List<object[]> NewDatabaseSettings;
 
         public CleanAvFixture()
         {
@@ -172,6 +190,11 @@ namespace Prinonia.Tests
             {
                 Steps[cmd.GetType()] = Av.Run(cmd);
                 EventsAfter[cmd.GetType()] = Av.EventIds();
+                if (cmd is StructureTestReadFileCommand)
+                {
+                    NewDatabaseSettings = Av.Query("SELECT (SELECT deliveryFormat FROM otherSettings), (SELECT COUNT(*) FROM indexSchemas), (SELECT MD5 FROM indexSchemas WHERE name = 'fileIndex.xsd')");
+                    Av.ApproveOwnFileIndexSchema();
+                }
             }
         }
     }
@@ -212,6 +235,12 @@ namespace Prinonia.Tests
             Assert.Equal(new object[] { 1L, _f.Av.Id.FullID + ".1", "False", "True" }, media[0]);
             Assert.Equal(new object[] { 2L, _f.Av.Id.FullID + ".2", "True", "True" }, media[1]);
             Assert.Single(_f.Av.Query("SELECT 1 FROM foldersOnDisk WHERE mediaNumber = 2 AND folderName = 'docCollection1'"));
+        }
+
+        [Fact]
+        public void ANewTestDatabaseGetsTheApprovedSchemasOfTheDeliveryFormat()
+        {
+            Assert.Equal(new object[] { 128L, 7L, "5144948ca96c138bdb32ea6737cbf620" }, _f.NewDatabaseSettings[0]);
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System;
+using System.Data;
 using System.IO;
 using System.Reflection;
 
@@ -28,6 +30,12 @@ namespace Prinonia.Core
         private Dispatcher() : base("Dispatcher") { }
 
         /// <summary>
+        /// Run on each new test database once its tables are made, with a command on it and the
+        /// AV: the program fills indexSchemas and saves the delivery format here (MainForm).
+        /// </summary>
+        public static Action<AViD, IDbCommand> TestDbCreated { get; set; }
+
+        /// <summary>
         /// The AV's "&lt;FullID&gt;.test" in the DB creation folder. A new file gets the test
         /// database's tables and rows (TestDatabase.sql).
         /// </summary>
@@ -39,12 +47,12 @@ namespace Prinonia.Core
                 bool isNew = !File.Exists(path);
                 DB db = new SQLiteDB(path);
                 if (isNew)
-                    CreateSchema(db);
+                    CreateSchema(db, avid);
                 return db;
             }
         }
 
-        private static void CreateSchema(DB db)
+        private static void CreateSchema(DB db, AViD avid)
         {
             string script;
             using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Prinonia.Core.TestDatabase.sql"))
@@ -56,6 +64,8 @@ namespace Prinonia.Core
                 var transaction = connection.BeginTransaction();
                 db.ExecuteNonQuery(script, connection, transaction);
                 transaction.Commit();
+                if (TestDbCreated != null)
+                    TestDbCreated(avid, connection.CreateCommand());
             }
         }
     }

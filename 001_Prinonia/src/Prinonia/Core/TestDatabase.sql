@@ -30,8 +30,10 @@ CREATE TABLE filesOnDiskTemp (fileKey INTEGER PRIMARY KEY AUTOINCREMENT, mediaNu
 CREATE TABLE files (fileKey INTEGER PRIMARY KEY, mediaNumber INTEGER, relativePath TEXT, fileName TEXT,
     extension TEXT, md5 TEXT, timeStamp TEXT, sessionKey TEXT);
 
--- The expected MD5 and version of each standard schema (filled by StartUpHelper.InsertSchemaValues).
+-- The expected MD5 and version of each standard schema (filled by StartUpHelper.InsertSchemaValues)
+-- and the delivery format they belong to (StartUpHelper.SaveCurrentFormatSettingsToDb).
 CREATE TABLE indexSchemas (name TEXT PRIMARY KEY, MD5 TEXT, version TEXT);
+CREATE TABLE otherSettings (settingsKey INTEGER PRIMARY KEY, deliveryFormat INTEGER);
 
 -- Event types: the text of each event id; {X} is filled with the values of the event's X tags.
 INSERT INTO eventTypes VALUES ('0.1', 'Uventet fejl i {Module}: {Exception}', 3);
