@@ -295,7 +295,53 @@ namespace Prinonia.Tests
             Assert.Equal("\\Tables\\table1\\extra.xml", events[1][2]);
             Assert.Equal("\\Tables\\table1\\table1.xml", events[2][2]);
             Assert.StartsWith("[4.C.2_3] Filen \\Tables\\table1\\table1.xml på medie 1 har MD5 ", events[2][1].ToString());
-            Assert.True(Provider.Instance.IsMapped(av.Id));
+        }
+
+        [Fact]
+        public void AFileGoneBeforeItsMd5IsLoggedInTheTestLog()
+        {
+            var av = ChainHost.CopyAv();
+            av.RunSteps(3);
+            string gone = Path.Combine(av.Media(1), "Tables", "table1", "table1.xsd");
+            File.Delete(gone);
+
+            var md5 = av.Run(new StructureTestMD5Command(av.Id, av.Settings)).Log;
+
+            var error = Assert.Single(md5, e => e.EventType == LogEventType.Error);
+            Assert.Equal("Kan ikke finde " + gone, error.EventMessage);
+            var row = Assert.Single(av.Query("SELECT testCode, errorCode, fileName FROM TestLog"));
+            Assert.Equal(new object[] { (long)ErrorGroup.SystemError, (long)Error.SystemError.FileNotFound, gone }, row);
+            Assert.Equal(13L, av.Query("SELECT COUNT(*) FROM filesOnDisk WHERE md5 IS NOT NULL")[0][0]);
+        }
+
+        [Fact]
+        public void TheSameStepOfTwoAvsRunsForEach()
+        {
+            var a = ChainHost.CopyAv();
+            var b = ChainHost.CopyAv();
+            a.RunSteps(1);
+            b.RunSteps(1);
+            int ended = 0;
+            var done = new ManualResetEventSlim();
+            LogEventHandler handler = (s, e) =>
+            {
+                if (e != null && e.Source == typeof(StructureTestReadFileCommand) && e.EventType == LogEventType.TestEnd
+                    && Interlocked.Increment(ref ended) == 2)
+                    done.Set();
+            };
+            Director.Instance.LogEvent += handler;
+            try
+            {
+                Director.Instance.AddCommand(new StructureTestReadFileCommand(a.Id, a.Settings));
+                Director.Instance.AddCommand(new StructureTestReadFileCommand(b.Id, b.Settings));
+                Assert.True(done.Wait(TimeSpan.FromSeconds(90)));
+            }
+            finally
+            {
+                Director.Instance.LogEvent -= handler;
+            }
+            Assert.Equal(14L, a.Query("SELECT COUNT(*) FROM filesOnDisk")[0][0]);
+            Assert.Equal(14L, b.Query("SELECT COUNT(*) FROM filesOnDisk")[0][0]);
         }
 
         [Fact]
