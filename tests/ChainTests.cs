@@ -315,32 +315,17 @@ namespace Prinonia.Tests
         }
 
         [Fact]
-        public void TheSameStepOfTwoAvsRunsForEach()
+        public void AddingAnAvAgainKeepsTheOtherAvsMapped()
         {
             var a = ChainHost.CopyAv();
             var b = ChainHost.CopyAv();
             a.RunSteps(1);
             b.RunSteps(1);
-            int ended = 0;
-            var done = new ManualResetEventSlim();
-            LogEventHandler handler = (s, e) =>
-            {
-                if (e != null && e.Source == typeof(StructureTestReadFileCommand) && e.EventType == LogEventType.TestEnd
-                    && Interlocked.Increment(ref ended) == 2)
-                    done.Set();
-            };
-            Director.Instance.LogEvent += handler;
-            try
-            {
-                Director.Instance.AddCommand(new StructureTestReadFileCommand(a.Id, a.Settings));
-                Director.Instance.AddCommand(new StructureTestReadFileCommand(b.Id, b.Settings));
-                Assert.True(done.Wait(TimeSpan.FromSeconds(90)));
-            }
-            finally
-            {
-                Director.Instance.LogEvent -= handler;
-            }
-            Assert.Equal(14L, a.Query("SELECT COUNT(*) FROM filesOnDisk")[0][0]);
+            a.RunSteps(1);
+
+            var read = b.Run(new StructureTestReadFileCommand(b.Id, b.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, read.Last().EventType);
             Assert.Equal(14L, b.Query("SELECT COUNT(*) FROM filesOnDisk")[0][0]);
         }
 

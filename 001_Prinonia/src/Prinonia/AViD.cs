@@ -26,10 +26,5 @@ namespace Prinonia
             string name = Path.GetFileName(folder.TrimEnd('\\', '/'));
             return name.Substring(name.LastIndexOf('.') + 1);
         }
-
-        public override string ToString()
-        {
-            return FullID;
-        }
     }
 }
