@@ -29,6 +29,7 @@ namespace Prinonia.UI.Winforms
         public MainForm()
         {
             InitializeComponent();
+            AddSqlTab();
         }
     }
 }
