@@ -330,6 +330,21 @@ namespace Prinonia.Tests
         }
 
         [Fact]
+        public void AnUndeclaredAttributeInTheFileIndexStopsItsIngestAndTheMd5Check()
+        {
+            var av = ChainHost.CopyAv();
+            string index = Path.Combine(av.Media(1), "Indices", "fileIndex.xml");
+            File.WriteAllText(index, File.ReadAllText(index).Replace("<f><foN>", "<f a=\"1\"><foN>"));
+
+            var check = av.RunSteps(6).Log;
+
+            var finding = Assert.Single(av.Query("SELECT formattedText FROM logEvents WHERE eventTypeId = '4.C.1_1'"));
+            Assert.StartsWith("[4.C.1_1] Ukendt attribut i " + index + " linje 3, position ", finding[0].ToString());
+            Assert.Equal(0L, av.Query("SELECT COUNT(*) FROM files")[0][0]);
+            Assert.Equal(LogEventType.TestSkippedPreConditionsNotMet, check.Last().EventType);
+        }
+
+        [Fact]
         public void AStepWhoseCanRunQueryCountsFindingsIsLoggedAsSkipped()
         {
             var av = ChainHost.CopyAv();

@@ -31,7 +31,10 @@ namespace Telvevio.Common.Xml
         private static readonly Dictionary<string, XmlEventType> SchemaErrors = new Dictionary<string, XmlEventType>
         {
             { "Sch_UndeclaredElement", XmlEventType.UnknownElement },
-            { "Sch_UndeclaredAttribute", XmlEventType.UnknownAttribute }
+            { "Sch_UndeclaredAttribute", XmlEventType.UnknownAttribute },
+            // The same under Mono, whose exceptions keep the message template instead.
+            { "The '{0}' element is not declared.", XmlEventType.UnknownElement },
+            { "The '{0}' attribute is not declared.", XmlEventType.UnknownAttribute }
         };
 
         private readonly IXmlEventFilter _filter;

@@ -7,8 +7,9 @@ namespace Telvevio.Common.Xml
     public static class XmlSchemaExceptionExtensions
     {
         /// <summary>
-        /// The framework's resource name of the error, for example "Sch_InvalidElementContent";
-        /// empty when the runtime does not keep it.
+        /// The framework's resource name of the error, for example "Sch_InvalidElementContent"
+        /// (under Mono the message template of that resource); empty when the runtime keeps
+        /// neither.
         /// </summary>
         public static string GetErrorCode(this XmlSchemaException exception)
         {
