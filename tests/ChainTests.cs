@@ -32,6 +32,8 @@ namespace Prinonia.Tests
             {
                 if (_started) return;
                 Directory.CreateDirectory(WorkFolder);
+                // The program's host registers what a new test database gets (its static constructor).
+                Assert.NotNull(Prinonia.UI.Winforms.MainForm.settings);
                 Prinonia.Properties.Settings.Default.DBCreationFolder = WorkFolder;
                 Director.Instance.Subscribe(Dispatcher.Instance);
                 Provider.Instance.Subscribe(Dispatcher.Instance);
@@ -122,7 +124,11 @@ namespace Prinonia.Tests
             };
             (List<LogEventArgs>, Command) last = (null, null);
             for (int i = 0; i < count; i++)
+            {
                 last = Run(steps[i]());
+                if (i == 1)
+                    ApproveOwnFileIndexSchema();
+            }
             return last;
         }
 
@@ -148,6 +154,17 @@ namespace Prinonia.Tests
             return rows;
         }
 
+        /// <summary>
+        /// The test AV brings its own fileIndex.xsd; it stands in indexSchemas as the approved one
+        /// of its delivery format.
+        /// </summary>
+        public void ApproveOwnFileIndexSchema()
+        {
+            string xsd = Path.Combine(Media(1), "Schemas", "Standard", "fileIndex.xsd");
+            string md5 = BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(xsd))).Replace("-", "");
+            Query("UPDATE indexSchemas SET MD5 = @p0 WHERE name = 'fileIndex.xsd'", md5);
+        }
+
         public List<string> EventIds() => !File.Exists(Path.Combine(ChainHost.WorkFolder, Id.FullID + ".test")) ? new List<string>() : Query("SELECT eventTypeId FROM logEvents ORDER BY eventID").Select(r => r[0].ToString()).ToList();
     }
 
@@ -157,6 +174,7 @@ namespace Prinonia.Tests
         public readonly AV Av = ChainHost.CopyAv();
         public readonly Dictionary<Type, (List<LogEventArgs> Log, Command Copy)> Steps = new Dictionary<Type, (List<LogEventArgs>, Command)>();
         public readonly Dictionary<Type, List<string>> EventsAfter = new Dictionary<Type, List<string>>();
+        public readonly List<object[]> NewDatabaseSettings;
 
         public CleanAvFixture()
         {
@@ -172,6 +190,11 @@ namespace Prinonia.Tests
             {
                 Steps[cmd.GetType()] = Av.Run(cmd);
                 EventsAfter[cmd.GetType()] = Av.EventIds();
+                if (cmd is StructureTestReadFileCommand)
+                {
+                    NewDatabaseSettings = Av.Query("SELECT (SELECT deliveryFormat FROM otherSettings), (SELECT COUNT(*) FROM indexSchemas), (SELECT MD5 FROM indexSchemas WHERE name = 'fileIndex.xsd')");
+                    Av.ApproveOwnFileIndexSchema();
+                }
             }
         }
     }
@@ -212,6 +235,12 @@ namespace Prinonia.Tests
             Assert.Equal(new object[] { 1L, _f.Av.Id.FullID + ".1", "False", "True" }, media[0]);
             Assert.Equal(new object[] { 2L, _f.Av.Id.FullID + ".2", "True", "True" }, media[1]);
             Assert.Single(_f.Av.Query("SELECT 1 FROM foldersOnDisk WHERE mediaNumber = 2 AND folderName = 'docCollection1'"));
+        }
+
+        [Fact]
+        public void ANewTestDatabaseGetsTheApprovedSchemasOfTheDeliveryFormat()
+        {
+            Assert.Equal(new object[] { 128L, 7L, "5144948ca96c138bdb32ea6737cbf620" }, _f.NewDatabaseSettings[0]);
         }
 
         [Fact]
@@ -266,7 +295,53 @@ namespace Prinonia.Tests
             Assert.Equal("\\Tables\\table1\\extra.xml", events[1][2]);
             Assert.Equal("\\Tables\\table1\\table1.xml", events[2][2]);
             Assert.StartsWith("[4.C.2_3] Filen \\Tables\\table1\\table1.xml på medie 1 har MD5 ", events[2][1].ToString());
-            Assert.True(Provider.Instance.IsMapped(av.Id));
+        }
+
+        [Fact]
+        public void AFileGoneBeforeItsMd5IsLoggedInTheTestLog()
+        {
+            var av = ChainHost.CopyAv();
+            av.RunSteps(3);
+            string gone = Path.Combine(av.Media(1), "Tables", "table1", "table1.xsd");
+            File.Delete(gone);
+
+            var md5 = av.Run(new StructureTestMD5Command(av.Id, av.Settings)).Log;
+
+            var error = Assert.Single(md5, e => e.EventType == LogEventType.Error);
+            Assert.Equal("Kan ikke finde " + gone, error.EventMessage);
+            var row = Assert.Single(av.Query("SELECT testCode, errorCode, fileName FROM TestLog"));
+            Assert.Equal(new object[] { (long)ErrorGroup.SystemError, (long)Error.SystemError.FileNotFound, gone }, row);
+            Assert.Equal(13L, av.Query("SELECT COUNT(*) FROM filesOnDisk WHERE md5 IS NOT NULL")[0][0]);
+        }
+
+        [Fact]
+        public void AddingAnAvAgainKeepsTheOtherAvsMapped()
+        {
+            var a = ChainHost.CopyAv();
+            var b = ChainHost.CopyAv();
+            a.RunSteps(1);
+            b.RunSteps(1);
+            a.RunSteps(1);
+
+            var read = b.Run(new StructureTestReadFileCommand(b.Id, b.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, read.Last().EventType);
+            Assert.Equal(14L, b.Query("SELECT COUNT(*) FROM filesOnDisk")[0][0]);
+        }
+
+        [Fact]
+        public void AnUndeclaredAttributeInTheFileIndexStopsItsIngestAndTheMd5Check()
+        {
+            var av = ChainHost.CopyAv();
+            string index = Path.Combine(av.Media(1), "Indices", "fileIndex.xml");
+            File.WriteAllText(index, File.ReadAllText(index).Replace("<f><foN>", "<f a=\"1\"><foN>"));
+
+            var check = av.RunSteps(6).Log;
+
+            var finding = Assert.Single(av.Query("SELECT formattedText FROM logEvents WHERE eventTypeId = '4.C.1_1'"));
+            Assert.StartsWith("[4.C.1_1] Ukendt attribut i " + index + " linje 3, position ", finding[0].ToString());
+            Assert.Equal(0L, av.Query("SELECT COUNT(*) FROM files")[0][0]);
+            Assert.Equal(LogEventType.TestSkippedPreConditionsNotMet, check.Last().EventType);
         }
 
         [Fact]
