@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using Global;
+using Prinonia.Common;
 using Prinonia.UI.Wpf.Workflow.Annotations;
 using Prinonia.UI.Wpf.Workflow.Navigation;
 using Prinonia.UI.Wpf.Workflow.ViewModel;
@@ -15,6 +17,7 @@ using log4net;
 using Telvevio.DomainEntities;
 using Telvevio.DomainEntities.ContextDocumentationIndex;
 using Telvevio.DomainEntities.Navigation;
+using Telvevio.Common.Repository.NHibernate;
 
 namespace Prinonia.UI.Wpf.Workflow
 {
@@ -32,6 +35,12 @@ namespace Prinonia.UI.Wpf.Workflow
             [CanBeNull] Func<string> avNameProvider)
         {
             var avid = new AViD(avNameProvider());
+            // The letter lists the findings of the AV's test run, as its .test holds them.
+            using (var unitOfWork = (UnitOfWork)PrinoniaUowFactory.Instance.GetTestDbUnitOfWork(avid))
+            {
+                GlobalSettings.ErrorsFound = unitOfWork.Session
+                    .CreateSQLQuery("SELECT formattedText FROM logEvents UNION ALL SELECT errorText FROM TestLog").List<string>();
+            }
             // Passing false skips the dialog, so the fixed Documents path is returned straight
             // away.
             string savedFile = OpenGeneratedPrintDocumentNew(avid, false);

@@ -642,7 +642,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
             {
                 using (var command = unitOfWork.Session.Connection.CreateCommand())
                 {
-                    command.CommandText = "SELECT count(1) FROM filesOnDisk WHERE UPPER(name) = UPPER('docIndex.xml');";
+                    command.CommandText = "SELECT count(1) FROM filesOnDisk WHERE UPPER(fileName || extension) = UPPER('docIndex.xml');";
 
                     // ExecuteScalar's result is converted because the provider's count type may
                     // not be Int32.
