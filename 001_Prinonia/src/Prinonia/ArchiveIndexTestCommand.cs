@@ -40,7 +40,7 @@ namespace Prinonia
             // must already end with one.
             string archiveIndexName = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "archiveIndex.xml");
 
-            string schemaName = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "archiveIndex.xsd");
+            string schemaName = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "Standard", "archiveIndex.xsd");
 
             IPrinoniaTestLog log = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, new Guid(), GetType(),1);
 

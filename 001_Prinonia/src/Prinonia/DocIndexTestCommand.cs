@@ -68,7 +68,7 @@ namespace Prinonia
             XmlEventFilter filter = new XmlEventFilter();
             // For example, the path is the local path, then FullID, then ".1\Indices\docIndex.xml".
             string path = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "docIndex.xml");
-            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "docIndex.xsd");
+            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "Standard", "docIndex.xsd");
             PrinoniaUowFactory.Instance.GetTestDbUnitOfWork(context.LocalMapping.AVID);
             // The last argument is 0 here and 1 in the table index command. Keep each command's
             // own value.

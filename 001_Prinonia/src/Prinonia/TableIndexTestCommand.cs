@@ -65,7 +65,7 @@ namespace Prinonia
         {
             XmlEventFilter filter = new XmlEventFilter();
             string path = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "tableIndex.xml");
-            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "tableIndex.xsd");
+            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "Standard", "tableIndex.xsd");
             // Unlike the document index command, there is no unit of work request before the log
             // is fetched, and this one passes 1 as the last argument.
             IPrinoniaTestLog testlog = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, default(Guid), this.GetType(), 1);

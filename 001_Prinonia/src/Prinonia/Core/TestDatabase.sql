@@ -166,3 +166,96 @@ INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_3', 'MD5 som i fi
   FROM filesOnDisk d JOIN files x ON x.mediaNumber = d.mediaNumber AND x.relativePath = d.relativePath COLLATE NOCASE
     AND x.fileName = d.fileName COLLATE NOCASE AND x.extension = d.extension COLLATE NOCASE
   WHERE upper(x.md5) <> upper(ifnull(d.md5, ''''))');
+
+-- The index steps: the contents of archiveIndex.xml, tableIndex.xml, docIndex.xml and
+-- contextDocumentationIndex.xml (Telvevio.DomainEntities, mapped in Ra.EntityMappings.NHibernate).
+CREATE TABLE archiveIndex (archiveIndexKey INTEGER PRIMARY KEY, sessionKey TEXT, archiveInformationPackageID TEXT,
+    archiveInformationPackageIDPrevious TEXT, archivePeriodStart TEXT, archivePeriodEnd TEXT,
+    archiveInformationPacketType TEXT, archiveType TEXT, systemName TEXT, alternativeName TEXT, systemPurpose TEXT,
+    systemContent TEXT, regionNum TEXT, komNum TEXT, cprNum TEXT, cvrNum TEXT, matrikNum TEXT, bbrNum TEXT,
+    whoSygKod TEXT, sourceName TEXT, userName TEXT, predecessorName TEXT, containsDigitalDocuments TEXT,
+    searchRelatedOtherRecords TEXT, relatedRecordsName TEXT, systemFileConcept TEXT, multipleDataCollection TEXT,
+    personalDataRestrictedInfo TEXT, otherAccessTypeRestrictions TEXT, archiveApproval TEXT, archiveRestrictions TEXT);
+CREATE TABLE archiveCreators (archiveCreatorKey INTEGER PRIMARY KEY, archiveIndexKey INTEGER, creatorName TEXT,
+    creationPeriodStart TEXT, creationPeriodEnd TEXT);
+CREATE TABLE forms (formKey INTEGER PRIMARY KEY, archiveIndexKey INTEGER, formVersion TEXT);
+CREATE TABLE formClasses (formClassKey INTEGER PRIMARY KEY, formKey INTEGER, class TEXT, classText TEXT);
+
+CREATE TABLE tableIndex (tableIndexKey INTEGER PRIMARY KEY, dbName TEXT, dbProduct TEXT, version TEXT, sessionKey TEXT);
+CREATE TABLE tables (tableKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, tableName TEXT, description TEXT,
+    folder TEXT, rows TEXT);
+CREATE TABLE columns (columnKey INTEGER PRIMARY KEY, tableKey INTEGER, tableName TEXT, colName TEXT, colNumber TEXT,
+    colType TEXT, colOriginalType TEXT, defaultValue TEXT, colDescription TEXT, nullAble INTEGER);
+CREATE TABLE functionalDescription (columnKey INTEGER, functionalDescription TEXT);
+CREATE TABLE FunctionalDescriptionType (functionalDescriptionType TEXT PRIMARY KEY);
+-- Keys: constraintType 'PK' (its columns in newConstraintColumns) or 'FK' (its column pairs in
+-- newReferenceColumns); constraintColumns and referencedColumns show them by constraint name.
+CREATE TABLE constraintNames (constraintKey INTEGER PRIMARY KEY, constraintType TEXT, constraintName TEXT,
+    tableName TEXT, tableKey INTEGER, referencedTable TEXT);
+CREATE TABLE newConstraintColumns (constraintKey INTEGER, columnName TEXT);
+CREATE TABLE newReferenceColumns (referenceKey INTEGER PRIMARY KEY, constraintKey INTEGER, constraintColumn TEXT,
+    referencedColumn TEXT);
+CREATE VIEW constraintColumns AS
+    SELECT n.constraintName, n.tableName, c.columnName AS constraintColumnName FROM constraintNames n
+        JOIN newConstraintColumns c ON c.constraintKey = n.constraintKey
+    UNION ALL
+    SELECT n.constraintName, n.tableName, r.constraintColumn FROM constraintNames n
+        JOIN newReferenceColumns r ON r.constraintKey = n.constraintKey;
+CREATE VIEW referencedColumns AS
+    SELECT n.constraintName, n.referencedTable AS referencedTableName, r.referencedColumn AS referencedColumnName
+    FROM constraintNames n JOIN newReferenceColumns r ON r.constraintKey = n.constraintKey;
+CREATE TABLE views (viewKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, viewName TEXT, description TEXT,
+    queryOriginal TEXT);
+
+CREATE TABLE documents (docKey INTEGER PRIMARY KEY, dID TEXT, medieNumber TEXT, relativePath TEXT, pID TEXT,
+    originalFileName TEXT, originalExtension TEXT, archiveExtension TEXT, gmlXSD TEXT, sessionKey TEXT, docname TEXT);
+
+CREATE TABLE contextDocumentationIndex (indexKey INTEGER PRIMARY KEY, sessionKey TEXT);
+CREATE TABLE contextDocumentationDocuments (docKey INTEGER PRIMARY KEY, indexKey INTEGER, sessionKey TEXT, dID TEXT,
+    docTitle TEXT, docDescription TEXT, docDate TEXT, medieNumber TEXT, relativePath TEXT, originalFileName TEXT,
+    archiveExtension TEXT, docname TEXT, archivalProvisions INTEGER, archivalTransformationInformation INTEGER,
+    archivalInformationOther INTEGER);
+
+INSERT INTO FunctionalDescriptionType VALUES ('Myndighedsidentifikation'), ('Dokumentidentifikation'),
+    ('Lagringsform'), ('Afleveret'), ('Sagsidentifikation'), ('Sagstitel'), ('Dokumenttitel'), ('Dokumentdato'),
+    ('Afsender_modtager'), ('Digital_signatur'), ('FORM'), ('Kassation');
+
+INSERT INTO eventTypes VALUES ('4.F_3', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
+INSERT INTO eventTypes VALUES ('4.F_4', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
+INSERT INTO eventTypes VALUES ('4.F_5', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
+INSERT INTO eventTypes VALUES ('4.F_7', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_3', 'Skemaadvarsel i {Path} linje {Line}, position {Position}: {XmlError}', 2);
+INSERT INTO eventTypes VALUES ('4.C.1_4', 'archiveIndex.xml overholder ikke sit skema: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_5', 'contextDocumentationIndex.xml overholder ikke sit skema: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_6', 'Fejl i en relation i contextDocumentationIndex.xml: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_7', 'Dublet i tableIndex.xml: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_8', 'tableIndex.xml overholder ikke sit skema: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_9', 'Dublet i docIndex.xml: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.C.1_10', 'docIndex.xml overholder ikke sit skema: {Path} linje {Line}, position {Position}: {XmlError}', 3);
+INSERT INTO eventTypes VALUES ('4.E_6', 'Kontekstdokumentet {Dokument} står i contextDocumentationIndex.xml, men findes ikke under ContextDocumentation', 3);
+INSERT INTO eventTypes VALUES ('4.E_7', 'Kontekstdokumentmappen {Mappe} på medie {Medie} står ikke i contextDocumentationIndex.xml', 3);
+INSERT INTO eventTypes VALUES ('4.E_10', 'Kontekstdokumentet {Dokument} står flere gange i contextDocumentationIndex.xml', 3);
+INSERT INTO eventTypes VALUES ('4.E_12', 'Kontekstdokumentet {Dokument} har filer i flere formater', 2);
+INSERT INTO eventTypes VALUES ('6.C_1', 'Tabelmapperne i tableIndex.xml er ikke nummereret fortløbende: {FolderNumber} ({TableName})', 3);
+INSERT INTO eventTypes VALUES ('6.C_4', 'Kolonnerne i tabellen {TableName} ({FolderNumber}) er ikke nummereret fortløbende fra c1', 3);
+INSERT INTO eventTypes VALUES ('6.C_5', 'Tabelnavnet {TableName} står flere gange i tableIndex.xml', 3);
+
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_6', 'Kontekstdokumenter findes på mediet',
+ 'SELECT dID AS Dokument FROM contextDocumentationDocuments WHERE medieNumber IS NULL');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_7', 'Kontekstdokumentmapper står i indekset',
+ 'SELECT DISTINCT f.relativePath AS Mappe, CAST(f.mediaNumber AS TEXT) AS Medie FROM filesOnDisk f
+  WHERE f.relativePath LIKE ''\ContextDocumentation\%\%''
+    AND NOT EXISTS (SELECT 1 FROM contextDocumentationDocuments d WHERE f.relativePath LIKE ''%\'' || d.dID)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_10', 'Kontekstdokument-ID er entydige',
+ 'SELECT dID AS Dokument FROM contextDocumentationDocuments GROUP BY dID HAVING COUNT(*) > 1');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('4.E_12', 'Et format pr. kontekstdokument',
+ 'SELECT d.dID AS Dokument FROM contextDocumentationDocuments d JOIN filesOnDisk f
+    ON f.mediaNumber = CAST(d.medieNumber AS INTEGER) AND f.relativePath = ''\ContextDocumentation\'' || d.relativePath || ''\'' || d.dID
+  GROUP BY d.docKey HAVING COUNT(DISTINCT lower(f.extension)) > 1');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('6.C_1', 'Tabelmapper nummereret table1 til tableN',
+ 'SELECT folder AS FolderNumber, tableName AS TableName FROM tables
+  WHERE NOT (folder GLOB ''table[1-9]*'' AND substr(folder, 6) NOT GLOB ''*[^0-9]*'')
+     OR CAST(substr(folder, 6) AS INTEGER) > (SELECT COUNT(*) FROM tables)
+     OR folder IN (SELECT folder FROM tables GROUP BY folder HAVING COUNT(*) > 1)');
+INSERT INTO testQueries (testID, "desc", query) VALUES ('6.C_5', 'Entydige tabelnavne',
+ 'SELECT tableName AS TableName FROM tables GROUP BY upper(tableName) HAVING COUNT(*) > 1');

@@ -50,7 +50,7 @@ namespace Prinonia.Test
             // The path is built by plain concatenation, so the media 1 path must already end
             // with a separator.
             string indexXml = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "contextDocumentationIndex.xml");
-            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "standard", "contextDocumentationIndex.xsd");
+            string schemaPath = Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Schemas", "Standard", "contextDocumentationIndex.xsd");
             IPrinoniaTestLog dummylog = PrinoniaLogFactory.Instance.GetTestLog(context.LocalMapping.AVID, Guid.Empty, this.GetType(), 1);
 
             // Maps each XML event type to the event code logged for it; relation and relation
