@@ -1,5 +1,3 @@
-using JALMENIA.Logging;
-using JALMENIA.Logging.Logs;
 using Prinonia.Common;
 
 namespace Prinonia

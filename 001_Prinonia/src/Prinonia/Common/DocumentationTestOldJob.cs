@@ -2,13 +2,8 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Security.Cryptography;
-using Prinonia.Common.Resolving.Manager;
 using static Prinonia.Common.Error;
 using Prinonia.Core;
-using Prinonia.Remoting;
-using JALMENIA.Internal.Xml.Linq;
-
-using SAXmlManager = Prinonia.Common.XmlManager.SAXmlManager;
 
 namespace Prinonia.Common
 {
