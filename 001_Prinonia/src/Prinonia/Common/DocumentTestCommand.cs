@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Common;
 using Prinonia.Core;
 using Prinonia.Test.Documents;
+using static Prinonia.Common.Error;
 using JALMENIA.Remoting;
 
 namespace Prinonia.Common

@@ -261,3 +261,7 @@ INSERT INTO testQueries (testID, "desc", query) VALUES ('6.C_1', 'Tabelmapper nu
      OR folder IN (SELECT folder FROM tables GROUP BY folder HAVING COUNT(*) > 1)');
 INSERT INTO testQueries (testID, "desc", query) VALUES ('6.C_5', 'Entydige tabelnavne',
  'SELECT tableName AS TableName FROM tables GROUP BY upper(tableName) HAVING COUNT(*) > 1');
+
+-- Named queries the steps fetch with OldJob.GetQuery (pidCount: the documents that have a parent).
+CREATE TABLE prinoniaQueries (name TEXT PRIMARY KEY, query TEXT, sessionKey TEXT);
+INSERT INTO prinoniaQueries VALUES ('pidCount', 'SELECT COUNT(*) AS pidCount FROM documents WHERE ifnull(pID, '''') <> ''''', '1');
