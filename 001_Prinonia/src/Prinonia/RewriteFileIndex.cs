@@ -135,7 +135,7 @@ namespace Prinonia
             string filId = fitj.Mapping.AVID.FullID;
             // The schema is looked up in the first media folder of the delivery ("<FullID>.1"),
             // not beside the index.
-            x.isValid(startPath + filId + @".1\Schemas\standard\fileIndex.xsd", fileIndexPath, fitj);
+            x.isValid(System.IO.Path.Combine(startPath + filId + ".1", "Schemas", "Standard", "fileIndex.xsd"), fileIndexPath, fitj);
 
             try
             {

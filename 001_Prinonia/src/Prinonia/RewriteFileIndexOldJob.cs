@@ -29,7 +29,7 @@ namespace Prinonia
             get {
                 // Nothing is inserted between the local path and the ID. For example, D:\ plus X
                 // gives D:\X.1\Indices\fileIndex.xml.
-                return context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1\\Indices\\" + "fileIndex" + ".xml";
+                return System.IO.Path.Combine(context.LocalMapping.GetLocalPath(1) + context.LocalMapping.AVID.FullID + ".1", "Indices", "fileIndex" + ".xml");
             }
         }
     }

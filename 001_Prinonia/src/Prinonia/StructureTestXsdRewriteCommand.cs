@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -104,9 +105,9 @@ namespace Prinonia
 
         public void ÚpdateMD5(string mediaNumber, string relativePath, string fileName, string MD5)
         {
-            // Files stores the extension as 'xsd', while FilesOnDisk below uses '.xsd'.
+            // Files, like FilesOnDisk below, stores the extension as '.xsd'.
             string query = "SELECT MD5, mediaNumber, relativePath, fileName, extension, sessionKey FROM Files WHERE " +
-                              "relativePath = '" + EscapeSql(relativePath) + "' AND mediaNumber = '" + EscapeSql(mediaNumber) + "' AND fileName ='" + EscapeSql(fileName) + "' AND extension = 'xsd'";
+                              "relativePath = '" + EscapeSql(relativePath) + "' AND mediaNumber = '" + EscapeSql(mediaNumber) + "' AND fileName ='" + EscapeSql(fileName) + "' AND extension = '.xsd'";
             // The proxy table name includes media number, path and file name, so each file gets
             // its own table.
             context.DataProxy.LoadTable("files" + mediaNumber + relativePath + fileName, query, false, true);
@@ -180,9 +181,9 @@ namespace Prinonia
                     oldColumn = newColumn;
                     // The path is local path + FullID + "." + medianumber + \relativePath\folder +
                     // ".xsd".
-                    fileName = oldJob.Mapping.GetLocalPath(newColumn.medianumber) + oldJob.Mapping.AVID.FullID +
-                                         "." + newColumn.medianumber + @"\" + newColumn.relativePath + @"\" + newColumn.folder +
-                                         ".xsd";
+                    fileName = Path.Combine(oldJob.Mapping.GetLocalPath(newColumn.medianumber) + oldJob.Mapping.AVID.FullID +
+                                         "." + newColumn.medianumber, newColumn.relativePath.TrimStart('\\').Replace('\\', Path.DirectorySeparatorChar), newColumn.folder +
+                                         ".xsd");
 
                     // new UTF8Encoding() writes no byte order mark.
                     xw = new XmlTextWriter(fileName, new UTF8Encoding());

@@ -222,6 +222,7 @@ INSERT INTO FunctionalDescriptionType VALUES ('Myndighedsidentifikation'), ('Dok
     ('Lagringsform'), ('Afleveret'), ('Sagsidentifikation'), ('Sagstitel'), ('Dokumenttitel'), ('Dokumentdato'),
     ('Afsender_modtager'), ('Digital_signatur'), ('FORM'), ('Kassation');
 
+INSERT INTO eventTypes VALUES ('0.4', 'Den oprindelige fileIndex.xml (.original) kunne ikke slettes efter omskrivningen', 2);
 INSERT INTO eventTypes VALUES ('4.F_3', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
 INSERT INTO eventTypes VALUES ('4.F_4', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
 INSERT INTO eventTypes VALUES ('4.F_5', 'Skemaet {FileName} svarer ikke til den godkendte version {Version}', 3);
