@@ -1,173 +1,289 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Threading;
-using JALMENIA.Remoting;
+using System.Text;
+using BitMiracle.LibTiff.Classic;
 using Prinonia.Common;
-using Prinonia.Core;
 using Xunit;
 
 namespace Prinonia.Tests
 {
     /// <summary>
-    /// The index steps of an AV test (issue 5) run through Director.AddCommand on a copy of the
-    /// test AV whose index files and schemas come from tests/data/index.
+    /// The test AV of the chain with the index files and schemas of tests/data/index, real TIFF
+    /// documents and a fileIndex.xml that lists what lies on the media.
     /// </summary>
-    public class IndexStepsTests
+    public static class IndexAv
     {
-        private static readonly object Lock = new object();
-        private static int _avCount;
-
-        /// <summary>
-        /// A fresh copy of the test AV under its own AViD, with the structure steps run, so that
-        /// filesOnDisk holds every file with its MD5 and indexSchemas the delivered schemas' MD5s.
-        /// </summary>
-        internal sealed class IndexAv
+        public static AV Make(Action<AV> change = null)
         {
-            public AViD Avid;
-            public string Root;
-            public JobSettings Settings;
-            public string Media1 { get { return Path.Combine(Root, Avid.FullID + ".1"); } }
-            public string TestDb { get { return Path.Combine(Prinonia.Properties.Settings.Default.DBCreationFolder, Avid.FullID + ".test"); } }
-
-            public IndexAv(Action<IndexAv> prepare = null, bool registerSchemas = true)
-            {
-                int n = Interlocked.Increment(ref _avCount);
-                Avid = new AViD("AVID.IDX." + Environment.TickCount % 100000 + n);
-                Root = Path.Combine(Path.GetTempPath(), "prinonia-index-" + Guid.NewGuid().ToString("N"));
-                string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data");
-                CopyDir(Path.Combine(data, "chain", "AVID.TST.1.1"), Media1);
-                CopyDir(Path.Combine(data, "chain", "AVID.TST.1.2"), Path.Combine(Root, Avid.FullID + ".2"));
-                CopyDir(Path.Combine(data, "index"), Media1);
-                prepare?.Invoke(this);
-
-                Prinonia.Properties.Settings.Default.DBCreationFolder = Path.Combine(Path.GetTempPath(), "prinonia-index-db");
-                Directory.CreateDirectory(Prinonia.Properties.Settings.Default.DBCreationFolder);
-                var testSettings = new TestSettings();
-                testSettings.Drives.DriveList = new List<DriveStatus> { new DriveStatus(Root, true) };
-                Settings = new JobSettings(testSettings, 1000);
-
-                Run(new AddAVCommand(Avid, Settings));
-                Run(new StructureTestReadFileCommand(Avid, Settings));
-                Run(new StructureTestMD5Command(Avid, Settings));
-                if (registerSchemas)
-                {
-                    foreach (var xsd in Directory.GetFiles(Path.Combine(Media1, "Schemas", "Standard")))
-                        Execute("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), Md5(xsd));
-                }
-            }
-
-            public void Run(Command command)
-            {
-                RunThroughDirector(command);
-            }
-
-            public List<string> Events(string eventTypeId)
-            {
-                return Query("SELECT formattedText FROM logEvents WHERE eventTypeId = @p0", eventTypeId);
-            }
-
-            public List<string> Query(string sql, params object[] values)
-            {
-                var result = new List<string>();
-                using (var con = new SQLiteConnection("Data Source=" + TestDb))
-                {
-                    con.Open();
-                    using (var cmd = Command(con, sql, values))
-                    using (var reader = cmd.ExecuteReader())
-                        while (reader.Read())
-                            result.Add(Convert.ToString(reader[0]));
-                }
-                return result;
-            }
-
-            public void Execute(string sql, params object[] values)
-            {
-                using (var con = new SQLiteConnection("Data Source=" + TestDb))
-                {
-                    con.Open();
-                    using (var cmd = Command(con, sql, values))
-                        cmd.ExecuteNonQuery();
-                }
-            }
-
-            private static SQLiteCommand Command(SQLiteConnection con, string sql, object[] values)
-            {
-                var cmd = new SQLiteCommand(sql, con);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd;
-            }
+            var av = ChainHost.CopyAv();
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data", "index");
+            foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+                File.Copy(file, Path.Combine(av.Media(1), file.Substring(data.Length + 1)), true);
+            WriteTiff(Path.Combine(av.Media(1), "ContextDocumentation", "docCollection1", "1", "1.tif"), Compression.CCITTFAX4);
+            WriteTiff(Path.Combine(av.Media(2), "Documents", "docCollection1", "1", "1.tif"), Compression.CCITTFAX4);
+            change?.Invoke(av);
+            WriteFileIndex(av);
+            return av;
         }
 
-        private static bool _subscribed;
-
-        /// <summary>
-        /// Adds the command as the Controller does and waits for the Dispatcher to report its end
-        /// (or its skip).
-        /// </summary>
-        internal static void RunThroughDirector(Command command)
+        /// <summary>The six first steps, then the delivered index schemas stand as the approved ones.</summary>
+        public static void RunFirstSteps(AV av, bool approveSchemas = true)
         {
-            lock (Lock)
-            {
-                if (!_subscribed)
-                {
-                    Director.Instance.Subscribe(Dispatcher.Instance);
-                    Provider.Instance.Subscribe(Dispatcher.Instance);
-                    _subscribed = true;
-                }
-                var done = new ManualResetEventSlim();
-                string type = command.GetType().FullName;
-                LogEventHandler handler = (s, e) =>
-                {
-                    if (e.Source != null && e.Source.ToString() == type &&
-                        (e.EventType == LogEventType.TestEnd || e.EventType == LogEventType.TestSkipped || e.EventType == LogEventType.TestSkippedPreConditionsNotMet))
-                        done.Set();
-                };
-                Director.Instance.LogEvent += handler;
-                try
-                {
-                    Director.Instance.AddCommand(command);
-                    Assert.True(done.Wait(TimeSpan.FromSeconds(60)), type + " did not end");
-                }
-                finally
-                {
-                    Director.Instance.LogEvent -= handler;
-                }
-            }
+            av.RunSteps(6);
+            if (!approveSchemas) return;
+            foreach (string name in new[] { "archiveIndex", "tableIndex", "docIndex", "contextDocumentationIndex" })
+                av.Query("UPDATE indexSchemas SET MD5 = @p0 WHERE name = @p1", Md5(Path.Combine(av.Media(1), "Schemas", "Standard", name + ".xsd")), name + ".xsd");
         }
 
-        internal static string Md5(string path)
+        public static string Md5(string path)
         {
             using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(path))
-                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", "");
+                return BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(path))).Replace("-", "");
         }
 
-        private static void CopyDir(string from, string to)
+        public static List<string> Column(this AV av, string sql, params object[] values)
         {
-            Directory.CreateDirectory(to);
-            foreach (var dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-                Directory.CreateDirectory(dir.Replace(from, to));
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                File.Copy(file, file.Replace(from, to), true);
+            return av.Query(sql, values).Select(r => Convert.ToString(r[0])).ToList();
+        }
+
+        /// <summary>A one-page black and white TIFF with the tags a document page carries.</summary>
+        public static void WriteTiff(string path, Compression compression, bool withResolution = true)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (Tiff tiff = Tiff.Open(path, "w"))
+            {
+                tiff.SetField(TiffTag.IMAGEWIDTH, 8);
+                tiff.SetField(TiffTag.IMAGELENGTH, 8);
+                tiff.SetField(TiffTag.BITSPERSAMPLE, 1);
+                tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+                tiff.SetField(TiffTag.COMPRESSION, compression);
+                tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
+                tiff.SetField(TiffTag.ROWSPERSTRIP, 8);
+                if (withResolution)
+                {
+                    tiff.SetField(TiffTag.XRESOLUTION, 200.0);
+                    tiff.SetField(TiffTag.YRESOLUTION, 200.0);
+                    tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+                }
+                for (int row = 0; row < 8; row++)
+                    tiff.WriteScanline(new byte[] { (byte)(row % 2 == 0 ? 0xAA : 0x55) }, row);
+                tiff.WriteDirectory();
+            }
+        }
+
+        private static void WriteFileIndex(AV av)
+        {
+            var xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">\n");
+            foreach (string media in Directory.GetDirectories(av.Root).OrderBy(m => m))
+                foreach (string file in Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    if (Path.GetFileName(file) == "fileIndex.xml") continue;
+                    string folder = Path.GetDirectoryName(file).Substring(av.Root.Length + 1).Replace('/', '\\');
+                    xml.Append("  <f><foN>" + folder + "</foN><fiN>" + Path.GetFileName(file) + "</fiN><md5>" + Md5(file) + "</md5></f>\n");
+                }
+            File.WriteAllText(Path.Combine(av.Media(1), "Indices", "fileIndex.xml"), xml.Append("</fileIndex>\n").ToString());
+        }
+    }
+
+    /// <summary>The index steps on an AV without faults, in chain order, run once.</summary>
+    public class IndexStepsFixture
+    {
+        public readonly AV Av = IndexAv.Make();
+        public readonly Dictionary<Type, List<string>> EventsOf = new Dictionary<Type, List<string>>();
+        public readonly string OldTableXsd;
+        public readonly string OldFileIndex;
+
+        public IndexStepsFixture()
+        {
+            IndexAv.RunFirstSteps(Av);
+            OldTableXsd = File.ReadAllText(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd"));
+            OldFileIndex = File.ReadAllText(Path.Combine(Av.Media(1), "Indices", "fileIndex.xml"));
+            foreach (var cmd in new PrinoniaCommand[]
+            {
+                new ArchiveIndexTestCommand(Av.Id, Av.Settings),
+                new Prinonia.Test.DocumentationIndexTestCommand(Av.Id, Av.Settings),
+                new DocumentationTestCommand(Av.Id, Av.Settings),
+                new TableIndexTestCommand(Av.Id, Av.Settings),
+                new StructureTestXsdRewriteCommand(Av.Id, Av.Settings),
+                new RewriteFileIndexCommand(Av.Id, Av.Settings),
+                new DocIndexTestCommand(Av.Id, Av.Settings),
+                new DocumentTestCommand(Av.Id, Av.Settings)
+            })
+            {
+                var before = Av.EventIds().Count;
+                var run = Av.Run(cmd);
+                EventsOf[cmd.GetType()] = Av.EventIds().Skip(before).ToList();
+            }
+        }
+    }
+
+    public class IndexStepsTests : IClassFixture<IndexStepsFixture>
+    {
+        private readonly IndexStepsFixture _f;
+        private AV Av => _f.Av;
+
+        public IndexStepsTests(IndexStepsFixture fixture)
+        {
+            _f = fixture;
         }
 
         [Fact]
-        public void ArchiveIndexStepFillsArchiveIndex()
+        public void ArchiveIndexStepIngestsArchiveIndexXml()
         {
-            var av = new IndexAv();
-            av.Run(new ArchiveIndexTestCommand(av.Avid, av.Settings));
+            Assert.Empty(_f.EventsOf[typeof(ArchiveIndexTestCommand)]);
+            Assert.Equal(new[] { "AVID.TST.1" }, Av.Column("SELECT archiveInformationPackageID FROM archiveIndex"));
+            Assert.Equal(new[] { "Testkommune" }, Av.Column("SELECT creatorName FROM archiveCreators"));
+            Assert.Equal(new[] { "Sager" }, Av.Column("SELECT classText FROM formClasses"));
+            // The document steps ask for the flags as '1'.
+            Assert.Equal(new[] { "1" }, Av.Column("SELECT COUNT(*) FROM archiveIndex WHERE containsDigitalDocuments='1' AND systemFileConcept='1'"));
+        }
 
-            Assert.Equal(new[] { "AVID.TST.1" }, av.Query("SELECT archiveInformationPackageID FROM archiveIndex"));
-            Assert.Equal(new[] { "Testkommune" }, av.Query("SELECT creatorName FROM archiveCreators"));
-            Assert.Equal(new[] { "Sager" }, av.Query("SELECT classText FROM formClasses"));
-            // The checks of later steps read the flags as '1'.
-            Assert.Equal(new[] { "1" }, av.Query("SELECT COUNT(*) FROM archiveIndex WHERE containsDigitalDocuments='1' AND systemFileConcept='1'"));
-            Assert.Empty(av.Query("SELECT eventTypeId FROM logEvents WHERE eventTypeId LIKE '4.C.1%' OR eventTypeId = '0.1'"));
+        [Fact]
+        public void DocumentationIndexStepIngestsTheContextDocumentsAndWhereTheyLie()
+        {
+            Assert.Empty(_f.EventsOf[typeof(Prinonia.Test.DocumentationIndexTestCommand)]);
+            var doc = Assert.Single(Av.Query("SELECT dID, docTitle, medieNumber, relativePath, archiveExtension, archivalProvisions FROM contextDocumentationDocuments"));
+            Assert.Equal(new object[] { "1", "Afleveringsbestemmelse", "1", "docCollection1", "tif", 1L }, doc);
+        }
+
+        [Fact]
+        public void DocumentationStepTestsTheContextDocumentsWithoutFindings()
+        {
+            Assert.Empty(_f.EventsOf[typeof(DocumentationTestCommand)]);
+            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1 AND errorCode <> @p0", (int)Error.Documents.Content_Pagecount_info));
+        }
+
+        [Fact]
+        public void TableIndexStepIngestsTablesColumnsKeysAndViews()
+        {
+            Assert.Empty(_f.EventsOf[typeof(TableIndexTestCommand)]);
+            Assert.Equal(new[] { "Sager|table1|1" }, Av.Column("SELECT tableName || '|' || folder || '|' || rows FROM tables"));
+            Assert.Equal(new[] { "DokID|c1|INTEGER|0", "Titel|c2|VARCHAR(20)|1" }, Av.Column("SELECT colName || '|' || colNumber || '|' || colType || '|' || nullAble FROM columns ORDER BY colNumber"));
+            // The stored checks of the later steps find the marked columns and the key this way.
+            Assert.Equal(new[] { "Sager.DokID" }, Av.Column("SELECT Columns.tableName || '.' || Columns.colName FROM functionalDescription INNER JOIN columns ON functionalDescription.columnKey = Columns.columnKey WHERE functionalDescription.functionalDescription = 'Dokumentidentifikation'"));
+            Assert.Equal(new[] { "DokID" }, Av.Column("SELECT constraintColumnName FROM constraintColumns INNER JOIN ConstraintNames ON constraintColumns.constraintName = constraintNames.constraintName WHERE UPPER(constraintType)='PK'"));
+            Assert.Equal(new[] { "AV1" }, Av.Column("SELECT viewName FROM views"));
+        }
+
+        [Fact]
+        public void XsdRewriteWritesTheTableSchemaFromTheIndexAndStoresItsMd5()
+        {
+            Assert.Empty(_f.EventsOf[typeof(StructureTestXsdRewriteCommand)]);
+            string xsd = Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd");
+            Assert.NotEqual(_f.OldTableXsd, File.ReadAllText(xsd));
+            // The key column is written as NonEmptyString's sibling: a required element; both
+            // columns stand in column order.
+            string text = File.ReadAllText(xsd);
+            Assert.True(text.IndexOf("name=\"c1\"") < text.IndexOf("name=\"c2\""));
+            string md5 = IndexAv.Md5(xsd);
+            Assert.Equal(new[] { md5 }, Av.Column("SELECT upper(MD5) FROM Files WHERE fileName = 'table1' AND extension = '.xsd'"));
+            Assert.Equal(new[] { md5 }, Av.Column("SELECT upper(MD5) FROM filesOnDisk WHERE fileName = 'table1' AND extension = '.xsd'"));
+            // The rewritten schema validates its table.
+            var settings = new System.Xml.XmlReaderSettings { ValidationType = System.Xml.ValidationType.Schema };
+            settings.Schemas.Add(null, xsd);
+            using (var reader = System.Xml.XmlReader.Create(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xml"), settings))
+                while (reader.Read()) { }
+        }
+
+        [Fact]
+        public void RewriteFileIndexWritesAValidFileIndexWithTheNewMd5AndDropsTheOriginal()
+        {
+            Assert.Empty(_f.EventsOf[typeof(RewriteFileIndexCommand)]);
+            string fileIndex = Path.Combine(Av.Media(1), "Indices", "fileIndex.xml");
+            Assert.False(File.Exists(fileIndex + ".original"));
+            string text = File.ReadAllText(fileIndex);
+            Assert.NotEqual(_f.OldFileIndex, text);
+            Assert.Contains(IndexAv.Md5(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd")), text.ToUpperInvariant());
+            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 2"));
+        }
+
+        [Fact]
+        public void DocIndexStepIngestsDocIndexXml()
+        {
+            Assert.Empty(_f.EventsOf[typeof(DocIndexTestCommand)]);
+            Assert.Equal(new[] { "1|2|docCollection1|brev.pdf|.pdf|tif" }, Av.Column("SELECT dID || '|' || medieNumber || '|' || relativePath || '|' || originalFileName || '|' || originalExtension || '|' || archiveExtension FROM documents"));
+        }
+
+        [Fact]
+        public void DocumentStepTestsTheDocumentsAndReportsTheirTypes()
+        {
+            Assert.Empty(_f.EventsOf[typeof(DocumentTestCommand)]);
+            var report = Av.Column("SELECT errorText FROM TestLog WHERE testCode = 1 AND errorCode = @p0", (int)Error.Documents.DocumentInfo);
+            Assert.Contains(report, r => r.Contains("1 fil(er) med original extension '.pdf'"));
+            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1 AND errorCode NOT IN (@p0, @p1)", (int)Error.Documents.DocumentInfo, (int)Error.Documents.Content_Pagecount_info));
+        }
+    }
+
+    /// <summary>The branches the index steps rest on, each on its own AV.</summary>
+    public class IndexStepBranchTests
+    {
+        [Fact]
+        public void AnIndexFileThatBreaksItsSchemaIsItsOwnFinding()
+        {
+            var av = IndexAv.Make(a =>
+            {
+                string path = Path.Combine(a.Media(1), "Indices", "archiveIndex.xml");
+                File.WriteAllText(path, File.ReadAllText(path).Replace("<systemName>Sagssystem</systemName>", ""));
+            });
+            IndexAv.RunFirstSteps(av);
+            int before = av.EventIds().Count;
+            av.Run(new ArchiveIndexTestCommand(av.Id, av.Settings));
+            Assert.Equal(new[] { "4.C.1_4" }, av.EventIds().Skip(before).Distinct());
+        }
+
+        [Fact]
+        public void DeliveredSchemasNotApprovedLogTheirVersionFindingAndSkipTheIngest()
+        {
+            var av = IndexAv.Make();
+            IndexAv.RunFirstSteps(av, approveSchemas: false);
+            int before = av.EventIds().Count;
+            av.Run(new TableIndexTestCommand(av.Id, av.Settings));
+            av.Run(new ArchiveIndexTestCommand(av.Id, av.Settings));
+            Assert.Equal(new[] { "4.F_5", "4.F_3" }, av.EventIds().Skip(before));
+            Assert.Empty(av.Query("SELECT * FROM tables"));
+            Assert.Empty(av.Query("SELECT * FROM archiveIndex"));
+        }
+
+        [Fact]
+        public void ColumnsThatSkipANumberAreReportedPerTable()
+        {
+            var av = IndexAv.Make(a =>
+            {
+                string path = Path.Combine(a.Media(1), "Indices", "tableIndex.xml");
+                File.WriteAllText(path, File.ReadAllText(path).Replace("<columnID>c2</columnID>", "<columnID>c3</columnID>"));
+            });
+            IndexAv.RunFirstSteps(av);
+            int before = av.EventIds().Count;
+            av.Run(new TableIndexTestCommand(av.Id, av.Settings));
+            Assert.Equal(new[] { "6.C_4" }, av.EventIds().Skip(before));
+            Assert.Contains("Sager", av.Column("SELECT formattedText FROM logEvents WHERE eventTypeId = '6.C_4'").Single());
+        }
+
+        [Fact]
+        public void ADocumentOfAWrongTypeOrWithoutItsTagsIsFound()
+        {
+            var av = IndexAv.Make(a =>
+            {
+                File.WriteAllText(Path.Combine(a.Media(2), "Documents", "docCollection1", "1", "1.tif"), "%PDF-1.4\n%EOF\n");
+                IndexAv.WriteTiff(Path.Combine(a.Media(1), "ContextDocumentation", "docCollection1", "1", "1.tif"), Compression.DEFLATE, withResolution: false);
+            });
+            av.Settings.TestSettings.Documentation.Compression = true;
+            IndexAv.RunFirstSteps(av);
+            foreach (var cmd in new PrinoniaCommand[]
+            {
+                new Prinonia.Test.DocumentationIndexTestCommand(av.Id, av.Settings),
+                new DocumentationTestCommand(av.Id, av.Settings),
+                new DocIndexTestCommand(av.Id, av.Settings),
+                new DocumentTestCommand(av.Id, av.Settings)
+            })
+                av.Run(cmd);
+            var codes = av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1").Select(int.Parse).ToList();
+            Assert.Contains((int)Error.Documents.FileType_illegal, codes);
+            Assert.Contains((int)Error.Documents.Tag_missing, codes);
+            Assert.Contains((int)Error.Documents.Compression_illegal, codes);
         }
     }
 }

@@ -36,14 +36,14 @@ namespace Prinonia.Common
             
             // True when any document's archive extension is gml in any letter case.
             context.DataProxy.LoadTable("hasGML", "SELECT EXISTS ( SELECT 1 " +
-                                                    " FROM documents WHERE lower(archiveExtension)='gml') AS GML", false);
+                                                    " FROM documents WHERE lower(archiveExtension)='gml') AS GML", false, false);
 
             // Column order differs from the context documentation table; pID sits at index 3.
             context.DataProxy.LoadTable("Documents", "SELECT dID, medieNumber, relativePath, pID, originalFileName, originalExtension, gmlXSD " +
                                                         "FROM Documents", false, true);
 
             context.DataProxy.LoadTable("Overview", "SELECT A.originalExtension As FileType ,COUNT(DISTINCT A.dID) as Total, COUNT(DISTINCT B.pID) " +
-                                                        "As Children FROM Documents as A LEFT JOIN Documents as B ON A.dID = B.pID GROUP BY A.originalExtension", false);
+                                                        "As Children FROM Documents as A LEFT JOIN Documents as B ON A.dID = B.pID GROUP BY A.originalExtension", false, false);
 
             var documentTest = new Prinonia_Test_Documents();
             // Kept in OldJob because the pidCount query and the final log entry below use this
@@ -51,7 +51,7 @@ namespace Prinonia.Common
             OldJob = new DocumentTestOldJob(Settings, context);
             documentTest.StartTest((DocumentTestOldJob)OldJob);
 
-            context.DataProxy.LoadTable("pidCount", OldJob.GetQuery("pidCount"), false);
+            context.DataProxy.LoadTable("pidCount", OldJob.GetQuery("pidCount"), false, false);
 
             string reportString = string.Empty;
 

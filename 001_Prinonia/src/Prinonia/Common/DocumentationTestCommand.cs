@@ -31,7 +31,7 @@ namespace Prinonia.Common
         {
 
             // The GML flag is fixed at 0 here, unlike DocumentTestCommand, which queries for it.
-            context.DataProxy.LoadTable("hasGML", "SELECT 0 AS GML", false);
+            context.DataProxy.LoadTable("hasGML", "SELECT 0 AS GML", false, false);
 
             // DocumentationTestOldJob.GetNext reads columns by position (0 dID, 1 medieNumber, 2
             // relativePath), so keep this order.
