@@ -93,13 +93,11 @@ namespace Prinonia.Tests
     {
         public readonly AV Av = IndexAv.Make();
         public readonly Dictionary<Type, List<string>> EventsOf = new Dictionary<Type, List<string>>();
-        public readonly string OldTableXsd;
         public readonly string OldFileIndex;
 
         public IndexStepsFixture()
         {
             IndexAv.RunFirstSteps(Av);
-            OldTableXsd = File.ReadAllText(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd"));
             OldFileIndex = File.ReadAllText(Path.Combine(Av.Media(1), "Indices", "fileIndex.xml"));
             foreach (var cmd in new PrinoniaCommand[]
             {
@@ -107,7 +105,6 @@ namespace Prinonia.Tests
                 new Prinonia.Test.DocumentationIndexTestCommand(Av.Id, Av.Settings),
                 new DocumentationTestCommand(Av.Id, Av.Settings),
                 new TableIndexTestCommand(Av.Id, Av.Settings),
-                new StructureTestXsdRewriteCommand(Av.Id, Av.Settings),
                 new RewriteFileIndexCommand(Av.Id, Av.Settings),
                 new DocIndexTestCommand(Av.Id, Av.Settings),
                 new DocumentTestCommand(Av.Id, Av.Settings)
@@ -120,6 +117,7 @@ namespace Prinonia.Tests
         }
     }
 
+    [Collection("Chain")]
     public class IndexStepsTests : IClassFixture<IndexStepsFixture>
     {
         private readonly IndexStepsFixture _f;
@@ -153,7 +151,9 @@ namespace Prinonia.Tests
         public void DocumentationStepTestsTheContextDocumentsWithoutFindings()
         {
             Assert.Empty(_f.EventsOf[typeof(DocumentationTestCommand)]);
-            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1 AND errorCode <> @p0", (int)Error.Documents.Content_Pagecount_info));
+            // Only the page count and the document step's overview stand in the log.
+            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1 AND errorCode NOT IN (@p0, @p1)", (int)Error.Documents.Content_Pagecount_info, (int)Error.Documents.DocumentInfo));
+            Assert.Contains("1 sider i 1 TIFF-filer", Av.Column("SELECT errorText FROM TestLog WHERE testCode = 1 AND errorCode = @p0", (int)Error.Documents.Content_Pagecount_info));
         }
 
         [Fact]
@@ -169,34 +169,16 @@ namespace Prinonia.Tests
         }
 
         [Fact]
-        public void XsdRewriteWritesTheTableSchemaFromTheIndexAndStoresItsMd5()
-        {
-            Assert.Empty(_f.EventsOf[typeof(StructureTestXsdRewriteCommand)]);
-            string xsd = Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd");
-            Assert.NotEqual(_f.OldTableXsd, File.ReadAllText(xsd));
-            // The key column is written as NonEmptyString's sibling: a required element; both
-            // columns stand in column order.
-            string text = File.ReadAllText(xsd);
-            Assert.True(text.IndexOf("name=\"c1\"") < text.IndexOf("name=\"c2\""));
-            string md5 = IndexAv.Md5(xsd);
-            Assert.Equal(new[] { md5 }, Av.Column("SELECT upper(MD5) FROM Files WHERE fileName = 'table1' AND extension = '.xsd'"));
-            Assert.Equal(new[] { md5 }, Av.Column("SELECT upper(MD5) FROM filesOnDisk WHERE fileName = 'table1' AND extension = '.xsd'"));
-            // The rewritten schema validates its table.
-            var settings = new System.Xml.XmlReaderSettings { ValidationType = System.Xml.ValidationType.Schema };
-            settings.Schemas.Add(null, xsd);
-            using (var reader = System.Xml.XmlReader.Create(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xml"), settings))
-                while (reader.Read()) { }
-        }
-
-        [Fact]
-        public void RewriteFileIndexWritesAValidFileIndexWithTheNewMd5AndDropsTheOriginal()
+        public void RewriteFileIndexWritesAValidFileIndexFromFilesAndDropsTheOriginal()
         {
             Assert.Empty(_f.EventsOf[typeof(RewriteFileIndexCommand)]);
             string fileIndex = Path.Combine(Av.Media(1), "Indices", "fileIndex.xml");
             Assert.False(File.Exists(fileIndex + ".original"));
             string text = File.ReadAllText(fileIndex);
             Assert.NotEqual(_f.OldFileIndex, text);
-            Assert.Contains(IndexAv.Md5(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd")), text.ToUpperInvariant());
+            // Written from Files: every file with the MD5 fileIndex.xml gave it.
+            Assert.Contains("<md5>" + IndexAv.Md5(Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd")) + "</md5>", text);
+            Assert.Contains("xsi:schemaLocation", text);
             Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 2"));
         }
 
@@ -218,6 +200,7 @@ namespace Prinonia.Tests
     }
 
     /// <summary>The branches the index steps rest on, each on its own AV.</summary>
+    [Collection("Chain")]
     public class IndexStepBranchTests
     {
         [Fact]
