@@ -3,15 +3,11 @@ using System.Collections.Generic;
 
 using JALMENIA.Remoting;
 using Prinonia.Common;
-using DK.Tortezo.IO;
 using Prinonia.Common.TestActions;
-using Prinonia.Communication;
 
 using Prinonia.Core;
 
-using DK.Tortezo.Messages;
 using Prinonia.Common.Log;
-using Prinonia.Core.ObjectTree;
 
 
 

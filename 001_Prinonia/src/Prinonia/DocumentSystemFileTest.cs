@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using Prinonia.Common;
-using Prinonia.Common.Error;
+using static Prinonia.Common.Error;
 using Telvevio.Common.ExtensionMethods;
 using Devart.Data.SQLite;
 using Prinonia.Properties;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Prinonia.Common;
-using Prinonia.Common.Error;
+using static Prinonia.Common.Error;
 using Telvevio.Common.ExtensionMethods;
 
 
@@ -28,11 +28,12 @@ namespace Prinonia
             for (var count = 0; count < rawCountCCU; count++)
             {
                 var tabelName = (string)context.DataProxy.GetValue("all_constraints", "referencedTableName", count);
-                // Rows are grouped by referenced table only, so consecutive rows for one
-                // referenced table form one FkInfo, and table and constraint names come from the
-                // first row of the group. This relies on the rows arriving sorted by referenced
-                // table.
-                if (tabelName != fk.ReferencedTable)
+                var constraintName = (string)context.DataProxy.GetValue("all_constraints", "constraintName", count);
+                var ownTable = (string)context.DataProxy.GetValue("all_constraints", "TableName", count);
+                // Consecutive rows of one foreign key form one FkInfo, and table and constraint
+                // names come from the first row of the group. This relies on the rows arriving
+                // sorted by constraint name.
+                if (tabelName != fk.ReferencedTable || constraintName != fk.ConstraintName || ownTable != fk.TableName)
                 {
                     if (fk.ReferencedTable != "")
                     {

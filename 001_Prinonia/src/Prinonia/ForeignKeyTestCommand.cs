@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Prinonia.Common.Log;
-using JALMENIA.Logging;
-using JALMENIA.Logging.Logs;
 using Prinonia.Common;
 
 namespace Prinonia

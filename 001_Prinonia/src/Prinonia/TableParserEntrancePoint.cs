@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using log4net;
-using Prinonia.Common.Error;
+using static Prinonia.Common.Error;
 using System.Linq;
 
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
 
-using Prinonia.Common.Queries;
 using Prinonia.Common;
-using Ra.XmlEntities.DataModel;
 
 using Telvevio.EntityExtensions;
 using Prinonia.Common.Log;
@@ -48,6 +46,8 @@ namespace Prinonia
                     ttj.CheckForNonTestableTables();
 
                     TTJ = ttj;
+
+                    new databaseEntrance().CreateTables(ttj);
 
                     string xmlString = string.Empty;
                     bool lastTuple = false;
@@ -147,11 +147,11 @@ namespace Prinonia
                     }
                     catch (XmlException XmlEx)
                     {
-                        ttj.Log(XmlParser.Wellformedness, "", "XML fejl ved indlæsning af tabel " + tu.TableName + ": " + XmlEx.Message);
+                        ttj.Log(XmlParser.Wellformedness, "", "XML fejl ved indlæsning af tabel " + tu.TableName + ": " + XmlEx.Message, 0);
                     }
                     catch (Exception ex)
                     {
-                        ttj.Log(XmlParser.XMLValidation, "", "Fejl ved indlæsning af tabel " + tu.TableName + ": " + ex.Message);
+                        ttj.Log(XmlParser.XMLValidation, "", "Fejl ved indlæsning af tabel " + tu.TableName + ": " + ex.Message, 0);
                     }
                 }
 

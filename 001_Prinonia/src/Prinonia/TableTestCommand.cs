@@ -1,13 +1,8 @@
 using Prinonia.Common;
-using Prinonia.Common.Commands;
-using Prinonia.Common.Schema;
 using Prinonia.Core;
 using Prinonia.Properties;
-using Prinonia.Static;
 using JALMENIA.Remoting;
 using System.Data.Common;
-using Prinonia.Static.ChecksumFile;
-using Prinonia.Static.TestLog;
 using Prinonia.Test.Structure;
 
 namespace Prinonia

@@ -220,7 +220,7 @@ namespace Prinonia
             }
             // Percent of the current file already read, e.g. position 500 of length 2000 gives 25.
             // Computed before the next row is read, so it trails the reader by one row.
-            int p = Convert.ToInt32((stream.Position * 100) / stream.Length);
+            int p = stream == null ? 100 : Convert.ToInt32((stream.Position * 100) / stream.Length);
             //Always progressed forward
             int overallProgress = (currentTable * 100) / count + (p / count);
             // The overall figure can drop when a new table starts, so only a larger value is
@@ -236,21 +236,22 @@ namespace Prinonia
             
             // After ReadOuterXml the reader already sits on the next node, which may be the next
             // row; calling ReadToFollowing then would skip that row.
-            if (reader.Name != "row") fragmentsleft = reader.ReadToFollowing("row");
-            item.binaryStartPos = stream.Position;
-            item.xmlText = reader.ReadOuterXml();
+            if (reader == null) fragmentsleft = false;
+            else if (reader.Name != "row") fragmentsleft = reader.ReadToFollowing("row");
+            item.binaryStartPos = stream == null ? 0 : stream.Position;
+            item.xmlText = reader == null ? null : reader.ReadOuterXml();
             // Stream.Position advances in buffered blocks rather than per element, so this length
             // is a measure of the buffer movement, not the exact byte size of the row.
-            item.binaryLength = stream.Position - item.binaryStartPos;
+            item.binaryLength = stream == null ? 0 : stream.Position - item.binaryStartPos;
 
             // The current file has no more rows; the fragment read above is discarded and the
             // first row of the next table is returned instead.
             if (fragmentsleft == false)
             {
                 // On the last table an empty tuple is returned, which marks the end of all tables.
-                // updateRowCount is not reached on this path.
                 if (currentTable >= (count - 1))
                 {
+                    updateRowCount(currentTable, rowCount);
                     return new SATuple();
                 }
                 // Must run before currentTable and currentTableName move on, because both the
@@ -260,17 +261,9 @@ namespace Prinonia
                 currentTable++;
                 loadTable(currentTable);
                 rowCount = 0;
-                XmlFragment last = new XmlFragment();
-                if(reader.Name!="row") fragmentsleft = reader.ReadToFollowing("row");
-                last.binaryStartPos = stream.Position;
-                last.xmlText = reader.ReadOuterXml();
-                last.binaryLength = stream.Position - last.binaryStartPos;
-                SATuple tuple = new SATuple();
-                tuple.xmlFragment = last;
-                tuple.TableName = currentTableName;
-                tuple.ForeignKeys = currentFkInfo;
-                rowCount++;
-                return tuple;
+                // A table without rows (or without its files) gives no tuple: the search goes on
+                // with the next table.
+                return GetNextTuple();
             }
             else
             {
@@ -287,6 +280,11 @@ namespace Prinonia
 
         void updateRowCount(int currentTable, long rowCount)
         {
+            // A table whose files are missing is not parsed, so it has no row count to check.
+            if (reader == null)
+            {
+                return;
+            }
             // The row index into "tables" is the same as the table number, so the order of
             // "tables" must match the order loadTable uses.
             long rows = Convert.ToInt64(context.DataProxy.GetValue("tables", "rows", currentTable).ToString());
@@ -356,13 +354,15 @@ namespace Prinonia
             int media = Convert.ToInt32(context.DataProxy.GetValue("tables", "mediaNumber", tableNum).ToString());
             // The relative path and folder are appended after the media location, separated by a
             // backslash.
-            string fullPath = context.LocalMapping.GetLocalPath(media) + context.LocalMapping.AVID.FullID + "." + media + relativePath
-                              + "\\" + folder;
+            string fullPath = context.LocalMapping.GetLocalPath(media) + context.LocalMapping.AVID.FullID + "." + media
+                              + (relativePath + "\\" + folder).Replace('\\', Path.DirectorySeparatorChar);
             XsdPath = fullPath + ".xsd";
             XmlPath = fullPath + ".xml";
             currentTableName = context.DataProxy.GetValue("tables", "tableName", tableNum).ToString();
-            // When either file is missing, reader and stream keep the previous table's values and
-            // the foreign keys are not refreshed.
+            // When either file is missing, there is no reader or stream, and the foreign keys are
+            // not refreshed.
+            reader = null;
+            stream = null;
             if (File.Exists(XmlPath) && File.Exists(XsdPath))
             {
                 stream = new FileStream(XmlPath, FileMode.Open, FileAccess.Read);

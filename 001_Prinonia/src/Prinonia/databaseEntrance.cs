@@ -5,8 +5,7 @@ using System.Text;
 using System.Data.Common;
 using System.Reflection;
 using log4net;
-using ShellBrowser;
-using Prinonia.Common.Error; 
+using static Prinonia.Common.Error;
 using Devart.Data.SQLite;
 using Prinonia.Common;
 
@@ -89,7 +88,7 @@ namespace Prinonia
                     // The database file is named from the archive ID plus the extension passed in,
                     // e.g. a FullID of "AVID.X.1" and ".av" give "AVID.X.1.av" inside
                     // DBCreationFolder.
-                    string sPath = Prinonia.Properties.Settings.Default.DBCreationFolder + @"\" + ttj.Mapping.AVID.FullID + constringType;
+                    string sPath = System.IO.Path.Combine(Prinonia.Properties.Settings.Default.DBCreationFolder, ttj.Mapping.AVID.FullID + constringType);
                     SQLiteConnectionStringBuilder cs = new SQLiteConnectionStringBuilder();
                     cs.DataSource = sPath;
 
@@ -138,9 +137,7 @@ namespace Prinonia
                                 }
                                 catch (SQLiteException sqlEx)
                                 {
-                                    // curTableName is never assigned in this class, so the message
-                                    // names no table.
-                                    ttj.Log(Tables.OtherSQLErr, "", "Fejl ved indsætning i " + curTableName + ": " + sqlEx.Message);
+                                    ttj.Log(Tables.OtherSQLErr, "", "Fejl ved indsætning i " + insertTableName + ": " + sqlEx.Message, 0);
                                     totalCounter++;                                    
                                 }
                             }
@@ -148,6 +145,60 @@ namespace Prinonia
                             transaction.Commit();
                         }
                     }    
+                }
+
+                /// <summary>
+                /// Creates, anew, one table in the .av for each table the job tests: the table's
+                /// columns from the .test in colNumber order (c1, c2, ...), followed by the three
+                /// bookkeeping columns the inserts end with.
+                /// </summary>
+                public void CreateTables(TableTestOldJob ttj)
+                {
+                    string folder = Prinonia.Properties.Settings.Default.DBCreationFolder;
+                    var tables = new Dictionary<string, List<string>>();
+                    using (var test = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = System.IO.Path.Combine(folder, ttj.Mapping.AVID.FullID + ".test") }.ConnectionString))
+                    {
+                        test.Open();
+                        for (int i = 0; i < ttj.context.DataProxy.GetRecordCount("tables"); i++)
+                        {
+                            string tableName = ttj.context.DataProxy.GetValue("tables", "tableName", i).ToString();
+                            var columns = new List<string>();
+                            using (var cmd = new SQLiteCommand("SELECT colName FROM columns WHERE tableName = :tableName ORDER BY CAST(SUBSTR(colNumber, 2) AS INTEGER)", test))
+                            {
+                                cmd.Parameters.Add(new SQLiteParameter("tableName", tableName));
+                                using (var reader = cmd.ExecuteReader())
+                                {
+                                    while (reader.Read())
+                                    {
+                                        columns.Add(reader.GetString(0));
+                                    }
+                                }
+                            }
+                            tables[tableName] = columns;
+                        }
+                    }
+
+                    using (var av = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = System.IO.Path.Combine(folder, ttj.Mapping.AVID.FullID + ".av") }.ConnectionString))
+                    {
+                        av.Open();
+                        foreach (var table in tables)
+                        {
+                            string ddl = "DROP TABLE IF EXISTS " + Quote(table.Key) + ";CREATE TABLE " + Quote(table.Key) + " ("
+                                + string.Concat(table.Value.Select(c => Quote(c) + ", ")) + "tableRecordCounter, binaryPosStart, binaryPosEnd)";
+                            foreach (string statement in GetListsOfDDLs(ddl))
+                            {
+                                using (var cmd = new SQLiteCommand(statement, av))
+                                {
+                                    cmd.ExecuteNonQuery();
+                                }
+                            }
+                        }
+                    }
+                }
+
+                private static string Quote(string name)
+                {
+                    return "\"" + name.Replace("\"", "\"\"") + "\"";
                 }
 
                 /// <summary>

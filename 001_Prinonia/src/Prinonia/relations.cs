@@ -234,9 +234,7 @@ namespace Prinonia
 
                         KeyValuePair<string, string> sags;
                         KeyValuePair<string, string> dok;
-                        // Decides which end is the case table by looking up the start table; when
-                        // the start is a document table the Find calls run against the opposite
-                        // lists.
+                        // Decides which end is the case table by looking up the start table.
                         if (sagsTabeller.Exists(name => name.Key == currentPath[0].TableName))
                         {
                             sags = sagsTabeller.Find(name => name.Key == currentPath[0].TableName);
@@ -244,8 +242,8 @@ namespace Prinonia
                         }
                         else
                         {
-                            dok = sagsTabeller.Find(name => name.Key == currentPath[0].TableName);
-                            sags = dokTabeller.Find(name => name.Key == pos.TableName);
+                            dok = dokTabeller.Find(name => name.Key == currentPath[0].TableName);
+                            sags = sagsTabeller.Find(name => name.Key == pos.TableName);
                         }
 
 
@@ -258,10 +256,11 @@ namespace Prinonia
                     else if (!currentPath.Exists(fk=>fk.TableName==pos.TableName))
                     {
                         
-                        // The same list is shared across branches and never trimmed after
-                        // recursion, so later siblings see nodes from earlier branches.
+                        // The same list is shared across branches, so the node is taken off
+                        // again after the recursion.
                         currentPath.Add(pos);
                         var result = FindPath(currentPath, destination);
+                        currentPath.RemoveAt(currentPath.Count - 1);
                         if (result != null)
                         {
                             paths.AddRange(result);

@@ -75,7 +75,9 @@ namespace Prinonia.Common
             ForeignKeyEmpty,
             ExtraneousTable,
             RowCountError,
-            dateTimeinfo
+            dateTimeinfo,
+            DocNotReferenced,
+            UnusualDocNotReferenced
         }
 
         /// <summary>

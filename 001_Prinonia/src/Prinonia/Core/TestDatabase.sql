@@ -166,3 +166,34 @@ INSERT INTO testQueries (testID, "desc", query) VALUES ('4.C.2_3', 'MD5 som i fi
   FROM filesOnDisk d JOIN files x ON x.mediaNumber = d.mediaNumber AND x.relativePath = d.relativePath COLLATE NOCASE
     AND x.fileName = d.fileName COLLATE NOCASE AND x.extension = d.extension COLLATE NOCASE
   WHERE upper(x.md5) <> upper(ifnull(d.md5, ''''))');
+
+-- The table, key, view and document-relation steps.
+-- Stored queries by name (OldJob.GetQuery) and the views DocumentSystemFileTest stores.
+CREATE TABLE prinoniaQueries (queryKey INTEGER PRIMARY KEY, name TEXT, query TEXT, sessionKey TEXT);
+INSERT INTO prinoniaQueries (name, query) VALUES ('emptyTableFolders',
+ 'SELECT f.folderName FROM foldersOnDisk f WHERE f.parent IN (SELECT fullPath FROM foldersOnDisk WHERE folderName = ''Tables'')
+  AND NOT EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.mediaNumber = f.mediaNumber AND d.relativePath = ''\Tables\'' || f.folderName COLLATE NOCASE)');
+-- The functional descriptions a column can carry, counted per type by FunctionalDescriptionTestCommand.
+CREATE TABLE functionalDescriptionType (functionalDescriptionType TEXT PRIMARY KEY);
+INSERT INTO functionalDescriptionType VALUES ('Myndighedsidentifikation'), ('Dokumentidentifikation'), ('Lagringsform'),
+ ('Afleveret'), ('Sagsidentifikation'), ('Sagstitel'), ('Dokumenttitel'), ('Dokumentdato'), ('Afsender_modtager'),
+ ('Digital_signatur'), ('FORM'), ('Kassation');
+-- Each key's columns by constraint name, as the table test reads them.
+CREATE VIEW IF NOT EXISTS constraintColumns AS
+ SELECT c.constraintName, c.tableName, k.columnName AS constraintColumnName FROM constraintNames c JOIN newConstraintColumns k ON k.constraintKey = c.constraintKey
+ UNION ALL SELECT c.constraintName, c.tableName, r.constraintColumn FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
+CREATE VIEW IF NOT EXISTS referencedColumns AS
+ SELECT c.constraintName, c.referencedTable AS referencedTableName, r.referencedColumn AS referencedColumnName FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
+-- Findings of the key and view steps: the id is the Error group and code ("4.<Error.Tables>").
+INSERT INTO eventTypes VALUES ('4.0', 'Tabellen {Tabel} mangler en gyldig primærnøgle {Nøgle}: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.1', 'Primærnøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.2', 'Fremmednøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.3', 'Fremmednøglen {Nøgle} i tabellen {Tabel} svarer ikke til tabelindekset: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.12', 'Forespørgslen {View} kan ikke udføres: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.13', 'Forespørgsler: {Fejl}', 1);
+INSERT INTO eventTypes VALUES ('4.20', 'Forespørgslen {View} er ikke tilladt: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.23', 'Fremmednøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 1);
+INSERT INTO eventTypes VALUES ('6.C_13', 'Tabeldata har feltfunktionen Sagsidentifikation, men arkiveringsversionsindeks angiver ikke systemFileConcept', 3);
+INSERT INTO eventTypes VALUES ('6.C_13_1', 'Arkiveringsversionsindeks angiver systemFileConcept, men ingen kolonne har feltfunktionen Sagsidentifikation', 3);
+INSERT INTO eventTypes VALUES ('6.C_14', 'Tabeldata har feltfunktionen Dokumentidentifikation, men arkiveringsversionsindeks angiver ikke containsDigitalDocuments', 3);
+INSERT INTO eventTypes VALUES ('6.C_14_1', 'Arkiveringsversionsindeks angiver containsDigitalDocuments, men ingen kolonne har feltfunktionen Dokumentidentifikation', 3);

@@ -72,5 +72,51 @@ namespace Prinonia.Properties {
                 this["AViD_Prefix"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("SELECT t.tableName, t.folder, t.rows, d.relativePath, d.mediaNumber FROM tables t INNER JOIN filesOnDisk d ON d.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND d.fileName = t.folder COLLATE NOCASE AND d.extension = '.xml' COLLATE NOCASE ORDER BY CAST(SUBSTR(t.folder, 6) AS INTEGER)")]
+        public string TablesToTest {
+            get {
+                return ((string)(this["TablesToTest"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("SELECT t.tableName, t.folder FROM tables t WHERE EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND d.fileName = t.folder COLLATE NOCASE AND d.extension = '.xml' COLLATE NOCASE) AND NOT EXISTS (SELECT 1 FROM files f WHERE f.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND f.fileName = t.folder COLLATE NOCASE AND f.extension = '.xml' COLLATE NOCASE)")]
+        public string TablesNotInFileIndex {
+            get {
+                return ((string)(this["TablesNotInFileIndex"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("SELECT t.tableName, t.folder FROM tables t WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND d.fileName = t.folder COLLATE NOCASE AND d.extension = '.xml' COLLATE NOCASE) AND NOT EXISTS (SELECT 1 FROM files f WHERE f.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND f.fileName = t.folder COLLATE NOCASE AND f.extension = '.xml' COLLATE NOCASE)")]
+        public string TablesOnlyInTableIndex {
+            get {
+                return ((string)(this["TablesOnlyInTableIndex"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("SELECT f.relativePath AS path, f.fileName, f.mediaNumber, t.tableName FROM tables t INNER JOIN files f ON f.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND f.fileName = t.folder COLLATE NOCASE AND f.extension = '.xml' COLLATE NOCASE WHERE NOT EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND d.fileName = t.folder COLLATE NOCASE AND d.extension = '.xml' COLLATE NOCASE)")]
+        public string TablesNotOnDisk {
+            get {
+                return ((string)(this["TablesNotOnDisk"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("SELECT d.relativePath, d.fileName, d.mediaNumber FROM filesOnDisk d INNER JOIN files f ON f.mediaNumber = d.mediaNumber AND f.relativePath = d.relativePath COLLATE NOCASE AND f.fileName = d.fileName COLLATE NOCASE AND f.extension = d.extension COLLATE NOCASE WHERE d.relativePath LIKE '\\Tables\\%' AND d.extension = '.xml' COLLATE NOCASE AND NOT EXISTS (SELECT 1 FROM tables t WHERE d.relativePath = '\\Tables\\' || t.folder COLLATE NOCASE AND d.fileName = t.folder COLLATE NOCASE AND d.extension = '.xml' COLLATE NOCASE)")]
+        public string tablesNotInTableIndex {
+            get {
+                return ((string)(this["tablesNotInTableIndex"]));
+            }
+        }
+
     }
 }

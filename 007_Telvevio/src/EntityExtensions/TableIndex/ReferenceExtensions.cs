@@ -116,9 +116,8 @@ namespace Telvevio.EntityExtensions.TableIndex
                 .First(c => c.Name == reference.Column);
 
             var colSet = table.Columns.ToList();
-            // True when any column of the referenced table shares the type, not only the column
-            // named in Referenced.
-            return colSet.Exists(x => x.Type.Equals(dataType.Type));
+            // True when the column named in Referenced has the same type.
+            return colSet.Exists(x => x.Name.Equals(reference.Referenced) && x.Type.Equals(dataType.Type));
             }
         }
     }
