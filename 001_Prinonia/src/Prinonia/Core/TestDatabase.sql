@@ -180,12 +180,6 @@ CREATE TABLE functionalDescriptionType (functionalDescriptionType TEXT PRIMARY K
 INSERT INTO functionalDescriptionType VALUES ('Myndighedsidentifikation'), ('Dokumentidentifikation'), ('Lagringsform'),
  ('Afleveret'), ('Sagsidentifikation'), ('Sagstitel'), ('Dokumenttitel'), ('Dokumentdato'), ('Afsender_modtager'),
  ('Digital_signatur'), ('FORM'), ('Kassation');
--- Each key's columns by constraint name, as the table test reads them.
-CREATE VIEW IF NOT EXISTS constraintColumns AS
- SELECT c.constraintName, c.tableName, k.columnName AS constraintColumnName FROM constraintNames c JOIN newConstraintColumns k ON k.constraintKey = c.constraintKey
- UNION ALL SELECT c.constraintName, c.tableName, r.constraintColumn FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
-CREATE VIEW IF NOT EXISTS referencedColumns AS
- SELECT c.constraintName, c.referencedTable AS referencedTableName, r.referencedColumn AS referencedColumnName FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
 -- Findings of the key and view steps: the id is the Error group and code ("4.<Error.Tables>").
 INSERT INTO eventTypes VALUES ('4.0', 'Tabellen {Tabel} mangler en gyldig primærnøgle {Nøgle}: {Fejl}', 3);
 INSERT INTO eventTypes VALUES ('4.1', 'Primærnøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 3);

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using SQLiteConnection = System.Data.SQLite.SQLiteConnection;
+using SQLiteCommand = System.Data.SQLite.SQLiteCommand;
+using Prinonia.Common;
+using Prinonia.Core;
+using Xunit;
+
+namespace Prinonia.Tests
+{
+    /// <summary>
+    /// A copy of one of the table test AVs under tests/data/tables (one medium: table1 "sag" and
+    /// table2 "dok", documents 1..n), mapped and read by the first two steps. The clean one
+    /// (AVID.TBL.1) has no faults; the faulty one (AVID.TBL.2) has a duplicate primary key, an
+    /// orphan foreign key, a broken view and a document no table refers to.
+    /// </summary>
+    public static class TableHost
+    {
+        private static int _count;
+
+        public static AV CopyAv(string name, bool faulty)
+        {
+            ChainHost.Start();
+            var avid = new AViD("AVID.TBL." + (100 + Interlocked.Increment(ref _count)));
+            string root = Path.Combine(ChainHost.WorkFolder, "tables" + _count);
+            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data", "tables", name + ".1");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(root, avid.FullID + ".1", file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            var settings = new TestSettings();
+            settings.Drives.DriveList.Add(new DriveStatus(root, true));
+            var av = new AV(avid, root, new JobSettings(settings, 1000));
+            av.Run(new AddAVCommand(av.Id, av.Settings));
+            av.Run(new StructureTestReadFileCommand(av.Id, av.Settings));
+            SeedIndices(av, faulty ? 3 : 2, faulty);
+            return av;
+        }
+
+        /// <summary>
+        /// What the index steps leave in the .test: the file index (as the files on disk), the
+        /// archive index, the documents of docIndex and the table index of the two tables.
+        /// </summary>
+        public static void SeedIndices(AV av, int documents, bool faulty)
+        {
+            Exec(av, ".test", @"CREATE TABLE IF NOT EXISTS tableIndex (tableIndexKey INTEGER PRIMARY KEY, dbName TEXT, dbProduct TEXT, version TEXT, sessionKey TEXT);
+CREATE TABLE IF NOT EXISTS tables (tableKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, tableName TEXT, description TEXT, folder TEXT, rows TEXT);
+CREATE TABLE IF NOT EXISTS columns (columnKey INTEGER PRIMARY KEY, tableKey INTEGER, tableName TEXT, colName TEXT, colNumber TEXT, colType TEXT, colOriginalType TEXT, defaultValue TEXT, colDescription TEXT, nullAble INTEGER);
+CREATE TABLE IF NOT EXISTS functionalDescription (columnKey INTEGER, functionalDescription TEXT, PRIMARY KEY (columnKey, functionalDescription));
+CREATE TABLE IF NOT EXISTS constraintNames (constraintKey INTEGER PRIMARY KEY, constraintName TEXT, tableName TEXT, tableKey INTEGER, constraintType TEXT, referencedTable TEXT);
+CREATE TABLE IF NOT EXISTS newConstraintColumns (constraintKey INTEGER, columnName TEXT);
+CREATE TABLE IF NOT EXISTS newReferenceColumns (referenceKey INTEGER PRIMARY KEY, constraintColumn TEXT, referencedColumn TEXT, constraintKey INTEGER);
+CREATE TABLE IF NOT EXISTS views (viewKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, viewName TEXT, description TEXT, queryOriginal TEXT);
+CREATE TABLE IF NOT EXISTS archiveIndex (archiveIndexKey INTEGER PRIMARY KEY, containsDigitalDocuments TEXT, systemFileConcept TEXT);
+CREATE TABLE IF NOT EXISTS documents (docKey INTEGER PRIMARY KEY, dID TEXT, pID TEXT, medieNumber TEXT, relativePath TEXT, originalFileName TEXT, originalExtension TEXT, archiveExtension TEXT, gmlXSD TEXT, docname TEXT);
+CREATE VIEW IF NOT EXISTS constraintColumns AS
+ SELECT c.constraintName, c.tableName, k.columnName AS constraintColumnName FROM constraintNames c JOIN newConstraintColumns k ON k.constraintKey = c.constraintKey
+ UNION ALL SELECT c.constraintName, c.tableName, r.constraintColumn FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
+CREATE VIEW IF NOT EXISTS referencedColumns AS
+ SELECT c.constraintName, c.referencedTable AS referencedTableName, r.referencedColumn AS referencedColumnName FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
+INSERT INTO files (mediaNumber, relativePath, fileName, extension, md5) SELECT mediaNumber, relativePath, fileName, extension, md5 FROM filesOnDisk;
+INSERT INTO archiveIndex (containsDigitalDocuments, systemFileConcept) VALUES ('1', '1');
+INSERT INTO tableIndex VALUES (1, 'test', 'SQLite', '1.0', NULL);
+INSERT INTO tables VALUES (1, 1, 'sag', 'Sager', 'table1', '2'), (2, 1, 'dok', 'Dokumenter', 'table2', '2');
+INSERT INTO columns VALUES (1, 1, 'sag', 'sagsID', 'c1', 'INTEGER', 'int', NULL, 'Sagens nummer', 0), (2, 1, 'sag', 'titel', 'c2', 'VARCHAR(20)', 'varchar', NULL, 'Sagens titel', 1),
+ (3, 2, 'dok', 'dokID', 'c1', 'INTEGER', 'int', NULL, 'Dokumentets nummer', 0), (4, 2, 'dok', 'sagsID', 'c2', 'INTEGER', 'int', NULL, 'Sagen', 1);
+INSERT INTO functionalDescription VALUES (1, 'Sagsidentifikation'), (3, 'Dokumentidentifikation');
+INSERT INTO constraintNames VALUES (1, 'PK_sag', 'sag', 1, 'PK', NULL), (2, 'PK_dok', 'dok', 2, 'PK', NULL), (3, 'FK_dok_sag', 'dok', 2, 'FK', 'sag');
+INSERT INTO newConstraintColumns VALUES (1, 'sagsID'), (2, 'dokID');
+INSERT INTO newReferenceColumns VALUES (1, 'sagsID', 'sagsID', 3);
+INSERT INTO views VALUES (1, 1, 'AVsager', 'Alle sager', 'SELECT titel FROM sag');");
+            for (int i = 1; i <= documents; i++)
+                av.Query("INSERT INTO documents (dID, pID, medieNumber) VALUES (@p0, NULL, '1')", i.ToString());
+            if (faulty)
+                av.Query("INSERT INTO views VALUES (2, 1, 'AVbrudt', 'Ugyldig kolonne', 'SELECT nosuchcol FROM sag')");
+        }
+
+        /// <summary>Runs every statement of sql on the AV's .test or .av.</summary>
+        public static void Exec(AV av, string db, string sql)
+        {
+            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, av.Id.FullID + db)))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(sql, connection))
+                    command.ExecuteNonQuery();
+            }
+        }
+
+        public static List<object[]> QueryAv(AV av, string sql)
+        {
+            var rows = new List<object[]>();
+            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, av.Id.FullID + ".av")))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(sql, connection))
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        var row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+            }
+            return rows;
+        }
+
+        /// <summary>The old-style findings (TestLog) of group Tables: code and text.</summary>
+        public static List<(Error.Tables Code, string Text)> TableFindings(AV av) =>
+            av.Query("SELECT errorCode, errorText FROM TestLog WHERE testCode = 4 ORDER BY logKey")
+              .Select(r => ((Error.Tables)Convert.ToInt32(r[0]), r[1].ToString())).ToList();
+
+        public static List<string> Texts(AV av, string eventTypeId) =>
+            av.Query("SELECT formattedText FROM logEvents WHERE eventTypeId = @p0 ORDER BY eventID", eventTypeId).Select(r => r[0].ToString()).ToList();
+    }
+
+    [Collection("Chain")]
+    public class TableStepTests
+    {
+        [Fact]
+        public void TableTestLoadsEveryTableIntoTheAvWithItsColumnsAndThreePositionalColumns()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.1", false);
+
+            var log = av.Run(new TableTestCommand(av.Id, av.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, log.Last().EventType);
+            Assert.Equal(new object[] { "1", "a" }, TableHost.QueryAv(av, "SELECT sagsID, titel FROM sag ORDER BY rowid")[0].Take(2).ToArray());
+            Assert.Equal(2L, TableHost.QueryAv(av, "SELECT COUNT(*) FROM dok")[0][0]);
+            Assert.Equal(new[] { "dokID", "sagsID", "tableRecordCounter", "binaryPosStart", "binaryPosEnd" },
+                TableHost.QueryAv(av, "PRAGMA table_info(dok)").Select(r => r[1].ToString()));
+            Assert.DoesNotContain(TableHost.TableFindings(av), f => f.Code != Error.Tables.dateTimeinfo);
+        }
+
+        [Fact]
+        public void PrimaryKeyTestFindsTheDuplicateKey()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            var log = av.Run(new PrimaryKeyTestCommand(av.Id, av.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, log.Last().EventType);
+            Assert.Equal(new[] { "[4.1] Primærnøglen PK_sag i tabellen sag: 1 nøgleværdi(er) forekommer mere end én gang" }, TableHost.Texts(av, "4.1"));
+        }
+
+        [Fact]
+        public void ForeignKeyTestFindsTheOrphanKey()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new ForeignKeyTestCommand(av.Id, av.Settings));
+
+            Assert.Equal(new[] { "[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag (1 af 2 rækker har en match)" }, TableHost.Texts(av, "4.2"));
+            Assert.Empty(TableHost.Texts(av, "4.3"));
+        }
+
+        [Fact]
+        public void ViewTestFindsTheBrokenView()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new ViewTestCommand(av.Id, av.Settings));
+
+            var broken = Assert.Single(TableHost.Texts(av, "4.12"));
+            Assert.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres: ", broken);
+            Assert.Contains("nosuchcol", broken);
+            Assert.Empty(TableHost.Texts(av, "4.13"));
+        }
+
+        [Fact]
+        public void FunctionalDescriptionTestFindsDocumentMarkupTheArchiveIndexDoesNotDeclare()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.1", false);
+            av.Query("UPDATE archiveIndex SET containsDigitalDocuments = '0'");
+
+            av.Run(new FunctionalDescriptionTestCommand(av.Id, av.Settings));
+
+            Assert.Equal(new[] { "6.C_14" }, av.EventIds());
+            var info = Assert.Single(TableHost.TableFindings(av));
+            Assert.Equal(Error.Tables.DocumentTableInfo, info.Code);
+            Assert.Contains("Dokumentidentifikation: 1", info.Text);
+        }
+
+        [Fact]
+        public void DocumentRelationTestCountsTheDocumentNoTableRefersTo()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new DocumentRelationTestCommand(av.Id, av.Settings));
+
+            var findings = TableHost.TableFindings(av).Where(f => f.Code == Error.Tables.DocNotReferenced).Select(f => f.Text).ToList();
+            Assert.Contains("3 Dokumenter i dokumentindeks, heraf 1 (33.33%) der ikke refereres til i tabeldata", findings);
+        }
+
+        [Fact]
+        public void DocumentSystemFileTestRelatesEveryDocumentToItsCase()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.1", false);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new DocumentSystemFileTestCommand(av.Id, av.Settings));
+
+            var texts = TableHost.TableFindings(av).Select(f => f.Text).ToList();
+            Assert.Contains("Tester Relation: sag.sagsID -> dok.dokID", texts);
+            Assert.Contains("Der findes samlet 2 unikke dokumenter: hvoraf 0 (0.00%) ikke kan relateres til sager", texts);
+            Assert.DoesNotContain(TableHost.TableFindings(av), f => f.Code == Error.Tables.DocumentSysFileRelationError);
+            Assert.Equal(6L, av.Query("SELECT COUNT(*) FROM prinoniaQueries WHERE name LIKE '%Orphans' OR name LIKE '%Matches%'")[0][0]);
+        }
+    }
+}
