@@ -295,7 +295,53 @@ namespace Prinonia.Tests
             Assert.Equal("\\Tables\\table1\\extra.xml", events[1][2]);
             Assert.Equal("\\Tables\\table1\\table1.xml", events[2][2]);
             Assert.StartsWith("[4.C.2_3] Filen \\Tables\\table1\\table1.xml på medie 1 har MD5 ", events[2][1].ToString());
-            Assert.True(Provider.Instance.IsMapped(av.Id));
+        }
+
+        [Fact]
+        public void AFileGoneBeforeItsMd5IsLoggedInTheTestLog()
+        {
+            var av = ChainHost.CopyAv();
+            av.RunSteps(3);
+            string gone = Path.Combine(av.Media(1), "Tables", "table1", "table1.xsd");
+            File.Delete(gone);
+
+            var md5 = av.Run(new StructureTestMD5Command(av.Id, av.Settings)).Log;
+
+            var error = Assert.Single(md5, e => e.EventType == LogEventType.Error);
+            Assert.Equal("Kan ikke finde " + gone, error.EventMessage);
+            var row = Assert.Single(av.Query("SELECT testCode, errorCode, fileName FROM TestLog"));
+            Assert.Equal(new object[] { (long)ErrorGroup.SystemError, (long)Error.SystemError.FileNotFound, gone }, row);
+            Assert.Equal(13L, av.Query("SELECT COUNT(*) FROM filesOnDisk WHERE md5 IS NOT NULL")[0][0]);
+        }
+
+        [Fact]
+        public void AddingAnAvAgainKeepsTheOtherAvsMapped()
+        {
+            var a = ChainHost.CopyAv();
+            var b = ChainHost.CopyAv();
+            a.RunSteps(1);
+            b.RunSteps(1);
+            a.RunSteps(1);
+
+            var read = b.Run(new StructureTestReadFileCommand(b.Id, b.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, read.Last().EventType);
+            Assert.Equal(14L, b.Query("SELECT COUNT(*) FROM filesOnDisk")[0][0]);
+        }
+
+        [Fact]
+        public void AnUndeclaredAttributeInTheFileIndexStopsItsIngestAndTheMd5Check()
+        {
+            var av = ChainHost.CopyAv();
+            string index = Path.Combine(av.Media(1), "Indices", "fileIndex.xml");
+            File.WriteAllText(index, File.ReadAllText(index).Replace("<f><foN>", "<f a=\"1\"><foN>"));
+
+            var check = av.RunSteps(6).Log;
+
+            var finding = Assert.Single(av.Query("SELECT formattedText FROM logEvents WHERE eventTypeId = '4.C.1_1'"));
+            Assert.StartsWith("[4.C.1_1] Ukendt attribut i " + index + " linje 3, position ", finding[0].ToString());
+            Assert.Equal(0L, av.Query("SELECT COUNT(*) FROM files")[0][0]);
+            Assert.Equal(LogEventType.TestSkippedPreConditionsNotMet, check.Last().EventType);
         }
 
         [Fact]

@@ -9,6 +9,11 @@ using Prinonia.Common;
 using Prinonia.Core;
 using Xunit;
 
+// Prinonia.Properties.Settings loads all its values on the first access; two test classes that
+// touch it first at the same time (Mono's settings provider is not thread-safe) add a value
+// twice. The tests therefore run one class at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Prinonia.Tests
 {
     /// <summary>
@@ -48,36 +53,21 @@ namespace Prinonia.Tests
         /// </summary>
         public static void SeedIndices(AV av, int documents, bool faulty)
         {
-            Exec(av, ".test", @"CREATE TABLE IF NOT EXISTS tableIndex (tableIndexKey INTEGER PRIMARY KEY, dbName TEXT, dbProduct TEXT, version TEXT, sessionKey TEXT);
-CREATE TABLE IF NOT EXISTS tables (tableKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, tableName TEXT, description TEXT, folder TEXT, rows TEXT);
-CREATE TABLE IF NOT EXISTS columns (columnKey INTEGER PRIMARY KEY, tableKey INTEGER, tableName TEXT, colName TEXT, colNumber TEXT, colType TEXT, colOriginalType TEXT, defaultValue TEXT, colDescription TEXT, nullAble INTEGER);
-CREATE TABLE IF NOT EXISTS functionalDescription (columnKey INTEGER, functionalDescription TEXT, PRIMARY KEY (columnKey, functionalDescription));
-CREATE TABLE IF NOT EXISTS constraintNames (constraintKey INTEGER PRIMARY KEY, constraintName TEXT, tableName TEXT, tableKey INTEGER, constraintType TEXT, referencedTable TEXT);
-CREATE TABLE IF NOT EXISTS newConstraintColumns (constraintKey INTEGER, columnName TEXT);
-CREATE TABLE IF NOT EXISTS newReferenceColumns (referenceKey INTEGER PRIMARY KEY, constraintColumn TEXT, referencedColumn TEXT, constraintKey INTEGER);
-CREATE TABLE IF NOT EXISTS views (viewKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, viewName TEXT, description TEXT, queryOriginal TEXT);
-CREATE TABLE IF NOT EXISTS archiveIndex (archiveIndexKey INTEGER PRIMARY KEY, containsDigitalDocuments TEXT, systemFileConcept TEXT);
-CREATE TABLE IF NOT EXISTS documents (docKey INTEGER PRIMARY KEY, dID TEXT, pID TEXT, medieNumber TEXT, relativePath TEXT, originalFileName TEXT, originalExtension TEXT, archiveExtension TEXT, gmlXSD TEXT, docname TEXT);
-CREATE VIEW IF NOT EXISTS constraintColumns AS
- SELECT c.constraintName, c.tableName, k.columnName AS constraintColumnName FROM constraintNames c JOIN newConstraintColumns k ON k.constraintKey = c.constraintKey
- UNION ALL SELECT c.constraintName, c.tableName, r.constraintColumn FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
-CREATE VIEW IF NOT EXISTS referencedColumns AS
- SELECT c.constraintName, c.referencedTable AS referencedTableName, r.referencedColumn AS referencedColumnName FROM constraintNames c JOIN newReferenceColumns r ON r.constraintKey = c.constraintKey;
-INSERT INTO files (mediaNumber, relativePath, fileName, extension, md5) SELECT mediaNumber, relativePath, fileName, extension, md5 FROM filesOnDisk;
+            Exec(av, ".test", @"INSERT INTO files (mediaNumber, relativePath, fileName, extension, md5) SELECT mediaNumber, relativePath, fileName, extension, md5 FROM filesOnDisk;
 INSERT INTO archiveIndex (containsDigitalDocuments, systemFileConcept) VALUES ('1', '1');
-INSERT INTO tableIndex VALUES (1, 'test', 'SQLite', '1.0', NULL);
-INSERT INTO tables VALUES (1, 1, 'sag', 'Sager', 'table1', '2'), (2, 1, 'dok', 'Dokumenter', 'table2', '2');
-INSERT INTO columns VALUES (1, 1, 'sag', 'sagsID', 'c1', 'INTEGER', 'int', NULL, 'Sagens nummer', 0), (2, 1, 'sag', 'titel', 'c2', 'VARCHAR(20)', 'varchar', NULL, 'Sagens titel', 1),
+INSERT INTO tableIndex (tableIndexKey, dbName, dbProduct, version) VALUES (1, 'test', 'SQLite', '1.0');
+INSERT INTO tables (tableKey, tableIndexKey, tableName, description, folder, rows) VALUES (1, 1, 'sag', 'Sager', 'table1', '2'), (2, 1, 'dok', 'Dokumenter', 'table2', '2');
+INSERT INTO columns (columnKey, tableKey, tableName, colName, colNumber, colType, colOriginalType, defaultValue, colDescription, nullAble) VALUES (1, 1, 'sag', 'sagsID', 'c1', 'INTEGER', 'int', NULL, 'Sagens nummer', 0), (2, 1, 'sag', 'titel', 'c2', 'VARCHAR(20)', 'varchar', NULL, 'Sagens titel', 1),
  (3, 2, 'dok', 'dokID', 'c1', 'INTEGER', 'int', NULL, 'Dokumentets nummer', 0), (4, 2, 'dok', 'sagsID', 'c2', 'INTEGER', 'int', NULL, 'Sagen', 1);
-INSERT INTO functionalDescription VALUES (1, 'Sagsidentifikation'), (3, 'Dokumentidentifikation');
-INSERT INTO constraintNames VALUES (1, 'PK_sag', 'sag', 1, 'PK', NULL), (2, 'PK_dok', 'dok', 2, 'PK', NULL), (3, 'FK_dok_sag', 'dok', 2, 'FK', 'sag');
-INSERT INTO newConstraintColumns VALUES (1, 'sagsID'), (2, 'dokID');
-INSERT INTO newReferenceColumns VALUES (1, 'sagsID', 'sagsID', 3);
-INSERT INTO views VALUES (1, 1, 'AVsager', 'Alle sager', 'SELECT titel FROM sag');");
+INSERT INTO functionalDescription (columnKey, functionalDescription) VALUES (1, 'Sagsidentifikation'), (3, 'Dokumentidentifikation');
+INSERT INTO constraintNames (constraintKey, constraintName, tableName, tableKey, constraintType, referencedTable) VALUES (1, 'PK_sag', 'sag', 1, 'PK', NULL), (2, 'PK_dok', 'dok', 2, 'PK', NULL), (3, 'FK_dok_sag', 'dok', 2, 'FK', 'sag');
+INSERT INTO newConstraintColumns (constraintKey, columnName) VALUES (1, 'sagsID'), (2, 'dokID');
+INSERT INTO newReferenceColumns (referenceKey, constraintColumn, referencedColumn, constraintKey) VALUES (1, 'sagsID', 'sagsID', 3);
+INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal) VALUES (1, 1, 'AVsager', 'Alle sager', 'SELECT titel FROM sag');");
             for (int i = 1; i <= documents; i++)
                 av.Query("INSERT INTO documents (dID, pID, medieNumber) VALUES (@p0, NULL, '1')", i.ToString());
             if (faulty)
-                av.Query("INSERT INTO views VALUES (2, 1, 'AVbrudt', 'Ugyldig kolonne', 'SELECT nosuchcol FROM sag')");
+                av.Query("INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal) VALUES (2, 1, 'AVbrudt', 'Ugyldig kolonne', 'SELECT nosuchcol FROM sag')");
         }
 
         /// <summary>Runs every statement of sql on the AV's .test or .av.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Prinonia.Core;
 
 namespace Prinonia.Common {
@@ -26,7 +27,7 @@ namespace Prinonia.Common {
             object[] documentsRow = context.DataProxy.GetRow("Documents", _currentIndex);
             int localID = Convert.ToInt16(documentsRow[1].ToString());
             string basePath = context.LocalMapping.GetLocalPath(localID);
-            string fullPath = basePath + context.LocalMapping.AVID.FullID + "." + documentsRow[1] + @"\Documents\" + documentsRow[2] + @"\" + documentsRow[0] + @"\";
+            string fullPath = Path.Combine(basePath + context.LocalMapping.AVID.FullID + "." + documentsRow[1], "Documents", documentsRow[2].ToString(), documentsRow[0].ToString()) + Path.DirectorySeparatorChar;
             _currentIndex++;
             return fullPath;
         }

@@ -1,14 +1,11 @@
+using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Security.Cryptography;
-using Prinonia.Common.Resolving.Manager;
 using static Prinonia.Common.Error;
 using Prinonia.Core;
-using Prinonia.Remoting;
-using JALMENIA.Internal.Xml.Linq;
-
-using SAXmlManager = Prinonia.Common.XmlManager.SAXmlManager;
 
 namespace Prinonia.Common
 {
@@ -32,9 +29,9 @@ namespace Prinonia.Common
 
             object[] values = context.DataProxy.GetRow("Documents", _currentIndex);
             // For example medieNumber 1, relativePath "docs" and dID 5 give local path + FullID +
-            // ".1\contextDocumentation\docs\5\".
-            string path = context.LocalMapping.GetLocalPath(RemoteCreationType.Negotiation) + context.LocalMapping.AVID.FullID +
-                          "." + values[1] + "\\contextDocumentation\\" + values[2] + "\\" + values[0] + "\\";
+            // ".1\ContextDocumentation\docs\5\".
+            string path = Path.Combine(context.LocalMapping.GetLocalPath(Convert.ToInt32(values[1])) + context.LocalMapping.AVID.FullID +
+                          "." + values[1], "ContextDocumentation", values[2].ToString(), values[0].ToString()) + Path.DirectorySeparatorChar;
             _currentIndex++;
 
             return path;
