@@ -29,6 +29,7 @@ namespace Prinonia.Tests
         public static AV CopyAv(string name, bool faulty)
         {
             ChainHost.Start();
+            Prinonia.Properties.Settings.Default.DBCreationFolder = ChainHost.WorkFolder;
             var avid = new AViD("AVID.TBL." + (100 + Interlocked.Increment(ref _count)));
             string root = Path.Combine(ChainHost.WorkFolder, "tables" + _count);
             string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data", "tables", name + ".1");
@@ -203,6 +204,102 @@ INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal)
             Assert.Contains("Der findes samlet 2 unikke dokumenter: hvoraf 0 (0.00%) ikke kan relateres til sager", texts);
             Assert.DoesNotContain(TableHost.TableFindings(av), f => f.Code == Error.Tables.DocumentSysFileRelationError);
             Assert.Equal(6L, av.Query("SELECT COUNT(*) FROM prinoniaQueries WHERE name LIKE '%Orphans' OR name LIKE '%Matches%'")[0][0]);
+        }
+    }
+}
+
+namespace Prinonia.Tests
+{
+    /// <summary>
+    /// The whole chain, started from the Test tab as a user starts it: an AV with every index
+    /// file (tests/data/tables plus the archive and context documentation index of tests/data/index
+    /// and the file index made here), run by Controller through MainForm.StartTest.
+    /// </summary>
+    [Collection("Chain")]
+    public class ControllerChainTests
+    {
+        private static string Md5(string file) =>
+            BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
+
+        private static void Copy(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(to, file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+        }
+
+        [Fact]
+        public void TheTestTabRunsAllStepsAndShowsEachFaultOfTheFaultyAvAsItsOwnFinding()
+        {
+            ChainHost.Start();
+            Prinonia.Properties.Settings.Default.DBCreationFolder = ChainHost.WorkFolder;
+            var avid = new AViD("AVID.TBL.900");
+            string root = Path.Combine(ChainHost.WorkFolder, "full");
+            string media = Path.Combine(root, avid.FullID + ".1");
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data");
+            Copy(Path.Combine(data, "tables", "AVID.TBL.2.1"), media);
+            Copy(Path.Combine(data, "index", "Schemas"), Path.Combine(media, "Schemas"));
+            File.Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "Schemas", "Standard", "fileIndex.xsd"), Path.Combine(media, "Schemas", "Standard", "fileIndex.xsd"));
+            foreach (string index in new[] { "archiveIndex.xml", "contextDocumentationIndex.xml" })
+                File.Copy(Path.Combine(data, "index", "Indices", index), Path.Combine(media, "Indices", index));
+            Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "ContextDocumentation"), Path.Combine(media, "ContextDocumentation"));
+            var entries = Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
+                "<f><foN>" + avid.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + Md5(f) + "</md5></f>");
+            File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
+            var av = new AV(avid, root, null);
+
+            var form = new Prinonia.UI.Winforms.MainForm();
+            // The context documentation and document steps stop at a writable load without a base
+            // table ("SELECT ... AS GML"), so those groups are switched off here; the document
+            // relation steps are tested alone in TableStepTests.
+            Prinonia.UI.Winforms.MainForm.settings.Documentation.Active = false;
+            Prinonia.UI.Winforms.MainForm.settings.Documents.Active = false;
+            // The delivered schemas stand in indexSchemas as the approved ones.
+            Dispatcher.Instance.GetDB(avid);
+            foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
+                av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), Md5(xsd));
+            var done = new ManualResetEventSlim();
+            var sources = new List<Type>();
+            LogEventHandler handler = (s, e) =>
+            {
+                if (e == null) return;
+                if (e.EventType == LogEventType.TestEnd || e.EventType == LogEventType.TestSkipped || e.EventType == LogEventType.TestSkippedPreConditionsNotMet)
+                    lock (sources) sources.Add(e.Source);
+                if (e.Source == typeof(DocumentSystemFileTestCommand)) done.Set();
+            };
+            Director.Instance.LogEvent += handler;
+            try
+            {
+                var status = form.StartTest(avid.FullID, new[] { root });
+                // The chain's workers report to the window's thread, as in the program's message loop.
+                var until = DateTime.Now.AddMinutes(4);
+                while (!done.IsSet && DateTime.Now < until)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                bool reached = done.IsSet;
+                form.ShowTestProgress();
+                Assert.True(reached, "the chain did not reach its last step: " + string.Join(" | ", ((System.Windows.Forms.ListBox)form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>()));
+
+                Assert.Equal(21, sources.Distinct().Count());
+                Assert.Equal(DispatchStatus.Finished, status.Views.Status);
+                var shown = ((System.Windows.Forms.ListBox)form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>().ToList();
+                Assert.Contains(shown, t => t.StartsWith("[4.1] Primærnøglen PK_sag i tabellen sag: 1 nøgleværdi(er)"));
+                Assert.Contains(shown, t => t.StartsWith("[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag"));
+                Assert.Contains(shown, t => t.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres"));
+                Assert.Equal(new object[] { 2L, 2L }, TableHost.QueryAv(av, "SELECT (SELECT COUNT(*) FROM sag), (SELECT COUNT(*) FROM dok)")[0]);
+                Assert.EndsWith("PRINONIA has stopped;", File.ReadAllLines(Path.Combine(ChainHost.WorkFolder, "heartbeatlog.csv")).Last());
+                Assert.Equal("sqlTab", ((System.Windows.Forms.TabControl)form.Controls.Find("tabControl", true)[0]).SelectedTab.Name);
+            }
+            finally
+            {
+                Director.Instance.LogEvent -= handler;
+            }
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Heartbeats
 
         public Heartbeat(string path)
         {
-            outputPath = path + "\\heartbeatlog.csv";                                       // Full path of output file
+            outputPath = Path.Combine(path, "heartbeatlog.csv");                                   // Full path of output file
 
             FileInfo heartbeat = new FileInfo(outputPath);
 

@@ -173,12 +173,17 @@ namespace Devart.Data.SQLite
             if (schema.Columns.Contains(SchemaTableColumn.BaseSchemaName))
                 foreach (DataRow row in schema.Rows)
                     row[SchemaTableColumn.BaseSchemaName] = DBNull.Value;
-            // A key the select leaves out (the inner provider adds it hidden) is shown, so that a
-            // command builder finds the row's key, as Devart's does for any table.
-            if (schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden))
+            // When the select leaves its table's key out, the columns it reads from the table
+            // stand as the key, so that a command builder builds its commands for any table, as
+            // Devart's does: an update then finds its row by the values that were read.
+            bool hasHidden = schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden);
+            Func<DataRow, bool> hidden = row => hasHidden && true.Equals(row[SchemaTableOptionalColumn.IsHidden]);
+            bool keyRead = false;
+            foreach (DataRow row in schema.Rows)
+                keyRead |= true.Equals(row[SchemaTableColumn.IsKey]) && !hidden(row);
+            if (!keyRead)
                 foreach (DataRow row in schema.Rows)
-                    if (true.Equals(row[SchemaTableOptionalColumn.IsHidden]) && true.Equals(row[SchemaTableColumn.IsKey]))
-                        row[SchemaTableOptionalColumn.IsHidden] = false;
+                    row[SchemaTableColumn.IsKey] = !hidden(row) && !string.IsNullOrEmpty(row[SchemaTableColumn.BaseTableName] as string);
             return schema;
         }
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this, false); }

@@ -10,7 +10,9 @@ namespace Prinonia
     {
         public StepStatus StructureReadFiles { get; } = new StepStatus();
         public StepStatus StructureCheckFiles { get; } = new StepStatus();
+        public StepStatus CalculateMD5 { get; } = new StepStatus();
         public StepStatus ReadFileIndex { get; } = new StepStatus();
+        public StepStatus CheckMD5 { get; } = new StepStatus();
         public StepStatus ArchiveInformation { get; } = new StepStatus();
         public StepStatus ContextDocumentationIndex { get; } = new StepStatus();
         public StepStatus ContextDocumentation { get; } = new StepStatus();

@@ -60,8 +60,8 @@ namespace Prinonia.Core
             // Every command in the chain shares this one JobSettings instance, so changes made by
             // one step are seen by all later steps.
             jobSettings = new Prinonia.Common.JobSettings(testSettings, 1000);
-            // The handler is added on every call and never removed, so each extra run adds another
-            // subscription and every later step would be queued once per subscription.
+            // Removed first, so a later run keeps a single subscription and queues each step once.
+            Director.LogEvent -= Director_LogEvent;
             Director.LogEvent += Director_LogEvent;
             AddAV();            
         }

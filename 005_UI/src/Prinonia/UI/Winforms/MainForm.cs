@@ -29,6 +29,7 @@ namespace Prinonia.UI.Winforms
         public MainForm()
         {
             InitializeComponent();
+            AddTestTab();
             AddSqlTab();
             AddDeaTab("DEA (datapakker)", new UC_DEA3());
             AddDeaTab("DEA (ZIP)", new UC_DEA4());
