@@ -276,3 +276,21 @@ INSERT INTO testQueries (testID, "desc", query) VALUES ('6.C_5', 'Entydige tabel
 -- Named queries the steps fetch with OldJob.GetQuery (pidCount: the documents that have a parent).
 CREATE TABLE prinoniaQueries (name TEXT PRIMARY KEY, query TEXT, sessionKey TEXT);
 INSERT INTO prinoniaQueries VALUES ('pidCount', 'SELECT COUNT(*) AS pidCount FROM documents WHERE ifnull(pID, '''') <> ''''', '1');
+
+-- The table, key, view and document-relation steps.
+INSERT INTO prinoniaQueries VALUES ('emptyTableFolders',
+ 'SELECT f.folderName FROM foldersOnDisk f WHERE f.parent IN (SELECT fullPath FROM foldersOnDisk WHERE folderName = ''Tables'')
+  AND NOT EXISTS (SELECT 1 FROM filesOnDisk d WHERE d.mediaNumber = f.mediaNumber AND d.relativePath = ''\Tables\'' || f.folderName COLLATE NOCASE)', '1');
+-- Findings of the key and view steps: the id is the Error group and code ("4.<Error.Tables>").
+INSERT INTO eventTypes VALUES ('4.0', 'Tabellen {Tabel} mangler en gyldig primærnøgle {Nøgle}: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.1', 'Primærnøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.2', 'Fremmednøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.3', 'Fremmednøglen {Nøgle} i tabellen {Tabel} svarer ikke til tabelindekset: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.12', 'Forespørgslen {View} kan ikke udføres: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.13', 'Forespørgsler: {Fejl}', 1);
+INSERT INTO eventTypes VALUES ('4.20', 'Forespørgslen {View} er ikke tilladt: {Fejl}', 3);
+INSERT INTO eventTypes VALUES ('4.23', 'Fremmednøglen {Nøgle} i tabellen {Tabel}: {Fejl}', 1);
+INSERT INTO eventTypes VALUES ('6.C_13', 'Tabeldata har feltfunktionen Sagsidentifikation, men arkiveringsversionsindeks angiver ikke systemFileConcept', 3);
+INSERT INTO eventTypes VALUES ('6.C_13_1', 'Arkiveringsversionsindeks angiver systemFileConcept, men ingen kolonne har feltfunktionen Sagsidentifikation', 3);
+INSERT INTO eventTypes VALUES ('6.C_14', 'Tabeldata har feltfunktionen Dokumentidentifikation, men arkiveringsversionsindeks angiver ikke containsDigitalDocuments', 3);
+INSERT INTO eventTypes VALUES ('6.C_14_1', 'Arkiveringsversionsindeks angiver containsDigitalDocuments, men ingen kolonne har feltfunktionen Dokumentidentifikation', 3);

@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using SQLiteConnection = System.Data.SQLite.SQLiteConnection;
+using SQLiteCommand = System.Data.SQLite.SQLiteCommand;
+using Prinonia.Common;
+using Prinonia.Core;
+using Xunit;
+
+// Prinonia.Properties.Settings loads all its values on the first access; two test classes that
+// touch it first at the same time (Mono's settings provider is not thread-safe) add a value
+// twice. The tests therefore run one class at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Prinonia.Tests
+{
+    /// <summary>
+    /// A copy of one of the table test AVs under tests/data/tables (one medium: table1 "sag" and
+    /// table2 "dok", documents 1..n), mapped and read by the first two steps. The clean one
+    /// (AVID.TBL.1) has no faults; the faulty one (AVID.TBL.2) has a duplicate primary key, an
+    /// orphan foreign key, a broken view and a document no table refers to.
+    /// </summary>
+    public static class TableHost
+    {
+        private static int _count;
+
+        public static AV CopyAv(string name, bool faulty)
+        {
+            ChainHost.Start();
+            Prinonia.Properties.Settings.Default.DBCreationFolder = ChainHost.WorkFolder;
+            var avid = new AViD("AVID.TBL." + (100 + Interlocked.Increment(ref _count)));
+            string root = Path.Combine(ChainHost.WorkFolder, "tables" + _count);
+            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data", "tables", name + ".1");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(root, avid.FullID + ".1", file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            var settings = new TestSettings();
+            settings.Drives.DriveList.Add(new DriveStatus(root, true));
+            var av = new AV(avid, root, new JobSettings(settings, 1000));
+            av.Run(new AddAVCommand(av.Id, av.Settings));
+            av.Run(new StructureTestReadFileCommand(av.Id, av.Settings));
+            SeedIndices(av, faulty ? 3 : 2, faulty);
+            return av;
+        }
+
+        /// <summary>
+        /// What the index steps leave in the .test: the file index (as the files on disk), the
+        /// archive index, the documents of docIndex and the table index of the two tables.
+        /// </summary>
+        public static void SeedIndices(AV av, int documents, bool faulty)
+        {
+            Exec(av, ".test", @"INSERT INTO files (mediaNumber, relativePath, fileName, extension, md5) SELECT mediaNumber, relativePath, fileName, extension, md5 FROM filesOnDisk;
+INSERT INTO archiveIndex (containsDigitalDocuments, systemFileConcept) VALUES ('1', '1');
+INSERT INTO tableIndex (tableIndexKey, dbName, dbProduct, version) VALUES (1, 'test', 'SQLite', '1.0');
+INSERT INTO tables (tableKey, tableIndexKey, tableName, description, folder, rows) VALUES (1, 1, 'sag', 'Sager', 'table1', '2'), (2, 1, 'dok', 'Dokumenter', 'table2', '2');
+INSERT INTO columns (columnKey, tableKey, tableName, colName, colNumber, colType, colOriginalType, defaultValue, colDescription, nullAble) VALUES (1, 1, 'sag', 'sagsID', 'c1', 'INTEGER', 'int', NULL, 'Sagens nummer', 0), (2, 1, 'sag', 'titel', 'c2', 'VARCHAR(20)', 'varchar', NULL, 'Sagens titel', 1),
+ (3, 2, 'dok', 'dokID', 'c1', 'INTEGER', 'int', NULL, 'Dokumentets nummer', 0), (4, 2, 'dok', 'sagsID', 'c2', 'INTEGER', 'int', NULL, 'Sagen', 1);
+INSERT INTO functionalDescription (columnKey, functionalDescription) VALUES (1, 'Sagsidentifikation'), (3, 'Dokumentidentifikation');
+INSERT INTO constraintNames (constraintKey, constraintName, tableName, tableKey, constraintType, referencedTable) VALUES (1, 'PK_sag', 'sag', 1, 'PK', NULL), (2, 'PK_dok', 'dok', 2, 'PK', NULL), (3, 'FK_dok_sag', 'dok', 2, 'FK', 'sag');
+INSERT INTO newConstraintColumns (constraintKey, columnName) VALUES (1, 'sagsID'), (2, 'dokID');
+INSERT INTO newReferenceColumns (referenceKey, constraintColumn, referencedColumn, constraintKey) VALUES (1, 'sagsID', 'sagsID', 3);
+INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal) VALUES (1, 1, 'AVsager', 'Alle sager', 'SELECT titel FROM sag');");
+            for (int i = 1; i <= documents; i++)
+                av.Query("INSERT INTO documents (dID, pID, medieNumber) VALUES (@p0, NULL, '1')", i.ToString());
+            if (faulty)
+                av.Query("INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal) VALUES (2, 1, 'AVbrudt', 'Ugyldig kolonne', 'SELECT nosuchcol FROM sag')");
+        }
+
+        /// <summary>Runs every statement of sql on the AV's .test or .av.</summary>
+        public static void Exec(AV av, string db, string sql)
+        {
+            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, av.Id.FullID + db)))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(sql, connection))
+                    command.ExecuteNonQuery();
+            }
+        }
+
+        public static List<object[]> QueryAv(AV av, string sql)
+        {
+            var rows = new List<object[]>();
+            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, av.Id.FullID + ".av")))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(sql, connection))
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        var row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+            }
+            return rows;
+        }
+
+        /// <summary>The old-style findings (TestLog) of group Tables: code and text.</summary>
+        public static List<(Error.Tables Code, string Text)> TableFindings(AV av) =>
+            av.Query("SELECT errorCode, errorText FROM TestLog WHERE testCode = 4 ORDER BY logKey")
+              .Select(r => ((Error.Tables)Convert.ToInt32(r[0]), r[1].ToString())).ToList();
+
+        public static List<string> Texts(AV av, string eventTypeId) =>
+            av.Query("SELECT formattedText FROM logEvents WHERE eventTypeId = @p0 ORDER BY eventID", eventTypeId).Select(r => r[0].ToString()).ToList();
+    }
+
+    [Collection("Chain")]
+    public class TableStepTests
+    {
+        [Fact]
+        public void TableTestLoadsEveryTableIntoTheAvWithItsColumnsAndThreePositionalColumns()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.1", false);
+
+            var log = av.Run(new TableTestCommand(av.Id, av.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, log.Last().EventType);
+            Assert.Equal(new object[] { "1", "a" }, TableHost.QueryAv(av, "SELECT sagsID, titel FROM sag ORDER BY rowid")[0].Take(2).ToArray());
+            Assert.Equal(2L, TableHost.QueryAv(av, "SELECT COUNT(*) FROM dok")[0][0]);
+            Assert.Equal(new[] { "dokID", "sagsID", "tableRecordCounter", "binaryPosStart", "binaryPosEnd" },
+                TableHost.QueryAv(av, "PRAGMA table_info(dok)").Select(r => r[1].ToString()));
+            Assert.DoesNotContain(TableHost.TableFindings(av), f => f.Code != Error.Tables.dateTimeinfo);
+        }
+
+        [Fact]
+        public void PrimaryKeyTestFindsTheDuplicateKey()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            var log = av.Run(new PrimaryKeyTestCommand(av.Id, av.Settings)).Log;
+
+            Assert.Equal(LogEventType.TestEnd, log.Last().EventType);
+            Assert.Equal(new[] { "[4.1] Primærnøglen PK_sag i tabellen sag: 1 nøgleværdi(er) forekommer mere end én gang" }, TableHost.Texts(av, "4.1"));
+        }
+
+        [Fact]
+        public void ForeignKeyTestFindsTheOrphanKey()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new ForeignKeyTestCommand(av.Id, av.Settings));
+
+            Assert.Equal(new[] { "[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag (1 af 2 rækker har en match)" }, TableHost.Texts(av, "4.2"));
+            Assert.Empty(TableHost.Texts(av, "4.3"));
+        }
+
+        [Fact]
+        public void ViewTestFindsTheBrokenView()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new ViewTestCommand(av.Id, av.Settings));
+
+            var broken = Assert.Single(TableHost.Texts(av, "4.12"));
+            Assert.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres: ", broken);
+            Assert.Contains("nosuchcol", broken);
+            Assert.Empty(TableHost.Texts(av, "4.13"));
+        }
+
+        [Fact]
+        public void FunctionalDescriptionTestFindsDocumentMarkupTheArchiveIndexDoesNotDeclare()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.1", false);
+            av.Query("UPDATE archiveIndex SET containsDigitalDocuments = '0'");
+
+            av.Run(new FunctionalDescriptionTestCommand(av.Id, av.Settings));
+
+            Assert.Equal(new[] { "6.C_14" }, av.EventIds());
+            var info = Assert.Single(TableHost.TableFindings(av));
+            Assert.Equal(Error.Tables.DocumentTableInfo, info.Code);
+            Assert.Contains("Dokumentidentifikation: 1", info.Text);
+        }
+
+        [Fact]
+        public void DocumentRelationTestCountsTheDocumentNoTableRefersTo()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.2", true);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new DocumentRelationTestCommand(av.Id, av.Settings));
+
+            var findings = TableHost.TableFindings(av).Where(f => f.Code == Error.Tables.DocNotReferenced).Select(f => f.Text).ToList();
+            Assert.Contains("3 Dokumenter i dokumentindeks, heraf 1 (33.33%) der ikke refereres til i tabeldata", findings);
+        }
+
+        [Fact]
+        public void DocumentSystemFileTestRelatesEveryDocumentToItsCase()
+        {
+            var av = TableHost.CopyAv("AVID.TBL.1", false);
+            av.Run(new TableTestCommand(av.Id, av.Settings));
+
+            av.Run(new DocumentSystemFileTestCommand(av.Id, av.Settings));
+
+            var texts = TableHost.TableFindings(av).Select(f => f.Text).ToList();
+            Assert.Contains("Tester Relation: sag.sagsID -> dok.dokID", texts);
+            Assert.Contains("Der findes samlet 2 unikke dokumenter: hvoraf 0 (0.00%) ikke kan relateres til sager", texts);
+            Assert.DoesNotContain(TableHost.TableFindings(av), f => f.Code == Error.Tables.DocumentSysFileRelationError);
+            Assert.Equal(6L, av.Query("SELECT COUNT(*) FROM prinoniaQueries WHERE name LIKE '%Orphans' OR name LIKE '%Matches%'")[0][0]);
+        }
+    }
+}
+
+namespace Prinonia.Tests
+{
+    /// <summary>
+    /// The whole chain, started from the Test tab as a user starts it: an AV with every index
+    /// file (tests/data/tables plus the archive and context documentation index of tests/data/index
+    /// and the file index made here), run by Controller through MainForm.StartTest.
+    /// </summary>
+    [Collection("Chain")]
+    public class ControllerChainTests
+    {
+        private static string Md5(string file) =>
+            BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
+
+        private static void Copy(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(to, file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+        }
+
+        [Fact]
+        public void TheTestTabRunsAllStepsAndShowsEachFaultOfTheFaultyAvAsItsOwnFinding()
+        {
+            ChainHost.Start();
+            Prinonia.Properties.Settings.Default.DBCreationFolder = ChainHost.WorkFolder;
+            var avid = new AViD("AVID.TBL.900");
+            string root = Path.Combine(ChainHost.WorkFolder, "full");
+            string media = Path.Combine(root, avid.FullID + ".1");
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data");
+            Copy(Path.Combine(data, "tables", "AVID.TBL.2.1"), media);
+            Copy(Path.Combine(data, "index", "Schemas"), Path.Combine(media, "Schemas"));
+            File.Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "Schemas", "Standard", "fileIndex.xsd"), Path.Combine(media, "Schemas", "Standard", "fileIndex.xsd"));
+            foreach (string index in new[] { "archiveIndex.xml", "contextDocumentationIndex.xml" })
+                File.Copy(Path.Combine(data, "index", "Indices", index), Path.Combine(media, "Indices", index));
+            Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "ContextDocumentation"), Path.Combine(media, "ContextDocumentation"));
+            var entries = Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
+                "<f><foN>" + avid.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + Md5(f) + "</md5></f>");
+            File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
+            var av = new AV(avid, root, null);
+
+            var form = new Prinonia.UI.Winforms.MainForm();
+            // The context documentation and document steps stop at a writable load without a base
+            // table ("SELECT ... AS GML"), so those groups are switched off here; the document
+            // relation steps are tested alone in TableStepTests.
+            Prinonia.UI.Winforms.MainForm.settings.Documentation.Active = false;
+            Prinonia.UI.Winforms.MainForm.settings.Documents.Active = false;
+            // The delivered schemas stand in indexSchemas as the approved ones.
+            Dispatcher.Instance.GetDB(avid);
+            foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
+                av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), Md5(xsd));
+            var done = new ManualResetEventSlim();
+            var sources = new List<Type>();
+            LogEventHandler handler = (s, e) =>
+            {
+                if (e == null) return;
+                if (e.EventType == LogEventType.TestEnd || e.EventType == LogEventType.TestSkipped || e.EventType == LogEventType.TestSkippedPreConditionsNotMet)
+                    lock (sources) sources.Add(e.Source);
+                if (e.Source == typeof(DocumentSystemFileTestCommand)) done.Set();
+            };
+            Director.Instance.LogEvent += handler;
+            try
+            {
+                var status = form.StartTest(avid.FullID, new[] { root });
+                // The chain's workers report to the window's thread, as in the program's message loop.
+                var until = DateTime.Now.AddMinutes(4);
+                while (!done.IsSet && DateTime.Now < until)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                bool reached = done.IsSet;
+                form.ShowTestProgress();
+                Assert.True(reached, "the chain did not reach its last step: " + string.Join(" | ", ((System.Windows.Forms.ListBox)form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>()));
+
+                Assert.Equal(21, sources.Distinct().Count());
+                Assert.Equal(DispatchStatus.Finished, status.Views.Status);
+                var shown = ((System.Windows.Forms.ListBox)form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>().ToList();
+                Assert.Contains(shown, t => t.StartsWith("[4.1] Primærnøglen PK_sag i tabellen sag: 1 nøgleværdi(er)"));
+                Assert.Contains(shown, t => t.StartsWith("[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag"));
+                Assert.Contains(shown, t => t.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres"));
+                Assert.Equal(new object[] { 2L, 2L }, TableHost.QueryAv(av, "SELECT (SELECT COUNT(*) FROM sag), (SELECT COUNT(*) FROM dok)")[0]);
+                Assert.EndsWith("PRINONIA has stopped;", File.ReadAllLines(Path.Combine(ChainHost.WorkFolder, "heartbeatlog.csv")).Last());
+                Assert.Equal("sqlTab", ((System.Windows.Forms.TabControl)form.Controls.Find("tabControl", true)[0]).SelectedTab.Name);
+            }
+            finally
+            {
+                Director.Instance.LogEvent -= handler;
+            }
+        }
+    }
+}
