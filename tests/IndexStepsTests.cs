@@ -8,6 +8,11 @@ using BitMiracle.LibTiff.Classic;
 using Prinonia.Common;
 using Xunit;
 
+// Mono's settings provider is not safe when two test classes first read or write
+// Prinonia.Properties.Settings at the same moment (DeaTests and the chain's AVs both do), so the
+// test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Prinonia.Tests
 {
     /// <summary>
