@@ -153,7 +153,8 @@ namespace Prinonia.Tests
         public void DocumentationStepTestsTheContextDocumentsWithoutFindings()
         {
             Assert.Empty(_f.EventsOf[typeof(DocumentationTestCommand)]);
-            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1 AND errorCode <> @p0", (int)Error.Documents.Content_Pagecount_info));
+            // The document step's summary (DocumentInfo) lands in the same TestLog.
+            Assert.Empty(Av.Column("SELECT errorCode FROM TestLog WHERE testCode = 1 AND errorCode NOT IN (@p0, @p1)", (int)Error.Documents.Content_Pagecount_info, (int)Error.Documents.DocumentInfo));
         }
 
         [Fact]

@@ -173,17 +173,12 @@ namespace Devart.Data.SQLite
             if (schema.Columns.Contains(SchemaTableColumn.BaseSchemaName))
                 foreach (DataRow row in schema.Rows)
                     row[SchemaTableColumn.BaseSchemaName] = DBNull.Value;
-            // When the select leaves its table's key out, the columns it reads from the table
-            // stand as the key, so that a command builder builds its commands for any table, as
-            // Devart's does: an update then finds its row by the values that were read.
-            bool hasHidden = schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden);
-            Func<DataRow, bool> hidden = row => hasHidden && true.Equals(row[SchemaTableOptionalColumn.IsHidden]);
-            bool keyRead = false;
-            foreach (DataRow row in schema.Rows)
-                keyRead |= true.Equals(row[SchemaTableColumn.IsKey]) && !hidden(row);
-            if (!keyRead)
+            // A key the select leaves out (the inner provider adds it hidden) is shown, so that a
+            // command builder finds the row's key, as Devart's does for any table.
+            if (schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden))
                 foreach (DataRow row in schema.Rows)
-                    row[SchemaTableColumn.IsKey] = !hidden(row) && !string.IsNullOrEmpty(row[SchemaTableColumn.BaseTableName] as string);
+                    if (true.Equals(row[SchemaTableOptionalColumn.IsHidden]) && true.Equals(row[SchemaTableColumn.IsKey]))
+                        row[SchemaTableOptionalColumn.IsHidden] = false;
             return schema;
         }
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this, false); }

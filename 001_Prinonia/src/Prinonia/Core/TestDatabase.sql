@@ -188,7 +188,9 @@ CREATE TABLE tables (tableKey INTEGER PRIMARY KEY, tableIndexKey INTEGER, tableN
     folder TEXT, rows TEXT);
 CREATE TABLE columns (columnKey INTEGER PRIMARY KEY, tableKey INTEGER, tableName TEXT, colName TEXT, colNumber TEXT,
     colType TEXT, colOriginalType TEXT, defaultValue TEXT, colDescription TEXT, nullAble INTEGER);
-CREATE TABLE functionalDescription (columnKey INTEGER, functionalDescription TEXT);
+-- functionalDescriptionKey gives the rows a key, which the functional description step's
+-- writable loads need.
+CREATE TABLE functionalDescription (functionalDescriptionKey INTEGER PRIMARY KEY, columnKey INTEGER, functionalDescription TEXT);
 CREATE TABLE FunctionalDescriptionType (functionalDescriptionType TEXT PRIMARY KEY);
 -- Keys: constraintType 'PK' (its columns in newConstraintColumns) or 'FK' (its column pairs in
 -- newReferenceColumns); constraintColumns and referencedColumns show them by constraint name.
