@@ -9,11 +9,6 @@ using Prinonia.Common;
 using Prinonia.Core;
 using Xunit;
 
-// Prinonia.Properties.Settings loads all its values on the first access; two test classes that
-// touch it first at the same time (Mono's settings provider is not thread-safe) add a value
-// twice. The tests therefore run one class at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Prinonia.Tests
 {
     /// <summary>
