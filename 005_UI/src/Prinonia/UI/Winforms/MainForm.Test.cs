@@ -3,10 +3,12 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Global;
 using Heartbeats;
 using Prinonia.Common;
 using Prinonia.Common.Log;
 using Prinonia.Core;
+using Prinonia.Repositories.Factories;
 
 namespace Prinonia.UI.Winforms
 {
@@ -162,6 +164,11 @@ namespace Prinonia.UI.Winforms
                 heartbeat.StopPRINONIAHeartbeat();
                 heartbeat = null;
                 testStartButton.Enabled = true;
+                // The quality-control workflow works on the AV just tested.
+                GlobalSettings.DbCreationFolder = Prinonia.Properties.Settings.Default.DBCreationFolder;
+                GlobalSettings.TestFactory = new PrinoniaTestUowFactory(new AViD(testAvid));
+                GlobalSettings.AvFactory = new PrinoniaAvUowFactory(new AViD(testAvid));
+                GlobalSettings.PathToAvid = AVMapping.CreateMapping(new AViD(testAvid), settings.Drives.DriveList.Select(d => d.Drive).ToList())?.GetLocalPath(1) + testAvid + ".1";
                 sqlAvidBox.Text = testAvid;
                 OpenSqlAv(testAvid);
                 tabControl.SelectedTab = sqlTab;
