@@ -110,6 +110,7 @@ namespace Prinonia.Tests
                 new Prinonia.Test.DocumentationIndexTestCommand(Av.Id, Av.Settings),
                 new DocumentationTestCommand(Av.Id, Av.Settings),
                 new TableIndexTestCommand(Av.Id, Av.Settings),
+                new StructureTestXsdRewriteCommand(Av.Id, Av.Settings),
                 new RewriteFileIndexCommand(Av.Id, Av.Settings),
                 new DocIndexTestCommand(Av.Id, Av.Settings),
                 new DocumentTestCommand(Av.Id, Av.Settings)
@@ -171,6 +172,23 @@ namespace Prinonia.Tests
             Assert.Equal(new[] { "Sager.DokID" }, Av.Column("SELECT Columns.tableName || '.' || Columns.colName FROM functionalDescription INNER JOIN columns ON functionalDescription.columnKey = Columns.columnKey WHERE functionalDescription.functionalDescription = 'Dokumentidentifikation'"));
             Assert.Equal(new[] { "DokID" }, Av.Column("SELECT constraintColumnName FROM constraintColumns INNER JOIN ConstraintNames ON constraintColumns.constraintName = constraintNames.constraintName WHERE UPPER(constraintType)='PK'"));
             Assert.Equal(new[] { "AV1" }, Av.Column("SELECT viewName FROM views"));
+        }
+
+        [Fact]
+        public void XsdRewriteWritesEachTablesSchemaFromItsColumnsAndStoresItsNewMd5()
+        {
+            Assert.Empty(_f.EventsOf[typeof(StructureTestXsdRewriteCommand)]);
+            string xsd = Path.Combine(Av.Media(1), "Tables", "table1", "table1.xsd");
+            var schemas = new System.Xml.Schema.XmlSchemaSet();
+            schemas.Add(null, xsd);
+            schemas.Compile();
+            string text = File.ReadAllText(xsd);
+            // The key column may not be nil; the nullable column may.
+            Assert.Contains("name=\"c1\" minOccurs=\"1\" type=\"xs:integer\" nillable=\"false\"", text);
+            Assert.Contains("name=\"c2\" minOccurs=\"1\" type=\"xs:string\" nillable=\"true\"", text);
+            string md5 = IndexAv.Md5(xsd);
+            Assert.DoesNotContain(md5, _f.OldFileIndex);
+            Assert.Equal(new[] { md5, md5 }, Av.Column("SELECT MD5 FROM Files WHERE fileName = 'table1' AND extension = '.xsd' UNION ALL SELECT MD5 FROM FilesOnDisk WHERE fileName = 'table1' AND extension = '.xsd'"));
         }
 
         [Fact]

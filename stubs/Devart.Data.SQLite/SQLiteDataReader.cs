@@ -173,12 +173,21 @@ namespace Devart.Data.SQLite
             if (schema.Columns.Contains(SchemaTableColumn.BaseSchemaName))
                 foreach (DataRow row in schema.Rows)
                     row[SchemaTableColumn.BaseSchemaName] = DBNull.Value;
-            // A key the select leaves out (the inner provider adds it hidden) is shown, so that a
-            // command builder finds the row's key, as Devart's does for any table.
-            if (schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden))
+            // When the select leaves its table's key out (the inner provider adds it hidden), the
+            // columns it reads stand as the key, so that a command builder builds an update for
+            // the table, as Devart's does: the update finds its row by the values that were read.
+            bool hasHidden = schema.Columns.Contains(SchemaTableOptionalColumn.IsHidden);
+            bool keyHidden = false, keyRead = false;
+            foreach (DataRow row in schema.Rows)
+                if (true.Equals(row[SchemaTableColumn.IsKey]))
+                {
+                    if (hasHidden && true.Equals(row[SchemaTableOptionalColumn.IsHidden])) keyHidden = true;
+                    else keyRead = true;
+                }
+            if (keyHidden && !keyRead)
                 foreach (DataRow row in schema.Rows)
-                    if (true.Equals(row[SchemaTableOptionalColumn.IsHidden]) && true.Equals(row[SchemaTableColumn.IsKey]))
-                        row[SchemaTableOptionalColumn.IsHidden] = false;
+                    row[SchemaTableColumn.IsKey] = !true.Equals(row[SchemaTableOptionalColumn.IsHidden])
+                        && !string.IsNullOrEmpty(row[SchemaTableColumn.BaseTableName] as string);
             return schema;
         }
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this, false); }
