@@ -83,13 +83,15 @@ namespace Prinonia.Core
 
         protected void handleIncomingMessage( DataRequest request )
         {
-            if (_conn.State == System.Data.ConnectionState.Closed) 
-                _conn.Open();
             DataResponse response = new DataResponse( request.TableName, request.Type );
             response.Data = _ds;
             lock( this ) {
                 try 
                 {
+                    // Requests arrive on threads of their own, so a fill may come after the close;
+                    // the connection is checked under the lock, where no close can overtake it.
+                    if (_conn.State == System.Data.ConnectionState.Closed) 
+                        _conn.Open();
                     if (request.Type == RequestType.Fill) 
                     {
                         // if we have seen it before we may need to clear the list before inserting
