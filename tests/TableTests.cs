@@ -226,12 +226,7 @@ namespace Prinonia.Tests
             }
         }
 
-        // Blocked: the XSD rewrite step (issue 5) updates a Files/FilesOnDisk row loaded without
-        // its key; the Devart stand-in shows the hidden fileKey to the command builder, but the
-        // filled table lacks it ("Missing the DataColumn 'fileKey'"), so the chain stops there.
-        // With the stand-in keying such a select by the columns it reads, all 21 steps ran and this
-        // test passed (commit 82d9605), but that broke the index steps' tests.
-        [Fact(Skip = "XSD rewrite stops at the Devart stand-in's hidden fileKey (see comment)")]
+        [Fact]
         public void TheTestTabRunsAllStepsAndShowsEachFaultOfTheFaultyAvAsItsOwnFinding()
         {
             ChainHost.Start();
@@ -253,6 +248,9 @@ namespace Prinonia.Tests
             var av = new AV(avid, root, null);
 
             var form = new Prinonia.UI.Winforms.MainForm();
+            // The run hands its AV to the workflow; the workflow's tests keep theirs.
+            var testFactory = Global.GlobalSettings.TestFactory;
+            var avFactory = Global.GlobalSettings.AvFactory;
 
             // The delivered schemas stand in indexSchemas as the approved ones.
             Dispatcher.Instance.GetDB(avid);
@@ -271,8 +269,12 @@ namespace Prinonia.Tests
             Director.Instance.LogEvent += handler;
             try
             {
+                // Mono posts every window's work to the thread of the first window the process made
+                // (an earlier test's); the chain's workers report on the thread pool instead.
+                var context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null);
                 var status = form.StartTest(avid.FullID, new[] { root });
-                // The chain's workers report to the window's thread, as in the program's message loop.
+                SynchronizationContext.SetSynchronizationContext(context);
                 var until = DateTime.Now.AddMinutes(4);
                 while (!done.IsSet && DateTime.Now < until)
                 {
@@ -297,6 +299,11 @@ namespace Prinonia.Tests
             finally
             {
                 Director.Instance.LogEvent -= handler;
+                Global.GlobalSettings.TestFactory = testFactory;
+                Global.GlobalSettings.AvFactory = avFactory;
+                // The Controller stays subscribed after its run; other tests' steps must not move its chain on.
+                Director.Instance.LogEvent -= (LogEventHandler)Delegate.CreateDelegate(typeof(LogEventHandler),
+                    typeof(Controller).GetMethod("Director_LogEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
             }
         }
     }
