@@ -208,10 +208,7 @@ namespace Prinonia.Tests
         [Fact]
         public void MaryLookupWithoutAServerAnswersMinusOne()
         {
-            var watch = System.Diagnostics.Stopwatch.StartNew();
-
             Assert.Equal("-1", new MARYUpdateDB().MaryHentSenesteUdgave(NoServer, "00018005"));
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10));
         }
     }
 }

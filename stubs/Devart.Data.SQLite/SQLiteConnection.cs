@@ -247,7 +247,5 @@ namespace Devart.Data.SQLite
     public class SQLiteException : DbException
     {
         public SQLiteException(Sds.SQLiteException inner) : base(inner.Message, inner) { }
-
-        public override int ErrorCode { get { return ((Sds.SQLiteException)InnerException).ErrorCode; } }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Highlight library's Highlighter (the library is not served): written from
 // 006's callers, new Highlighter(new RtfEngine()).Highlight("XML", text). It splits the text
-// into coloured tokens for the named definition ("XML" or "SQL") and lets the engine render them.
+// into coloured tokens for the named definition ("XML") and lets the engine render them.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -16,29 +16,13 @@ namespace Highlight
         Name,
         AttributeName,
         AttributeValue,
-        Comment,
-        Keyword,
-        String,
-        Number
+        Comment
     }
 
     public class Highlighter
     {
-        private static readonly string[] SqlKeywords =
-        {
-            "ADD", "ALL", "ALTER", "AND", "AS", "ASC", "BETWEEN", "BY", "CASE", "CREATE", "DELETE", "DESC",
-            "DISTINCT", "DROP", "ELSE", "END", "EXISTS", "FROM", "GROUP", "HAVING", "IN", "INDEX", "INNER",
-            "INSERT", "INTO", "IS", "JOIN", "KEY", "LEFT", "LIKE", "LIMIT", "NOT", "NULL", "ON", "OR",
-            "ORDER", "OUTER", "PRIMARY", "REFERENCES", "RIGHT", "SELECT", "SET", "TABLE", "THEN", "UNION",
-            "UPDATE", "VALUES", "VIEW", "WHEN", "WHERE", "COUNT", "MIN", "MAX", "SUM", "AVG"
-        };
-
         private static readonly Regex XmlTokens = new Regex(
             @"(?<Comment><!--.*?-->)|(?<Delimiter><\?|\?>|</?|/?>)|(?<AttributeValue>""[^""]*""|'[^']*')|(?<Name>[\w:.\-]+)",
-            RegexOptions.Singleline | RegexOptions.Compiled);
-
-        private static readonly Regex SqlTokens = new Regex(
-            @"(?<Comment>--[^\r\n]*|/\*.*?\*/)|(?<String>'(?:[^']|'')*')|(?<Number>\b\d+(?:\.\d+)?\b)|(?<Word>[A-Za-z_][\w]*)",
             RegexOptions.Singleline | RegexOptions.Compiled);
 
         private readonly IEngine engine;
@@ -59,9 +43,6 @@ namespace Highlight
             {
                 case "XML":
                     tokens = TokenizeXml(input);
-                    break;
-                case "SQL":
-                    tokens = TokenizeSql(input);
                     break;
                 default:
                     tokens = new List<KeyValuePair<TokenKind, string>> { new KeyValuePair<TokenKind, string>(TokenKind.Plain, input) };
@@ -102,25 +83,6 @@ namespace Highlight
                     Add(tokens, TokenKind.Plain, tag.Value.Substring(inner));
                 }
                 pos = tag.Index + tag.Length;
-            }
-            Add(tokens, TokenKind.Plain, input.Substring(pos));
-            return tokens;
-        }
-
-        private static List<KeyValuePair<TokenKind, string>> TokenizeSql(string input)
-        {
-            var tokens = new List<KeyValuePair<TokenKind, string>>();
-            var pos = 0;
-            foreach (Match m in SqlTokens.Matches(input))
-            {
-                Add(tokens, TokenKind.Plain, input.Substring(pos, m.Index - pos));
-                TokenKind kind;
-                if (m.Groups["Comment"].Success) kind = TokenKind.Comment;
-                else if (m.Groups["String"].Success) kind = TokenKind.String;
-                else if (m.Groups["Number"].Success) kind = TokenKind.Number;
-                else kind = Array.IndexOf(SqlKeywords, m.Value.ToUpperInvariant()) >= 0 ? TokenKind.Keyword : TokenKind.Plain;
-                Add(tokens, kind, m.Value);
-                pos = m.Index + m.Length;
             }
             Add(tokens, TokenKind.Plain, input.Substring(pos));
             return tokens;

@@ -20,10 +20,7 @@ namespace Highlight.Engines
             @"\red163\green21\blue21", // Name
             @"\red255\green0\blue0",   // AttributeName
             @"\red0\green0\blue255",   // AttributeValue
-            @"\red0\green128\blue0",   // Comment
-            @"\red0\green0\blue255",   // Keyword
-            @"\red163\green21\blue21", // String
-            @"\red9\green134\blue88"   // Number
+            @"\red0\green128\blue0"    // Comment
         };
 
         public string Render(IList<KeyValuePair<TokenKind, string>> tokens)

@@ -169,11 +169,6 @@ namespace Xceed.FileSystem
 
     public class ItemProgressionEventArgs : EventArgs
     {
-        public ItemProgressionEventArgs(int percent)
-        {
-            AllItems = new ProgressionInfo(percent);
-        }
-
         /// <summary>
         /// Progress over all items of the operation.
         /// </summary>
@@ -182,11 +177,6 @@ namespace Xceed.FileSystem
 
     public class ProgressionInfo
     {
-        public ProgressionInfo(int percent)
-        {
-            Percent = percent;
-        }
-
         public int Percent { get; private set; }
     }
 
@@ -201,12 +191,6 @@ namespace Xceed.FileSystem
 
     public class ItemExceptionEventArgs : EventArgs
     {
-        public ItemExceptionEventArgs(Exception exception, FileSystemItem targetItem)
-        {
-            Exception = exception;
-            TargetItem = targetItem;
-        }
-
         public Exception Exception { get; private set; }
         public FileSystemItem TargetItem { get; private set; }
         public ItemExceptionAction Action { get; set; }
@@ -217,9 +201,6 @@ namespace Xceed.FileSystem
     /// </summary>
     public class ItemIsReadOnlyException : IOException
     {
-        public ItemIsReadOnlyException(string message) : base(message)
-        {
-        }
     }
 
     /// <summary>

@@ -1,11 +1,12 @@
 using NHibernate.Connection;
 using System.Data;
+using System.Data.Common;
 
 namespace Prinonia
 {
     class PrinoniaAttachedSqliteConnectionProvider : DriverConnectionProvider
     {
-        public override IDbConnection GetConnection()
+        public override DbConnection GetConnection()
         {
             // Every connection this provider returns has already run the ATTACH, so attached
             // tables are reachable on each one.

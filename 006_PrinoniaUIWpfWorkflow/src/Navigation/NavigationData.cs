@@ -342,7 +342,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
             return MainNode.Children.ToList().Find(x => x.Id == (int) NodeType.ViewRoot).Children;
         }
 
-        public IEnumerable<View> GetViewsFromDb(bool getOnlyAvView = false)
+        public IEnumerable<Telvevio.DomainEntities.TableIndex.View> GetViewsFromDb(bool getOnlyAvView = false)
         {
             var tableIndex = (TableIndex) prinoniaTestUowFactory.GetUnitOfWork().GetRepository<TableIndex>().All().FirstOrNull();
             if (tableIndex == null)

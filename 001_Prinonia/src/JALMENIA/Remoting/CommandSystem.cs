@@ -42,7 +42,6 @@ namespace JALMENIA.Remoting
         protected Command(string ID)
         {
             this.ID = ID + this.GetType();        
-            this.deploymentStatus = CommandDeploymentStatus.Activating;
         }
 
         public bool Error { get; private set; }

@@ -94,8 +94,6 @@ namespace Prinonia.Common {
                         dataSource.Close();
                     }
                 } else {
-                    // Defined once every step named here is in the build (README, "Not yet in the build").
-#if ALL_TEST_STEPS
                     if (GetType() == typeof(DocumentTestCommand) && !Settings.TestSettings.Documents.Active
                         || (GetType() == typeof(DocIndexTestCommand) && !Settings.TestSettings.Documents.Active)
                         || (GetType() == typeof(DocumentationTestCommand) && !Settings.TestSettings.Documentation.Active)
@@ -113,9 +111,6 @@ namespace Prinonia.Common {
                         || (GetType() == typeof(RewriteFileIndexCommand) && !Settings.TestSettings.TableTest.Active)) {
                         dataLogger.Skip("Test slået fra", false, Target);
                     } else { dataLogger.Skip("Test ej nødvendig", false, Target); }
-#else
-                    dataLogger.Skip("Test ej nødvendig", false, Target);
-#endif
                     forwardingEnabled = false;
                     dataSource.Close();
                 }
