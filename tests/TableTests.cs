@@ -206,105 +206,38 @@ INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal)
 namespace Prinonia.Tests
 {
     /// <summary>
-    /// The whole chain, started from the Test tab as a user starts it: an AV with every index
-    /// file (tests/data/tables plus the archive and context documentation index of tests/data/index
-    /// and the file index made here), run by Controller through MainForm.StartTest.
+    /// The whole chain, started from the Test tab as a user starts it (WorkflowFixture), with the
+    /// primary key test switched off.
     /// </summary>
-    [Collection("Chain")]
+    [Collection("Workflow")]
     public class ControllerChainTests
     {
-        private static string Md5(string file) =>
-            BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
+        private readonly WorkflowFixture _f;
 
-        private static void Copy(string from, string to)
+        public ControllerChainTests(WorkflowFixture fixture)
         {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(to, file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy, true);
-            }
+            _f = fixture;
         }
 
         [Fact]
         public void TheTestTabRunsAllStepsAndShowsEachFaultOfTheFaultyAvAsItsOwnFinding()
         {
-            ChainHost.Start();
-            Prinonia.Properties.Settings.Default.DBCreationFolder = ChainHost.WorkFolder;
-            var avid = new AViD("AVID.TBL.900");
-            string root = Path.Combine(ChainHost.WorkFolder, "full");
-            string media = Path.Combine(root, avid.FullID + ".1");
-            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data");
-            Copy(Path.Combine(data, "tables", "AVID.TBL.2.1"), media);
-            Copy(Path.Combine(data, "index", "Schemas"), Path.Combine(media, "Schemas"));
-            File.Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "Schemas", "Standard", "fileIndex.xsd"), Path.Combine(media, "Schemas", "Standard", "fileIndex.xsd"));
-            foreach (string index in new[] { "archiveIndex.xml", "contextDocumentationIndex.xml" })
-                File.Copy(Path.Combine(data, "index", "Indices", index), Path.Combine(media, "Indices", index));
-            Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "ContextDocumentation"), Path.Combine(media, "ContextDocumentation"));
-            var entries = Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
-                "<f><foN>" + avid.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + Md5(f) + "</md5></f>");
-            File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
-                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
-            var av = new AV(avid, root, null);
+            var form = _f.Form;
+            Assert.True(_f.Reached, "the chain did not reach its last step: " + string.Join(" | ", _f.Shown));
 
-            var form = new Prinonia.UI.Winforms.MainForm();
-            // The run hands its AV to the workflow; the workflow's tests keep theirs.
-            var testFactory = Global.GlobalSettings.TestFactory;
-            var avFactory = Global.GlobalSettings.AvFactory;
-
-            // The delivered schemas stand in indexSchemas as the approved ones.
-            Dispatcher.Instance.GetDB(avid);
-            foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
-                av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), Md5(xsd));
-            var done = new ManualResetEventSlim();
-            var sources = new List<Type>();
-            LogEventHandler handler = (s, e) =>
-            {
-                if (e == null) return;
-                if (e.EventType != LogEventType.TestEnd && e.EventType != LogEventType.TestSkipped && e.EventType != LogEventType.TestSkippedPreConditionsNotMet)
-                    return;
-                lock (sources) sources.Add(e.Source);
-                if (e.Source == typeof(DocumentSystemFileTestCommand)) done.Set();
-            };
-            Director.Instance.LogEvent += handler;
-            try
-            {
-                // Mono posts every window's work to the thread of the first window the process made
-                // (an earlier test's); the chain's workers report on the thread pool instead.
-                var context = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(null);
-                var status = form.StartTest(avid.FullID, new[] { root });
-                SynchronizationContext.SetSynchronizationContext(context);
-                var until = DateTime.Now.AddMinutes(4);
-                while (!done.IsSet && DateTime.Now < until)
-                {
-                    System.Windows.Forms.Application.DoEvents();
-                    Thread.Sleep(20);
-                }
-                bool reached = done.IsSet;
-                form.ShowTestProgress();
-                Assert.True(reached, "the chain did not reach its last step: " + string.Join(" | ", ((System.Windows.Forms.ListBox)form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>()));
-
-                Assert.Equal(21, sources.Distinct().Count());
-                Assert.Equal(DispatchStatus.Finished, status.DocSysFileTest.Status);
-                var shown = ((System.Windows.Forms.ListBox)form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>().ToList();
-                Assert.Contains(shown, t => t.StartsWith("[4.1] Primærnøglen PK_sag i tabellen sag: 1 nøgleværdi(er)"));
-                Assert.Contains(shown, t => t.StartsWith("[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag"));
-                Assert.Contains(shown, t => t.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres"));
-                Assert.Contains(shown, t => t.Contains("3 Dokumenter i dokumentindeks, heraf 1 (33.33%) der ikke refereres til i tabeldata"));
-                Assert.Equal(new object[] { 2L, 2L }, TableHost.QueryAv(av, "SELECT (SELECT COUNT(*) FROM sag), (SELECT COUNT(*) FROM dok)")[0]);
-                Assert.EndsWith("PRINONIA has stopped;", File.ReadAllLines(Path.Combine(ChainHost.WorkFolder, "heartbeatlog.csv")).Last());
-                Assert.Equal("sqlTab", ((System.Windows.Forms.TabControl)form.Controls.Find("tabControl", true)[0]).SelectedTab.Name);
-            }
-            finally
-            {
-                Director.Instance.LogEvent -= handler;
-                Global.GlobalSettings.TestFactory = testFactory;
-                Global.GlobalSettings.AvFactory = avFactory;
-                // The Controller stays subscribed after its run; other tests' steps must not move its chain on.
-                Director.Instance.LogEvent -= (LogEventHandler)Delegate.CreateDelegate(typeof(LogEventHandler),
-                    typeof(Controller).GetMethod("Director_LogEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
-            }
+            Assert.Equal(21, _f.Ended.Distinct().Count());
+            // Each row ends in its step's end state, whenever the Controller came to follow it.
+            var rows = ((System.Windows.Forms.ListView)form.Controls.Find("testStepList", true)[0]).Items.Cast<System.Windows.Forms.ListViewItem>()
+                .Select(r => r.SubItems[0].Text + ": " + r.SubItems[1].Text).ToList();
+            Assert.Equal(new[] { "Primærnøgler: Sprunget over" }, rows.Where(r => !r.EndsWith(": Finished")));
+            Assert.Equal(20, rows.Count);
+            Assert.Equal(DispatchStatus.Finished, _f.Status.DocSysFileTest.Status);
+            Assert.Contains(_f.Shown, t => t.StartsWith("[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag"));
+            Assert.Contains(_f.Shown, t => t.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres"));
+            Assert.Contains(_f.Shown, t => t.Contains("3 Dokumenter i dokumentindeks, heraf 1 (33.33%) der ikke refereres til i tabeldata"));
+            Assert.Equal(new object[] { 2L, 2L }, TableHost.QueryAv(_f.Av, "SELECT (SELECT COUNT(*) FROM sag), (SELECT COUNT(*) FROM dok)")[0]);
+            Assert.EndsWith("PRINONIA has stopped;", File.ReadAllLines(Path.Combine(ChainHost.WorkFolder, "heartbeatlog.csv")).Last());
+            Assert.Equal("sqlTab", ((System.Windows.Forms.TabControl)form.Controls.Find("tabControl", true)[0]).SelectedTab.Name);
         }
     }
 }

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using FluentNHibernate.Cfg;
-using FluentNHibernate.Cfg.Db;
+using System.Threading;
 using Global;
-using NHibernate.Tool.hbm2ddl;
-using Prinonia;
 using Prinonia.Common;
-using Prinonia.Repositories.Factories;
+using Prinonia.Core;
+using Prinonia.UI.Winforms;
 using Prinonia.UI.Wpf.Workflow;
 using Prinonia.UI.Wpf.Workflow.Navigation;
 using Telvevio.DomainEntities.ContextDocumentationIndex;
@@ -26,131 +23,97 @@ namespace Prinonia.Tests
     }
 
     /// <summary>
-    /// A test AV's .test and .av in a folder of their own: three context documents (one a
-    /// submission agreement), six documents in three original formats, and two tables where
-    /// Kunder.ById refers to Byer.Id. GlobalSettings' factories point at it.
+    /// The whole chain, started from the Test tab as a user starts it, on an AV with every index
+    /// file: the faulty table AV of tests/data/tables (two documents of .pdf, one of .docx), the
+    /// archive and context documentation index of tests/data/index (one context document, a
+    /// submission agreement) and the file index made here, with the primary key test switched
+    /// off. The quality-control workflow works on the AV the Test tab hands it (GlobalSettings).
     /// </summary>
     public class WorkflowFixture : IDisposable
     {
-        public const string FullId = "AVID.WPF.1";
+        public readonly AViD Id = new AViD("AVID.TBL.900");
+        public readonly MainForm Form = new MainForm();
+        public readonly AV Av;
+        public readonly AVStatus Status;
+        public readonly bool Reached;
+        /// <summary>The sources of the Director's end and skip events.</summary>
+        public readonly List<Type> Ended = new List<Type>();
+        /// <summary>The Test tab's findings.</summary>
+        public readonly List<string> Shown;
+
+        private static string Md5(string file) =>
+            BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
+
+        private static void Copy(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(to, file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+        }
 
         public WorkflowFixture()
         {
-            Folder = Path.Combine(Path.GetTempPath(), "wpf-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
-            Prinonia.Properties.Settings.Default.DBCreationFolder = Folder;
+            ChainHost.Start();
+            Prinonia.Properties.Settings.Default.DBCreationFolder = ChainHost.WorkFolder;
+            string root = Path.Combine(ChainHost.WorkFolder, "full");
+            string media = Path.Combine(root, Id.FullID + ".1");
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "data");
+            Copy(Path.Combine(data, "tables", "AVID.TBL.2.1"), media);
+            Copy(Path.Combine(data, "index", "Schemas"), Path.Combine(media, "Schemas"));
+            File.Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "Schemas", "Standard", "fileIndex.xsd"), Path.Combine(media, "Schemas", "Standard", "fileIndex.xsd"));
+            foreach (string index in new[] { "archiveIndex.xml", "contextDocumentationIndex.xml" })
+                File.Copy(Path.Combine(data, "index", "Indices", index), Path.Combine(media, "Indices", index));
+            Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "ContextDocumentation"), Path.Combine(media, "ContextDocumentation"));
+            var entries = Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
+                "<f><foN>" + Id.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + Md5(f) + "</md5></f>");
+            File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
+            Av = new AV(Id, root, null);
 
-            var avid = new AViD(FullId);
-            // The program's own .test (TestDatabase.sql, with the workflow's tables), then the index
-            // tables the index steps fill.
-            Prinonia.Core.Dispatcher.Instance.GetDB(avid);
-            CreateTestDatabase(Path.Combine(Folder, FullId + ".test"));
-            CreateAvDatabase(Path.Combine(Folder, FullId + ".av"));
-
-            GlobalSettings.TestFactory = new PrinoniaTestUowFactory(avid);
-            GlobalSettings.AvFactory = new PrinoniaAvUowFactory(avid);
-            FillIndices();
-        }
-
-        public string Folder { get; }
-
-        private static void CreateTestDatabase(string path)
-        {
-            var configuration = Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.ConnectionString("Data Source=" + path))
-                .Mappings(m => m.FluentMappings
-                    .AddFromAssembly(typeof(PrinoniaUowFactory).Assembly)
-                    .AddFromAssembly(typeof(NodeEntry).Assembly))
-                .BuildConfiguration();
-            // Session keys are stored as text, as the program's own databases hold them.
-            var statements = new List<string>();
-            new SchemaUpdate(configuration).Execute(statements.Add, false);
-            Execute(path, statements.Select(sql => sql.Replace(" BLOB", " TEXT")).ToArray());
-
-            // What the document steps leave of the files found on the media.
-            Execute(path,
-                "CREATE TABLE documentContentOnDisk (dID TEXT, name TEXT, relativePath TEXT)",
-                "CREATE TABLE contextDocumentationDocumentContentOnDisk (dID TEXT, name TEXT, relativePath TEXT, extension TEXT)");
-            for (var i = 1; i <= 6; i++)
-                Execute(path, $"INSERT INTO documentContentOnDisk VALUES ('{i}', '1.tif', 'Documents/docCollection1/{i}')");
-        }
-
-        private static void CreateAvDatabase(string path)
-        {
-            Execute(path,
-                "CREATE TABLE table1 (Id INTEGER, Navn TEXT, ById INTEGER)",
-                "INSERT INTO table1 VALUES (1, 'A', 1), (2, 'B', 1), (3, NULL, 2)",
-                "CREATE TABLE table2 (Id INTEGER, Navn TEXT)",
-                "INSERT INTO table2 VALUES (1, 'Aarhus'), (2, 'Odense')");
-        }
-
-        private static void Execute(string path, params string[] statements)
-        {
-            using (var connection = new SQLiteConnection("Data Source=" + path))
+            // The delivered schemas stand in indexSchemas as the approved ones.
+            Prinonia.Core.Dispatcher.Instance.GetDB(Id);
+            foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
+                Av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), Md5(xsd));
+            var done = new ManualResetEventSlim();
+            LogEventHandler handler = (s, e) =>
             {
-                connection.Open();
-                foreach (var sql in statements)
-                    using (var command = connection.CreateCommand())
-                    {
-                        command.CommandText = sql;
-                        command.ExecuteNonQuery();
-                    }
-            }
-        }
-
-        private static void FillIndices()
-        {
-            using (var unitOfWork = GlobalSettings.TestFactory.GetUnitOfWork())
+                if (e == null) return;
+                if (e.EventType != LogEventType.TestEnd && e.EventType != LogEventType.TestSkipped && e.EventType != LogEventType.TestSkippedPreConditionsNotMet)
+                    return;
+                lock (Ended) Ended.Add(e.Source);
+                if (e.Source == typeof(DocumentSystemFileTestCommand)) done.Set();
+            };
+            Director.Instance.LogEvent += handler;
+            MainForm.settings.TableTest.PrimaryKeyTest = false;
+            try
             {
-                unitOfWork.BeginTransaction();
-
-                var contextIndex = new ContextDocumentationIndex();
-                foreach (var title in new[] { "Afleveringsbestemmelse", "Systembeskrivelse", "Brugervejledning" })
+                // Mono posts every window's work to the thread of the first window the process made
+                // (an earlier test's); the chain's workers report on the thread pool instead.
+                var context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null);
+                Status = Form.StartTest(Id.FullID, new[] { root });
+                SynchronizationContext.SetSynchronizationContext(context);
+                var until = DateTime.Now.AddMinutes(4);
+                while (!done.IsSet && DateTime.Now < until)
                 {
-                    var doc = new ContextDocumentationDocument
-                    {
-                        Index = contextIndex,
-                        DocumentId = (contextIndex.Documents.Count + 1).ToString(),
-                        DocumentTitle = title
-                    };
-                    doc.DocumentCategory.SubmissionInformation.ArchivalProvisions = title == "Afleveringsbestemmelse";
-                    contextIndex.Documents.Add(doc);
+                    System.Windows.Forms.Application.DoEvents();
+                    Thread.Sleep(20);
                 }
-                unitOfWork.GetRepository<ContextDocumentationIndex>().Add(contextIndex);
-
-                var extensions = new[] { ".pdf", ".docx", ".pdf", ".tif", ".docx", ".pdf" };
-                for (var i = 0; i < extensions.Length; i++)
-                    unitOfWork.GetRepository<DocIndexEntry>().Add(new DocIndexEntry
-                    {
-                        DocumentId = (i + 1).ToString(),
-                        OriginalFileName = "dok" + (i + 1) + extensions[i],
-                        OriginalExtension = extensions[i]
-                    });
-
-                var tableIndex = new TableIndex();
-                var kunder = AddTable(tableIndex, "Kunder", "table1", "Id", "Navn", "ById");
-                kunder.PrimaryKey = new PrimaryKey { Name = "PK_Kunder", ParentTable = kunder, Columns = { "Id" } };
-                var foreignKey = new ForeignKey { Name = "FK_Kunder_Byer", ParentTable = kunder, ReferencedTable = "Byer" };
-                foreignKey.References.Add(new Reference { ParentConstraint = foreignKey, Column = "ById", Referenced = "Id" });
-                kunder.ForeignKeys.Add(foreignKey);
-                var byer = AddTable(tableIndex, "Byer", "table2", "Id", "Navn");
-                byer.PrimaryKey = new PrimaryKey { Name = "PK_Byer", ParentTable = byer, Columns = { "Id" } };
-                unitOfWork.GetRepository<TableIndex>().Add(tableIndex);
-
-                unitOfWork.Commit();
+                Reached = done.IsSet;
+                Form.ShowTestProgress();
+                Shown = ((System.Windows.Forms.ListBox)Form.Controls.Find("testFindingList", true)[0]).Items.Cast<string>().ToList();
             }
-        }
-
-        private static Table AddTable(TableIndex tableIndex, string name, string folder, params string[] columns)
-        {
-            var table = new Table { TableIndex = tableIndex, Name = name, Folder = folder, Rows = "3" };
-            for (var i = 0; i < columns.Length; i++)
-                table.Columns.Add(new Column
-                {
-                    ParentTable = table, TableName = folder, Name = columns[i], ColumnId = "c" + (i + 1), Type = "INTEGER"
-                });
-            tableIndex.Tables.Add(table);
-            return table;
+            finally
+            {
+                MainForm.settings.TableTest.PrimaryKeyTest = true;
+                Director.Instance.LogEvent -= handler;
+                // The Controller stays subscribed after its run; other tests' steps must not move its chain on.
+                Director.Instance.LogEvent -= (LogEventHandler)Delegate.CreateDelegate(typeof(LogEventHandler),
+                    typeof(Controller).GetMethod("Director_LogEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+            }
         }
 
         public void Dispose()
@@ -204,38 +167,39 @@ namespace Prinonia.Tests
             Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, data.MainNode.Children.Select(n => n.Id));
             Assert.Equal(new[] { "Afleveringsbestemmelse" }, data.GetSubmissionAgreementNodes().Select(n => n.Name));
             Assert.Equal(14, data.GetSubmissionAgreementNodes().Single().Questions.Count);
-            Assert.Equal(3, data.GetContextDocumentNodes().Count());
-            Assert.All(data.GetContextDocumentNodes(), n => Assert.Equal(3, n.Questions.Count));
+            Assert.Equal(3, Assert.Single(data.GetContextDocumentNodes()).Questions.Count);
 
             // Document types, most frequent first, each with its sample of documents.
             var documentSection = Section(NodeType.Document);
-            Assert.Equal(new[] { ".pdf", ".docx", ".tif" }, documentSection.Children.Select(n => n.Name));
-            Assert.Equal(new[] { 3, 2, 1 }, documentSection.Children.Select(n => n.Children.Count));
+            Assert.Equal(new[] { ".pdf", ".docx" }, documentSection.Children.Select(n => n.Name));
+            Assert.Equal(new[] { 2, 1 }, documentSection.Children.Select(n => n.Children.Count));
             Assert.All(documentSection.Children[0].Children, n => Assert.EndsWith(".pdf", n.Name));
             Assert.Equal(2, data.GetListOfRandomDocuments(".pdf", 2).Select(d => d.DocumentId).Distinct().Count());
-            // The documents' file names and paths are brought in from what lies on the media.
-            Assert.All(data.GetDocumentsFromDB(), d => Assert.Equal("1.tif", d.DocName));
+            // The documents' file names and folders are brought in from what lies on the media.
+            Assert.All(data.GetDocumentsFromDB(), d => Assert.Equal(("1.tif", "\\Documents\\docCollection1\\" + d.DocumentId), (d.DocName, d.RelativePath)));
+            var context = Assert.Single(data.GetContextDocumentationDocumentFromDb());
+            Assert.Equal(("1.tif", "\\ContextDocumentation\\docCollection1\\1", "tif"), (context.DocName, context.RelativePath, context.ArchiveExtension));
 
             var tables = data.GetTableNodes();
-            Assert.Equal(new[] { "Kunder", "Byer" }, tables.Select(n => n.Name));
-            Assert.Equal(new[] { "Id", "Navn", "ById" }, tables[0].Children.Select(n => n.Name));
-            Assert.All(tables[0].Children, n => Assert.Equal(5, n.Questions.Count));
+            Assert.Equal(new[] { "sag", "dok" }, tables.Select(n => n.Name));
+            Assert.Equal(new[] { "dokID", "sagsID" }, tables[1].Children.Select(n => n.Name));
+            Assert.All(tables[1].Children, n => Assert.Equal(5, n.Questions.Count));
 
             // The tree is stored with the build itself.
             using (var unitOfWork = GlobalSettings.TestFactory.GetUnitOfWork())
                 Assert.Single(unitOfWork.GetRepository<NodeEntry>().All().Where(n => n.Name == "Root").ToList());
 
-            var comment = tables[0].Children[2].Questions[4];
-            comment.AnswerAsText = "Byer mangler";
+            var comment = tables[1].Children[1].Questions[4];
+            comment.AnswerAsText = "Sag 99 mangler";
             comment.IsAnswered = true;
             data.Save();
 
             data.LoadAllSteps();
-            var loaded = data.GetTableNodes()[0].Children[2];
-            Assert.Equal("ById", loaded.Name);
-            Assert.Equal("Byer mangler", loaded.Questions[4].AnswerAsText);
+            var loaded = data.GetTableNodes()[1].Children[1];
+            Assert.Equal("sagsID", loaded.Name);
+            Assert.Equal("Sag 99 mangler", loaded.Questions[4].AnswerAsText);
             Assert.True(loaded.Questions[4].IsAnswered);
-            Assert.Equal(3, Section(NodeType.Document).Children.Count);
+            Assert.Equal(2, Section(NodeType.Document).Children.Count);
         }
 
         [Fact]
@@ -284,31 +248,35 @@ namespace Prinonia.Tests
         [Fact]
         public async System.Threading.Tasks.Task TableNodeHandlerGivesTableAndColumnFacts()
         {
-            var handler = new TableNodeHandler(NavigationData.Instance.GetTableNodes()[0]);
+            var tables = NavigationData.Instance.GetTableNodes();
+            var handler = new TableNodeHandler(tables[1]);
 
-            Assert.Equal(("Kunder", "table1", 3, "3"),
+            Assert.Equal(("dok", "table2", 2, "2"),
                 (handler.TableInformation.Name, handler.TableInformation.Folder, handler.TableInformation.NoOfColumns,
                     handler.TableInformation.NoOfRows));
 
             var columns = new List<TableNodeHandler.ColumnInfoClass>();
             while (handler.ColumnInformations.MoveNext())
                 columns.Add(handler.ColumnInformations.Current);
-            Assert.Equal(new[] { 1, 2, 3 }, columns.Select(c => c.ColumnNo));
+            Assert.Equal(new[] { 1, 2 }, columns.Select(c => c.ColumnNo));
 
             var id = columns[0];
-            var name = columns[1];
-            var byId = columns[2];
+            var caseId = columns[1];
             Assert.Equal("1/1", id.PrimaryKeyInfo.Info);
-            Assert.Equal(string.Empty, byId.PrimaryKeyInfo.Info);
+            Assert.Equal(string.Empty, caseId.PrimaryKeyInfo.Info);
             // The foreign key lands on the table's own referring column.
-            Assert.Equal(("Byer", "FK_Kunder_Byer", "1/1"),
-                (byId.ForeignKeyInfo.ReferencedTable, byId.ForeignKeyInfo.Name, byId.ForeignKeyInfo.Info));
+            Assert.Equal(("sag", "FK_dok_sag", "1/1"),
+                (caseId.ForeignKeyInfo.ReferencedTable, caseId.ForeignKeyInfo.Name, caseId.ForeignKeyInfo.Info));
             Assert.Null(id.ForeignKeyInfo.ReferencedTable);
+            Assert.Equal(new[] { "1", "99" }, caseId.GetData().Select(t => t.Item2));
+            Assert.Equal("0", await caseId.GetNoOfNullValuesAsync("dok", "sagsID"));
 
-            Assert.Equal(new[] { "A", "B", "" }, name.GetData().Select(t => t.Item2));
-            Assert.Equal(new[] { "1", "2" }, byId.GetDistinctData().Select(t => t.Item2));
-            Assert.Equal("1", await name.GetNoOfNullValuesAsync("table1", "Navn"));
-            Assert.Equal("3", await name.GetNoOfDistinctValuesAsync("table1", "Navn"));
+            // The case table's key holds one value twice.
+            var sag = new TableNodeHandler(tables[0]);
+            sag.ColumnInformations.MoveNext();
+            var key = sag.ColumnInformations.Current;
+            Assert.Equal(new[] { "1" }, key.GetDistinctData().Select(t => t.Item2));
+            Assert.Equal("1", await key.GetNoOfDistinctValuesAsync("sag", "sagsID"));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -35,11 +36,22 @@ namespace Prinonia.UI.Wpf.Workflow
             [CanBeNull] Func<string> avNameProvider)
         {
             var avid = new AViD(avNameProvider());
-            // The letter lists the findings of the AV's test run, as its .test holds them.
+            // The letter lists the findings of the AV's test run, as its .test holds them. TestLog
+            // also holds statistics; LogArbiter tells them apart, as it does for the live log.
             using (var unitOfWork = (UnitOfWork)PrinoniaUowFactory.Instance.GetTestDbUnitOfWork(avid))
             {
-                GlobalSettings.ErrorsFound = unitOfWork.Session
-                    .CreateSQLQuery("SELECT formattedText FROM logEvents UNION ALL SELECT errorText FROM TestLog").List<string>();
+                var findings = unitOfWork.Session.CreateSQLQuery("SELECT formattedText FROM logEvents").List<string>();
+                var testLog = new DataTable();
+                using (var command = unitOfWork.Session.Connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT testCode, errorCode, errorText FROM TestLog";
+                    using (var reader = command.ExecuteReader())
+                        testLog.Load(reader);
+                }
+                foreach (DataRow row in testLog.Rows)
+                    if (new Prinonia.Core.LogArbiter().GetEventType(row) == Prinonia.Core.LogEventType.Error)
+                        findings.Add(row["errorText"].ToString());
+                GlobalSettings.ErrorsFound = findings;
             }
             // Passing false skips the dialog, so the fixed Documents path is returned straight
             // away.

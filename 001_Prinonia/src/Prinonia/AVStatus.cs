@@ -1,10 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using Prinonia.Common;
+using Prinonia.Core;
 
 namespace Prinonia
 {
     /// <summary>
     /// Progress of one AV test, one entry per step of the chain; each entry follows its command
-    /// through CmdEvent.
+    /// through CmdEvent, and its end (finished or skipped) through the Director's log (LogEvent).
     /// </summary>
     public class AVStatus
     {
@@ -30,12 +34,57 @@ namespace Prinonia
         public StepStatus DocSysFileTest { get; } = new StepStatus();
 
         /// <summary>
-        /// The latest Progress and Status of the command it follows.
+        /// The step of each command, as Controller pairs them.
+        /// </summary>
+        private readonly Dictionary<Type, StepStatus> steps;
+
+        public AVStatus()
+        {
+            steps = new Dictionary<Type, StepStatus>
+            {
+                { typeof(StructureTestReadFileCommand), StructureReadFiles },
+                { typeof(StructureTestFileCheckCommand), StructureCheckFiles },
+                { typeof(StructureTestMD5Command), CalculateMD5 },
+                { typeof(ReadFileIndexTestCommand), ReadFileIndex },
+                { typeof(StructureTestMD5CheckCommand), CheckMD5 },
+                { typeof(ArchiveIndexTestCommand), ArchiveInformation },
+                { typeof(Prinonia.Test.DocumentationIndexTestCommand), ContextDocumentationIndex },
+                { typeof(DocumentationTestCommand), ContextDocumentation },
+                { typeof(TableIndexTestCommand), TableIndex },
+                { typeof(StructureTestXsdRewriteCommand), RewriteXsd },
+                { typeof(RewriteFileIndexCommand), WriteFileIndex },
+                { typeof(TableTestCommand), Tables },
+                { typeof(PrimaryKeyTestCommand), PrimaryKeys },
+                { typeof(ForeignKeyTestCommand), ForeignKeys },
+                { typeof(ViewTestCommand), Views },
+                { typeof(FunctionalDescriptionTestCommand), FunctionalDescriptions },
+                { typeof(DocIndexTestCommand), DocumentIndex },
+                { typeof(DocumentTestCommand), Documents },
+                { typeof(DocumentRelationTestCommand), DocRelationTest },
+                { typeof(DocumentSystemFileTestCommand), DocSysFileTest }
+            };
+        }
+
+        /// <summary>
+        /// A step's end as the Director's log reports it: its command may reach a state before
+        /// Controller subscribes CmdEvent, and a skipped step never reaches Finished.
+        /// </summary>
+        public void LogEvent(object sender, LogEventArgs e)
+        {
+            StepStatus step;
+            if (e != null && e.Source != null && steps.TryGetValue(e.Source, out step))
+                step.Ended(e.EventType);
+        }
+
+        /// <summary>
+        /// The latest Progress and Status of the command it follows, and whether the step was
+        /// skipped.
         /// </summary>
         public class StepStatus
         {
             public int Progress { get; private set; }
             public Prinonia.Common.DispatchStatus Status { get; private set; }
+            public bool Skipped { get; private set; }
 
             public void CmdEvent(object sender, PropertyChangedEventArgs e)
             {
@@ -44,8 +93,17 @@ namespace Prinonia
                     return;
                 if (e.PropertyName == "Progress")
                     Progress = cmd.Progress;
-                if (e.PropertyName == "Status")
+                // The copies' states may arrive out of order; a step's state only moves on.
+                if (e.PropertyName == "Status" && cmd.Status > Status)
                     Status = cmd.Status;
+            }
+
+            internal void Ended(LogEventType eventType)
+            {
+                if (eventType == LogEventType.TestEnd)
+                    Status = Prinonia.Common.DispatchStatus.Finished;
+                else if (eventType == LogEventType.TestSkipped || eventType == LogEventType.TestSkippedPreConditionsNotMet)
+                    Skipped = true;
             }
         }
     }

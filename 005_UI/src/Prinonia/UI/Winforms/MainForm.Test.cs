@@ -15,7 +15,7 @@ namespace Prinonia.UI.Winforms
     /// <summary>
     /// The "Test" tab: runs the whole test chain (Controller) on an AV whose media lie in the
     /// chosen folders, with MainForm.settings as its test settings. It shows each step's status
-    /// (AVStatus) and the findings as they come, keeps a heartbeat in the DB creation folder while
+    /// (AVStatus: finished or skipped at the end) and the findings as they come, keeps a heartbeat in the DB creation folder while
     /// the chain runs, and opens the AV's databases in the SQL tab when the last step ends.
     /// </summary>
     public partial class MainForm
@@ -105,6 +105,7 @@ namespace Prinonia.UI.Winforms
             Director.Instance.LogEvent += (s, e) =>
             {
                 if (e == null) return;
+                testStatus?.LogEvent(s, e);
                 findings.Enqueue(e.EventMessage);
                 if (e.Source == typeof(DocumentSystemFileTestCommand) && (e.EventType == LogEventType.TestEnd
                     || e.EventType == LogEventType.TestSkipped || e.EventType == LogEventType.TestSkippedPreConditionsNotMet))
@@ -149,7 +150,7 @@ namespace Prinonia.UI.Winforms
                 for (int i = 0; i < StepNames.Length; i++)
                 {
                     var step = (AVStatus.StepStatus)typeof(AVStatus).GetProperty(StepNames[i].Key).GetValue(testStatus);
-                    testStepList.Items[i].SubItems[1].Text = step.Status == DispatchStatus.Unassigned ? "" : step.Status.ToString();
+                    testStepList.Items[i].SubItems[1].Text = step.Skipped ? "Sprunget over" : step.Status == DispatchStatus.Unassigned ? "" : step.Status.ToString();
                     testStepList.Items[i].SubItems[2].Text = step.Status == DispatchStatus.Unassigned ? "" : step.Progress.ToString();
                 }
             }

@@ -5,7 +5,8 @@ namespace Prinonia.UI.Winforms
 {
     /// <summary>
     /// The quality-control workflow's entries: its start page and the test-group settings as
-    /// tabs, and the document, table-viewer and navigation popups the popups' shortcuts open.
+    /// tabs, and the document, table-viewer and navigation popups that Ctrl+D, Ctrl+T and Ctrl+N
+    /// open, here and in each popup.
     /// Everything WPF stays in WorkflowHosting, so this window also opens where WPF is missing.
     /// </summary>
     public partial class MainForm
@@ -43,6 +44,27 @@ namespace Prinonia.UI.Winforms
             };
             tabControl.SelectedIndexChanged += fillWhenShown;
             Shown += fillWhenShown;
+        }
+
+        /// <summary>
+        /// The popups' shortcuts, answered as PopupWindow answers them.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            switch (keyData)
+            {
+                case Keys.D | Keys.Control:
+                    OpenDocumentPopup();
+                    return true;
+                case Keys.T | Keys.Control:
+                    ToggleFloatTableViewer();
+                    return true;
+                case Keys.N | Keys.Control:
+                    ToggleNavigationPopup();
+                    return true;
+                default:
+                    return base.ProcessCmdKey(ref msg, keyData);
+            }
         }
 
         public void OpenDocumentPopup()

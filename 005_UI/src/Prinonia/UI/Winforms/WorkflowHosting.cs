@@ -17,6 +17,9 @@ namespace Prinonia.UI.Winforms
     {
         internal static void HostStartPage(Control page)
         {
+            // The column page (Question9) shows tables in these two viewers.
+            Question9.TableViewer = Question9.TableViewer ?? new TableIndexViewer();
+            Question9.ForeignKeyTableViewer = new TableIndexViewer();
             var host = new ElementHost { Dock = DockStyle.Fill };
             var popupHost = new ElementHost { Dock = DockStyle.Fill };
             host.Child = new MainWorkFlowWindow(() => GlobalSettings.TestFactory?.AVID.FullID, host,
