@@ -41,9 +41,6 @@ namespace Prinonia.Tests
         /// <summary>The Test tab's findings.</summary>
         public readonly List<string> Shown;
 
-        private static string Md5(string file) =>
-            BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
-
         private static void Copy(string from, string to)
         {
             foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
@@ -68,7 +65,7 @@ namespace Prinonia.Tests
                 File.Copy(Path.Combine(data, "index", "Indices", index), Path.Combine(media, "Indices", index));
             Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "ContextDocumentation"), Path.Combine(media, "ContextDocumentation"));
             var entries = Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
-                "<f><foN>" + Id.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + Md5(f) + "</md5></f>");
+                "<f><foN>" + Id.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>");
             File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
             Av = new AV(Id, root, null);
@@ -76,7 +73,7 @@ namespace Prinonia.Tests
             // The delivered schemas stand in indexSchemas as the approved ones.
             Prinonia.Core.Dispatcher.Instance.GetDB(Id);
             foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
-                Av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), Md5(xsd));
+                Av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), IndexAv.Md5(xsd));
             var done = new ManualResetEventSlim();
             LogEventHandler handler = (s, e) =>
             {

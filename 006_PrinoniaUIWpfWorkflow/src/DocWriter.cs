@@ -48,8 +48,9 @@ namespace Prinonia.UI.Wpf.Workflow
                     using (var reader = command.ExecuteReader())
                         testLog.Load(reader);
                 }
+                var arbiter = new Prinonia.Core.LogArbiter();
                 foreach (DataRow row in testLog.Rows)
-                    if (new Prinonia.Core.LogArbiter().GetEventType(row) == Prinonia.Core.LogEventType.Error)
+                    if (arbiter.GetEventType(row) == Prinonia.Core.LogEventType.Error)
                         findings.Add(row["errorText"].ToString());
                 GlobalSettings.ErrorsFound = findings;
             }
