@@ -64,8 +64,13 @@ namespace Prinonia.Tests
             foreach (string index in new[] { "archiveIndex.xml", "contextDocumentationIndex.xml" })
                 File.Copy(Path.Combine(data, "index", "Indices", index), Path.Combine(media, "Indices", index));
             Copy(Path.Combine(data, "chain", "AVID.TST.1.1", "ContextDocumentation"), Path.Combine(media, "ContextDocumentation"));
-            var entries = Directory.GetFiles(media, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
-                "<f><foN>" + Id.FullID + ".1" + Path.GetDirectoryName(f).Substring(media.Length).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>");
+            // The documents lie on medium 2.
+            Directory.CreateDirectory(Path.Combine(root, Id.FullID + ".2"));
+            Directory.Move(Path.Combine(media, "Documents"), Path.Combine(root, Id.FullID + ".2", "Documents"));
+            string docIndex = Path.Combine(media, "Indices", "docIndex.xml");
+            File.WriteAllText(docIndex, File.ReadAllText(docIndex).Replace("<mID>1</mID>", "<mID>2</mID>"));
+            var entries = Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
+                "<f><foN>" + Path.GetDirectoryName(f).Substring(root.Length + 1).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>");
             File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
             Av = new AV(Id, root, null);
@@ -172,10 +177,13 @@ namespace Prinonia.Tests
             Assert.Equal(new[] { 2, 1 }, documentSection.Children.Select(n => n.Children.Count));
             Assert.All(documentSection.Children[0].Children, n => Assert.EndsWith(".pdf", n.Name));
             Assert.Equal(2, data.GetListOfRandomDocuments(".pdf", 2).Select(d => d.DocumentId).Distinct().Count());
-            // The documents' file names and folders are brought in from what lies on the media.
-            Assert.All(data.GetDocumentsFromDB(), d => Assert.Equal(("1.tif", "\\Documents\\docCollection1\\" + d.DocumentId), (d.DocName, d.RelativePath)));
+            // The documents' file names and folders are brought in from what lies on the media, each
+            // from the folder that holds the media as MainForm hands it on; a document is found there.
+            Assert.All(data.GetDocumentsFromDB(), d => Assert.Equal(("1.tif", "\\AVID.TBL.900.2\\Documents\\docCollection1\\" + d.DocumentId), (d.DocName, d.RelativePath)));
+            Assert.True(File.Exists(data.GetDocumentsFromDB().First().GetAFullPath(GlobalSettings.PathToAvid).Replace('\\', Path.DirectorySeparatorChar)));
             var context = Assert.Single(data.GetContextDocumentationDocumentFromDb());
-            Assert.Equal(("1.tif", "\\ContextDocumentation\\docCollection1\\1", "tif"), (context.DocName, context.RelativePath, context.ArchiveExtension));
+            Assert.Equal(("1.tif", "\\AVID.TBL.900.1\\ContextDocumentation\\docCollection1\\1", "tif"), (context.DocName, context.MaterializedPath, context.ArchiveExtension));
+            Assert.True(File.Exists(context.GetAFullPath(GlobalSettings.PathToAvid).Replace('\\', Path.DirectorySeparatorChar)));
 
             var tables = data.GetTableNodes();
             Assert.Equal(new[] { "sag", "dok" }, tables.Select(n => n.Name));

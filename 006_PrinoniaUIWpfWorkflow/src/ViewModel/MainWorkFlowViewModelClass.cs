@@ -51,9 +51,9 @@ namespace Prinonia.UI.Wpf.Workflow.ViewModel
         public string TesterPhone { get => testerPhone; set => Set(ref testerPhone, value); }
 
         private static string StoragePath =>
-            string.IsNullOrEmpty(GlobalSettings.DbCreationFolder) || string.IsNullOrEmpty(GlobalSettings.PathToAvid)
+            string.IsNullOrEmpty(GlobalSettings.DbCreationFolder) || GlobalSettings.TestFactory == null
                 ? null
-                : Path.Combine(GlobalSettings.DbCreationFolder, Path.GetFileName(GlobalSettings.PathToAvid) + ".workflow.xml");
+                : Path.Combine(GlobalSettings.DbCreationFolder, GlobalSettings.TestFactory.AVID.FullID + ".workflow.xml");
 
         public void Load()
         {

@@ -232,15 +232,19 @@ CREATE TABLE contextDocumentationDocuments (docKey INTEGER PRIMARY KEY, indexKey
 -- The files in each document's folder (Documents\<relativePath>\<dID> and
 -- ContextDocumentation\<relativePath>\<dID> on its medium), as the file index lists them and the MD5
 -- check holds them to the disk (a view on filesOnDisk would follow it when the MD5 step renames
--- it away): the workflow takes the documents' file names and folders from them, and the context
--- documents' format as their ingest writes it.
+-- it away): the workflow takes the documents' file names and folders from them (the folder from
+-- the one that holds the media, \<medium's rootFolder>\Documents\...), and the context documents'
+-- format as their ingest writes it.
 CREATE VIEW documentContentOnDisk AS
-    SELECT d.dID, f.fileName || f.extension AS name, f.relativePath FROM documents d
-        JOIN files f ON f.mediaNumber = d.medieNumber AND f.relativePath = '\Documents\' || d.relativePath || '\' || d.dID;
+    SELECT d.dID, f.fileName || f.extension AS name, '\' || m.rootFolder || f.relativePath AS relativePath FROM documents d
+        JOIN files f ON f.mediaNumber = d.medieNumber AND f.relativePath = '\Documents\' || d.relativePath || '\' || d.dID
+        JOIN media m ON m.mediaNumber = f.mediaNumber;
 CREATE VIEW contextDocumentationDocumentContentOnDisk AS
-    SELECT c.dID, f.fileName || f.extension AS name, f.relativePath, lower(substr(f.extension, 2)) AS extension
+    SELECT c.dID, f.fileName || f.extension AS name, '\' || m.rootFolder || f.relativePath AS relativePath,
+        lower(substr(f.extension, 2)) AS extension
     FROM contextDocumentationDocuments c JOIN files f ON f.mediaNumber = c.medieNumber
-        AND f.relativePath = '\ContextDocumentation\' || c.relativePath || '\' || c.dID;
+        AND f.relativePath = '\ContextDocumentation\' || c.relativePath || '\' || c.dID
+        JOIN media m ON m.mediaNumber = f.mediaNumber;
 
 INSERT INTO FunctionalDescriptionType VALUES ('Myndighedsidentifikation'), ('Dokumentidentifikation'),
     ('Lagringsform'), ('Afleveret'), ('Sagsidentifikation'), ('Sagstitel'), ('Dokumenttitel'), ('Dokumentdato'),

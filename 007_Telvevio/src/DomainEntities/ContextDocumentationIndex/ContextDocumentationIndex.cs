@@ -35,11 +35,11 @@ namespace Telvevio.DomainEntities.ContextDocumentationIndex
         public virtual DocumentCategory DocumentCategory { get; set; } = new DocumentCategory();
 
         /// <summary>
-        /// The document's folder within a medium.
+        /// The document's folder, as NavigationData brings it in: its medium's folder first.
         /// </summary>
         public virtual string MaterializedPath
         {
-            get { return Path.Combine("ContextDocumentation", RelativePath ?? string.Empty, DocumentId ?? string.Empty); }
+            get { return RelativePath; }
         }
 
         /// <summary>

@@ -165,11 +165,11 @@ namespace Prinonia.UI.Winforms
                 heartbeat.StopPRINONIAHeartbeat();
                 heartbeat = null;
                 testStartButton.Enabled = true;
-                // The quality-control workflow works on the AV just tested.
+                // The quality-control workflow works on the AV just tested, and finds its documents from the folder that holds its media.
                 GlobalSettings.DbCreationFolder = Prinonia.Properties.Settings.Default.DBCreationFolder;
                 GlobalSettings.TestFactory = new PrinoniaTestUowFactory(new AViD(testAvid));
                 GlobalSettings.AvFactory = new PrinoniaAvUowFactory(new AViD(testAvid));
-                GlobalSettings.PathToAvid = AVMapping.CreateMapping(new AViD(testAvid), settings.Drives.DriveList.Select(d => d.Drive).ToList())?.GetLocalPath(1) + testAvid + ".1";
+                GlobalSettings.PathToAvid = AVMapping.CreateMapping(new AViD(testAvid), settings.Drives.DriveList.Select(d => d.Drive).ToList())?.GetLocalPath(1);
                 sqlAvidBox.Text = testAvid;
                 OpenSqlAv(testAvid);
                 tabControl.SelectedTab = sqlTab;
