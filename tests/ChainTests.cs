@@ -132,10 +132,13 @@ namespace Prinonia.Tests
             return last;
         }
 
-        public List<object[]> Query(string sql, params object[] values)
+        public List<object[]> Query(string sql, params object[] values) => QueryFile(".test", sql, values);
+
+        /// <summary>The rows of sql on the AV's database with this extension (".test" or ".av").</summary>
+        public List<object[]> QueryFile(string extension, string sql, params object[] values)
         {
             var rows = new List<object[]>();
-            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, Id.FullID + ".test")))
+            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, Id.FullID + extension)))
             {
                 connection.Open();
                 using (var command = new SQLiteCommand(sql, connection))

@@ -77,23 +77,7 @@ INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal)
             }
         }
 
-        public static List<object[]> QueryAv(AV av, string sql)
-        {
-            var rows = new List<object[]>();
-            using (var connection = new SQLiteConnection("FailIfMissing=True;Data Source=" + Path.Combine(ChainHost.WorkFolder, av.Id.FullID + ".av")))
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(sql, connection))
-                using (var reader = command.ExecuteReader())
-                    while (reader.Read())
-                    {
-                        var row = new object[reader.FieldCount];
-                        reader.GetValues(row);
-                        rows.Add(row);
-                    }
-            }
-            return rows;
-        }
+        public static List<object[]> QueryAv(AV av, string sql) => av.QueryFile(".av", sql);
 
         /// <summary>The old-style findings (TestLog) of group Tables: code and text.</summary>
         public static List<(Error.Tables Code, string Text)> TableFindings(AV av) =>
