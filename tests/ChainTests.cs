@@ -62,9 +62,15 @@ namespace Prinonia.Tests
                         File.Copy(file, copy);
                 }
             }
+            return new AV(avid, root, Settings(root));
+        }
+
+        /// <summary>Test settings whose one drive is the folder that holds the AV's media.</summary>
+        public static JobSettings Settings(string root)
+        {
             var settings = new TestSettings();
             settings.Drives.DriveList.Add(new DriveStatus(root, true));
-            return new AV(avid, root, new JobSettings(settings, 1000));
+            return new JobSettings(settings, 1000);
         }
     }
 

@@ -190,8 +190,8 @@ INSERT INTO views (viewKey, tableIndexKey, viewName, description, queryOriginal)
 namespace Prinonia.Tests
 {
     /// <summary>
-    /// The whole chain, started from the Test tab as a user starts it (WorkflowFixture), with the
-    /// primary key test switched off.
+    /// The whole chain, started from the Test tab as a user starts it (WorkflowFixture) on an AV
+    /// tested before, with the primary key test switched off.
     /// </summary>
     [Collection("Workflow")]
     public class ControllerChainTests
@@ -216,6 +216,8 @@ namespace Prinonia.Tests
             Assert.Equal(new[] { "Primærnøgler: Sprunget over" }, rows.Where(r => !r.EndsWith(": Finished")));
             Assert.Equal(20, rows.Count);
             Assert.Equal(DispatchStatus.Finished, _f.Status.DocSysFileTest.Status);
+            // The AV was tested before: the findings are this run's alone.
+            Assert.Single(_f.Shown, t => t.StartsWith("Starter Indlæsning af filer fra disk"));
             Assert.Contains(_f.Shown, t => t.StartsWith("[4.2] Fremmednøglen FK_dok_sag i tabellen dok: 1 nøgleværdi(er) findes ikke i sag"));
             Assert.Contains(_f.Shown, t => t.StartsWith("[4.12] Forespørgslen AVbrudt kan ikke udføres"));
             Assert.Contains(_f.Shown, t => t.Contains("3 Dokumenter i dokumentindeks, heraf 1 (33.33%) der ikke refereres til i tabeldata"));

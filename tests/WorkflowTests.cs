@@ -27,7 +27,8 @@ namespace Prinonia.Tests
     /// file: the faulty table AV of tests/data/tables (two documents of .pdf, one of .docx), the
     /// archive and context documentation index of tests/data/index (one context document, a
     /// submission agreement) and the file index made here, with the primary key test switched
-    /// off. The quality-control workflow works on the AV the Test tab hands it (GlobalSettings).
+    /// off. The chain's first steps have run on the AV before, so the Test tab tests it again. The
+    /// quality-control workflow works on the AV the Test tab hands it (GlobalSettings).
     /// </summary>
     public class WorkflowFixture : IDisposable
     {
@@ -73,12 +74,22 @@ namespace Prinonia.Tests
                 "<f><foN>" + Path.GetDirectoryName(f).Substring(root.Length + 1).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>");
             File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
-            Av = new AV(Id, root, null);
+            Av = new AV(Id, root, ChainHost.Settings(root));
 
-            // The delivered schemas stand in indexSchemas as the approved ones.
-            Prinonia.Core.Dispatcher.Instance.GetDB(Id);
-            foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
-                Av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), IndexAv.Md5(xsd));
+            // The delivered schemas stand in indexSchemas of each new .test as the approved ones.
+            var created = Dispatcher.TestDbCreated;
+            Dispatcher.TestDbCreated = (avid, command) =>
+            {
+                created(avid, command);
+                foreach (string xsd in Directory.GetFiles(Path.Combine(media, "Schemas", "Standard")))
+                    Av.Query("INSERT OR REPLACE INTO indexSchemas (name, MD5, version) VALUES (@p0, @p1, '1.0')", Path.GetFileName(xsd), IndexAv.Md5(xsd));
+            };
+            // Mono posts every window's work to the thread of the first window the process made
+            // (an earlier test's); the chain's workers report on the thread pool instead.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            // The chain's first steps have made the AV's .test before: the Test tab tests the AV again.
+            Av.RunSteps(4);
             var done = new ManualResetEventSlim();
             LogEventHandler handler = (s, e) =>
             {
@@ -92,10 +103,6 @@ namespace Prinonia.Tests
             MainForm.settings.TableTest.PrimaryKeyTest = false;
             try
             {
-                // Mono posts every window's work to the thread of the first window the process made
-                // (an earlier test's); the chain's workers report on the thread pool instead.
-                var context = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(null);
                 Status = Form.StartTest(Id.FullID, new[] { root });
                 SynchronizationContext.SetSynchronizationContext(context);
                 var until = DateTime.Now.AddMinutes(4);
@@ -111,6 +118,7 @@ namespace Prinonia.Tests
             finally
             {
                 MainForm.settings.TableTest.PrimaryKeyTest = true;
+                Dispatcher.TestDbCreated = created;
                 Director.Instance.LogEvent -= handler;
                 // The Controller stays subscribed after its run; other tests' steps must not move its chain on.
                 Director.Instance.LogEvent -= (LogEventHandler)Delegate.CreateDelegate(typeof(LogEventHandler),

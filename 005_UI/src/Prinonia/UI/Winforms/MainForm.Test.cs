@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Global;
@@ -116,8 +117,9 @@ namespace Prinonia.UI.Winforms
 
         /// <summary>
         /// Starts the whole chain on the AV whose media lie in the folders: the folders become the
-        /// drives of MainForm.settings, the controller is initialized on the first run, and a
-        /// heartbeat runs in the DB creation folder until the last step ends.
+        /// drives of MainForm.settings, the controller is initialized on the first run, the AV's
+        /// .test and the findings of a run before go, and a heartbeat runs in the DB creation
+        /// folder until the last step ends.
         /// </summary>
         internal AVStatus StartTest(string avid, IEnumerable<string> folders)
         {
@@ -131,6 +133,12 @@ namespace Prinonia.UI.Winforms
             testAvid = avid;
             testEnded = false;
             testStatus = new AVStatus();
+            testFindingList.Items.Clear();
+            while (findings.TryDequeue(out _)) { }
+            // A new test of an AV starts on a new .test, which Dispatcher.GetDB makes; the SQL tab
+            // lets go of the old one first.
+            sqlTool.reset();
+            new SQLiteDB(Path.Combine(Prinonia.Properties.Settings.Default.DBCreationFolder, new AViD(avid).FullID + ".test")).Delete();
             testStartButton.Enabled = false;
             heartbeat = new Heartbeat(Prinonia.Properties.Settings.Default.DBCreationFolder);
             heartbeat.StartPRINONIAHeartbeat();
@@ -145,6 +153,8 @@ namespace Prinonia.UI.Winforms
         /// </summary>
         internal void ShowTestProgress()
         {
+            // Read before the rows are drawn, so that the last step's end is drawn too.
+            bool ended = testEnded;
             if (testStatus != null)
             {
                 for (int i = 0; i < StepNames.Length; i++)
@@ -159,7 +169,7 @@ namespace Prinonia.UI.Winforms
             while (findings.TryDequeue(out finding))
                 testFindingList.Items.Add(finding);
 
-            if (testEnded && heartbeat != null)
+            if (ended && heartbeat != null)
             {
                 testTimer.Stop();
                 heartbeat.StopPRINONIAHeartbeat();
