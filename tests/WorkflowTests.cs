@@ -27,8 +27,9 @@ namespace Prinonia.Tests
     /// file: the faulty table AV of tests/data/tables (two documents of .pdf, one of .docx), the
     /// archive and context documentation index of tests/data/index (one context document, a
     /// submission agreement) and the file index made here, with the primary key test switched
-    /// off. The chain's first steps have run on the AV before, so the Test tab tests it again. The
-    /// quality-control workflow works on the AV the Test tab hands it (GlobalSettings).
+    /// off. The Test tab has tested the AV before in the same session with a table index that
+    /// does not parse (its table step throws), so it tests it again. The quality-control workflow
+    /// works on the AV the Test tab hands it (GlobalSettings).
     /// </summary>
     public class WorkflowFixture : IDisposable
     {
@@ -70,10 +71,7 @@ namespace Prinonia.Tests
             Directory.Move(Path.Combine(media, "Documents"), Path.Combine(root, Id.FullID + ".2", "Documents"));
             string docIndex = Path.Combine(media, "Indices", "docIndex.xml");
             File.WriteAllText(docIndex, File.ReadAllText(docIndex).Replace("<mID>1</mID>", "<mID>2</mID>"));
-            var entries = Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(f =>
-                "<f><foN>" + Path.GetDirectoryName(f).Substring(root.Length + 1).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>");
-            File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"),
-                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">" + string.Concat(entries) + "</fileIndex>");
+            var files = Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).ToList();
             Av = new AV(Id, root, ChainHost.Settings(root));
 
             // The delivered schemas stand in indexSchemas of each new .test as the approved ones.
@@ -87,9 +85,6 @@ namespace Prinonia.Tests
             // Mono posts every window's work to the thread of the first window the process made
             // (an earlier test's); the chain's workers report on the thread pool instead.
             var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            // The chain's first steps have made the AV's .test before: the Test tab tests the AV again.
-            Av.RunSteps(4);
             var done = new ManualResetEventSlim();
             LogEventHandler handler = (s, e) =>
             {
@@ -101,15 +96,31 @@ namespace Prinonia.Tests
             };
             Director.Instance.LogEvent += handler;
             MainForm.settings.TableTest.PrimaryKeyTest = false;
+            string tableIndex = Path.Combine(media, "Indices", "tableIndex.xml");
+            var start = (System.Windows.Forms.Button)Form.Controls.Find("testStartButton", true)[0];
             try
             {
-                Status = Form.StartTest(Id.FullID, new[] { root });
-                SynchronizationContext.SetSynchronizationContext(context);
-                var until = DateTime.Now.AddMinutes(4);
-                while (!done.IsSet && DateTime.Now < until)
+                // The AV is tested first with a table index that does not parse, so its table step
+                // throws; then, mended, it is tested again in the same session.
+                foreach (string delivered in new[] { File.ReadAllText(Path.Combine(data, "chain", "AVID.TST.1.1", "Indices", "tableIndex.xml")), File.ReadAllText(tableIndex) })
                 {
-                    System.Windows.Forms.Application.DoEvents();
-                    Thread.Sleep(20);
+                    // The first run's table index step may still hold the file open.
+                    File.Delete(tableIndex);
+                    File.WriteAllText(tableIndex, delivered);
+                    File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"), "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">"
+                        + string.Concat(files.Select(f => "<f><foN>" + Path.GetDirectoryName(f).Substring(root.Length + 1).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>")) + "</fileIndex>");
+                    done.Reset();
+                    lock (Ended) Ended.Clear();
+                    SynchronizationContext.SetSynchronizationContext(null);
+                    Status = Form.StartTest(Id.FullID, new[] { root });
+                    SynchronizationContext.SetSynchronizationContext(context);
+                    // Until the Test tab has shown the end and "Start test" is on again.
+                    var until = DateTime.Now.AddMinutes(2);
+                    while (!(done.IsSet && start.Enabled) && DateTime.Now < until)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
                 }
                 Reached = done.IsSet;
                 Form.ShowTestProgress();

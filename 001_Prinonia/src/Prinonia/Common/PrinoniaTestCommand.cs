@@ -125,14 +125,17 @@ namespace Prinonia.Common {
                 targetDB.LoadTable("errorTypes", "SELECT eventTypeId, eventText, severity FROM eventTypes", false, false);
                 if (Log.IsDebugEnabled) { Log.Debug("Executing "+this); }
                 CommandContext context = new CommandContext(sender as BackgroundWorker, e, targetDB, mappings);
-                execute(context);
-                if (OldJob != null) {
-                    ErrorCount = OldJob.ErrorCount;
-                    ErrorLimitExceeded = OldJob.ErrorLimitExceeded;
+                try {
+                    execute(context);
+                } finally {
+                    if (OldJob != null) {
+                        ErrorCount = OldJob.ErrorCount;
+                        ErrorLimitExceeded = OldJob.ErrorLimitExceeded;
+                    }
+                    if (Log.IsDebugEnabled) { Log.Debug("Finalizing db write for " + this); }
+                    targetDB.UpdateAndClose(this is StructureTestMD5Command);
+                    (_context as Provider).RemoveMessageHandler(targetDB);
                 }
-                if (Log.IsDebugEnabled) { Log.Debug("Finalizing db write for " + this); }
-                targetDB.UpdateAndClose(this is StructureTestMD5Command);
-                (_context as Provider).RemoveMessageHandler(targetDB);
                 Status = DispatchStatus.Finished;
             }
         }

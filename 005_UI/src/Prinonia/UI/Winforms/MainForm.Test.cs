@@ -136,8 +136,12 @@ namespace Prinonia.UI.Winforms
             testFindingList.Items.Clear();
             while (findings.TryDequeue(out _)) { }
             // A new test of an AV starts on a new .test, which Dispatcher.GetDB makes; the SQL tab
-            // lets go of the old one first.
+            // lets go of the old one first. The run's undisposed commands keep their connections to
+            // it open until they are finalized, and with them its write-ahead log, which a new
+            // .test of that name would take up.
             sqlTool.reset();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             new SQLiteDB(Path.Combine(Prinonia.Properties.Settings.Default.DBCreationFolder, new AViD(avid).FullID + ".test")).Delete();
             testStartButton.Enabled = false;
             heartbeat = new Heartbeat(Prinonia.Properties.Settings.Default.DBCreationFolder);
