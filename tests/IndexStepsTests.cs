@@ -79,7 +79,7 @@ namespace Prinonia.Tests
             }
         }
 
-        private static void WriteFileIndex(AV av)
+        public static void WriteFileIndex(AV av)
         {
             var xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">\n");
             foreach (string media in Directory.GetDirectories(av.Root).OrderBy(m => m))

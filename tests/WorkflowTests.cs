@@ -71,7 +71,6 @@ namespace Prinonia.Tests
             Directory.Move(Path.Combine(media, "Documents"), Path.Combine(root, Id.FullID + ".2", "Documents"));
             string docIndex = Path.Combine(media, "Indices", "docIndex.xml");
             File.WriteAllText(docIndex, File.ReadAllText(docIndex).Replace("<mID>1</mID>", "<mID>2</mID>"));
-            var files = Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).ToList();
             Av = new AV(Id, root, ChainHost.Settings(root));
 
             // The delivered schemas stand in indexSchemas of each new .test as the approved ones.
@@ -107,8 +106,7 @@ namespace Prinonia.Tests
                     // The first run's table index step may still hold the file open.
                     File.Delete(tableIndex);
                     File.WriteAllText(tableIndex, delivered);
-                    File.WriteAllText(Path.Combine(media, "Indices", "fileIndex.xml"), "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<fileIndex xmlns=\"http://www.sa.dk/xmlns/diark/1.0\">"
-                        + string.Concat(files.Select(f => "<f><foN>" + Path.GetDirectoryName(f).Substring(root.Length + 1).Replace('/', '\\') + "</foN><fiN>" + Path.GetFileName(f) + "</fiN><md5>" + IndexAv.Md5(f) + "</md5></f>")) + "</fileIndex>");
+                    IndexAv.WriteFileIndex(Av);
                     done.Reset();
                     lock (Ended) Ended.Clear();
                     SynchronizationContext.SetSynchronizationContext(null);
