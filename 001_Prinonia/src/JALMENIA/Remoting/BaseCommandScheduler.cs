@@ -32,14 +32,17 @@ namespace JALMENIA.Remoting
                     // both add the same command.
                     lock (_commandLock)
                     {
+                        bool held;
+                        lock (_commands)
+                            held = _commands.Contains(command);
                         // A command already held is marked processed again but never wrapped a
                         // second time.
-                        if (_commands.Contains(command))
+                        if (held)
                         {
                             base.MessageProcessed(message);
                             return true;
                         }
-                        else if (!_commands.Contains(command))
+                        else if (!held)
                         {
                             // A command that canProcess refuses is still reported as handled by
                             // returning true.
@@ -66,8 +69,10 @@ namespace JALMENIA.Remoting
                 // here.
                 if (command.deploymentStatus == CommandDeploymentStatus.Expired)
                 {
-                    // This removal does not take the command lock.
-                    _commands.Remove(command);
+                    // This runs under the command's own lock, which the scheduler takes while it
+                    // holds _commandLock, so the removal locks only the list.
+                    lock (_commands)
+                        _commands.Remove(command);
                     command.CommandChanged -= CommandChangedHandler;
                     if (e.Rebroadcast)
                         commandRemoved(command);
@@ -87,7 +92,8 @@ namespace JALMENIA.Remoting
             // matches only if Command equality says so.
             Command newCommand = _commandFactory.CreateCommand(this, command);
             newCommand.CommandChanged += new CommandEventHandler(CommandChangedHandler);
-            _commands.Add(newCommand);
+            lock (_commands)
+                _commands.Add(newCommand);
             commandAdded(newCommand);
 
             // A message is built only for locally created commands, with this scheduler's proxy as
