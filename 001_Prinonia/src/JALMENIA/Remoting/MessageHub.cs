@@ -63,20 +63,19 @@ namespace JALMENIA.Remoting
 
         public bool RemoveMessageHandler(ICommandMessageBase handler)
         {
-            // Returns false when no consumer is subscribed, and then leaves a producer's
-            // NewMessage subscription attached.
+            // Returns false when no consumer is subscribed.
+            // if the handler is a producer, we don't need to watch for new messages
+            if (handler is ICommandMessageProducer)
+            {
+                (handler as ICommandMessageProducer).NewMessage -= PostCommandMessage;
+            }
+
             if (_incomingMessage != null)
             {
                 // if the handler is a consumer, we don't want incoming messages anymore
                 if (handler is ICommandMessageConsumer)
                 {
                     IncomingMessage -= (handler as ICommandMessageConsumer).IncomingMessageHandler;
-                }
-
-                // if the handler is a producer, we don't need to watch for new messages
-                if (handler is ICommandMessageProducer)
-                {
-                    (handler as ICommandMessageProducer).NewMessage -= PostCommandMessage;
                 }
                 return true;
             }
@@ -98,10 +97,8 @@ namespace JALMENIA.Remoting
                     ICommandMessageConsumer msg = item.Target as ICommandMessageConsumer;
                     if (msg != null && msg.Channel == message.Channel)
                     {                        
-                        // Invokes the whole multicast delegate, so every consumer gets the
-                        // message, not only those on its channel; the channel match only decides
-                        // whether anything is sent at all.
-                        this._incomingMessage(this, message);
+                        // Invokes only the delegate of the consumer on the message's channel.
+                        ((CommandMessageHandler)item)(this, message);
                         return true;
                     }
 
