@@ -46,9 +46,8 @@ namespace Prinonia.Common.IngestActions
                     tmp.EventTypeId = _testCode;
                     foreach (var x in (IDictionary<string, object>)r)
                     {
-                        // A column that comes back null would fail here, since ToString is called
-                        // on the value directly.
-                        tmp.AddTag(x.Key,x.Value.ToString());
+                        // A column that comes back null is tagged with an empty string.
+                        tmp.AddTag(x.Key,x.Value?.ToString() ?? string.Empty);
                     }
                     logEvents.Add(tmp);
                 }
