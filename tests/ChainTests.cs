@@ -242,7 +242,7 @@ namespace Prinonia.Tests
             Assert.Single(_f.Av.Query("SELECT 1 FROM filesOnDisk WHERE mediaNumber = 1 AND relativePath = @p0 AND fileName = 'table1' AND extension = '.xml'", "\\Tables\\table1"));
             var media = _f.Av.Query("SELECT mediaNumber, rootFolder, hasDocuments, hasTables FROM media ORDER BY mediaNumber");
             Assert.Equal(new object[] { 1L, _f.Av.Id.FullID + ".1", "False", "True" }, media[0]);
-            Assert.Equal(new object[] { 2L, _f.Av.Id.FullID + ".2", "True", "True" }, media[1]);
+            Assert.Equal(new object[] { 2L, _f.Av.Id.FullID + ".2", "True", "False" }, media[1]);
             Assert.Single(_f.Av.Query("SELECT 1 FROM foldersOnDisk WHERE mediaNumber = 2 AND folderName = 'docCollection1'"));
         }
 

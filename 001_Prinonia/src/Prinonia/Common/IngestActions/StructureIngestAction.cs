@@ -20,6 +20,8 @@ namespace Prinonia.Common.IngestActions
 
                 foreach(var media in job.Mapping.ActiveDrives)
                 {
+                    hasDocs = false;
+                    hasTables = false;
                     var directoryInfo = new DirectoryInfo(media);
                     // The media number is taken from the drive's directory name.
                     var medianumber = AViD.ExtractMediaNumber(directoryInfo.Name);
@@ -48,8 +50,8 @@ namespace Prinonia.Common.IngestActions
                         }
                     }
 
-                    // hasDocs and hasTables are declared outside the media loop, so once set they
-                    // stay true for every later medium.
+                    // hasDocs and hasTables are reset at the start of each medium, so they reflect
+                    // only this medium.
                     repo.AddMedia(medianumber, directoryInfo, job.Mapping, hasDocs, hasTables);
                 }
                 // A single commit covers all media.
