@@ -157,6 +157,7 @@ namespace Prinonia.Core
                 } // end TRY 
                 catch (Exception e)
                 {
+                    updating = false;
                     MessageBox.Show(e.Message + " " + request.Query + " : SQl Fejl ved skrivning til TestDB");
                     response.Error = true;
                 }
@@ -207,6 +208,7 @@ namespace Prinonia.Core
                 // Only do this for the transaction log, may be problems with large resultsets...
                 if (tableName == "TestLog")
                 {
+                        _ds.Tables[tableName].RowChanged -= new DataRowChangeEventHandler(DataSource_RowChanged);
                         _ds.Tables[tableName].RowChanged += new DataRowChangeEventHandler(DataSource_RowChanged);
                 }
             }
@@ -241,6 +243,7 @@ namespace Prinonia.Core
                 catch (Exception e)
                 {
                     Log.Error("Caught exception ", e);
+                    t.Rollback();
                     throw;
                 }
             }
