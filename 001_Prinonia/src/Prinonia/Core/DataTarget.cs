@@ -157,6 +157,10 @@ namespace Prinonia.Core
             {
                 Thread.Sleep(100);
             }
+            if (_ds.Tables[tableName].Rows.Count == 0)
+            {
+                throw new ArgumentOutOfRangeException("rowNumber");
+            }
             // After the refill the window starts at rowNumber, so the retry reads buffer index 0.
             return GetRow(tableName, rowNumber);
         }
@@ -177,6 +181,10 @@ namespace Prinonia.Core
             while (_locked[tableName])
             {
                 Thread.Sleep(100);
+            }
+            if (_ds.Tables[tableName].Rows.Count == 0)
+            {
+                throw new ArgumentOutOfRangeException("rowNumber");
             }
             return GetValue(tableName, columnName, rowNumber);
         }
