@@ -978,9 +978,10 @@ namespace Prinonia
                     if (tbl.Rows[0]["udgavedato"].ToString() == "")
                     {
                         //Der skrives udgavedato
-                        cmd.CommandText = "UPDATE tbludgave SET udgavedato=@vaerdi WHERE arkiveringsverskey=@avkey";
+                        cmd.CommandText = "UPDATE tbludgave SET udgavedato=@vaerdi WHERE arkiveringsverskey=@avkey AND udgave=@udgave";
                         cmd.Parameters.Clear();
                         AddParameter(cmd, "@vaerdi", StrUdgaveDato);
+                        AddParameter(cmd, "@udgave", Udgave);
                         AddParameter(cmd, "@avkey", strAVKey);
                         cmd.ExecuteNonQuery();
                     }
@@ -1003,15 +1004,17 @@ namespace Prinonia
                         {
                             strDPMaxSize_key = tbl.Rows[0]["datapakketypeKey"].ToString();
                             //Der skrives datapakkemax
-                            cmd.CommandText = "UPDATE tbludgave SET datapakketypeKey=@vaerdi WHERE arkiveringsverskey=@avkey";
+                            cmd.CommandText = "UPDATE tbludgave SET datapakketypeKey=@vaerdi WHERE arkiveringsverskey=@avkey AND udgave=@udgave";
                             cmd.Parameters.Clear();
                             AddParameter(cmd, "@vaerdi", strDPMaxSize_key);
+                            AddParameter(cmd, "@udgave", Udgave);
                             AddParameter(cmd, "@avkey", strAVKey);
                             cmd.ExecuteNonQuery();
                         }
                         else
                         {
                             MyTransaction.Rollback("RB1");
+                            objMyConnection.Close();
                             return "MaryUpdateDEAinfo - DatapakkeMaxSize inkorrekt " + ArkiveringsVersionID;
                         }
                     }
@@ -1027,9 +1030,10 @@ namespace Prinonia
                     // below then rolls back and puts the exception text into the returned message.
                     string strRS_key = tbl.Rows[0]["regelsaetkey"].ToString();
                   
-                    cmd.CommandText = "UPDATE tbludgave SET regelsaetkey=@vaerdi WHERE arkiveringsverskey=@avkey";
+                    cmd.CommandText = "UPDATE tbludgave SET regelsaetkey=@vaerdi WHERE arkiveringsverskey=@avkey AND udgave=@udgave";
                     cmd.Parameters.Clear();
                     AddParameter(cmd, "@vaerdi", strRS_key);
+                    AddParameter(cmd, "@udgave", Udgave);
                     AddParameter(cmd, "@avkey", strAVKey);
                     cmd.ExecuteNonQuery();
 
