@@ -21,7 +21,8 @@ namespace Prinonia.PRINONIA.Common.TestActions
                 IDbCommand cmd = uow.Session.Connection.CreateCommand();
                 // COLLATE NOCASE also counts files with extensions such as '.XML'.
                 cmd.CommandText = "SELECT SUM(size) as tableSize FROM FilesOnDisk WHERE extension='.xml' COLLATE NOCASE";
-                totalXmlFilesSize = Convert.ToInt64(cmd.ExecuteScalar()); //In bytes
+                object scalar = cmd.ExecuteScalar();
+                totalXmlFilesSize = (scalar == null || scalar == DBNull.Value) ? 0 : Convert.ToInt64(scalar); //In bytes
                 
             }
             if (freeDriveSpace < totalXmlFilesSize)
