@@ -74,6 +74,7 @@ namespace Prinonia.PRINONIA.Repos
             using (IDbCommand command = connection.CreateCommand())
             {
                 command.CommandText = commandText;
+                command.Transaction = transaction;
                 for (int i = 0; i < values.Length; i++)
                 {
                     IDbDataParameter parameter = command.CreateParameter();
