@@ -189,14 +189,15 @@ namespace Prinonia
                         dbEntrance.executeNonQueryFK_on(bufferList, TTJ,
                             ".av", curentTableName, fkInformation);
                         // The buffer is cleared only after a successful write; after an exception
-                        // the rows stay and are inserted again with the next batch.
+                        // the rows stay in the buffer.
                         bufferList.Clear();
                     }
                     catch (Exception ex)
                     {
-                        // Failures are shown in a message box instead of the job log, which blocks
-                        // the loading loop until it is closed.
+                        // Failures are shown in a message box, which blocks the loading loop until
+                        // it is closed, and are then passed on so the caller records them in the job log.
                         System.Windows.Forms.MessageBox.Show(ex.Message + "Fejltype 13");
+                        throw;
                     }
                 }
             }
