@@ -767,12 +767,13 @@ namespace Prinonia
                     dp_Info.datapakke_Str = ((Int32)((zipFile.Length) / 1024 / 1024) + 1).ToString();
 
                     MD5 md5 = MD5.Create();
-                    FileStream stream = File.OpenRead(zipFileNamePlusPath);
-                    md5.ComputeHash(stream);
+                    using (FileStream stream = File.OpenRead(zipFileNamePlusPath))
+                        md5.ComputeHash(stream);
 
                     // MD5.Hash is 16 bytes. BitConverter writes them as upper-case hex pairs
                     // separated by dashes; removing the dashes leaves 32 hex characters.
                     dp_Info.MD5 = BitConverter.ToString(md5.Hash).Replace("-", "");
+                    md5.Clear();
 
                     SkabJobfil(dp_Info, zipFileNamePlusPath + ".ini");
 
