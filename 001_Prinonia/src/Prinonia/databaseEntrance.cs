@@ -39,9 +39,9 @@ namespace Prinonia
                     // disposes it after executing.
                     SQLiteCommand cmd = new SQLiteCommand();
                     StringBuilder sqlList = new StringBuilder();
-                    // The table name is concatenated into the SQL, while each value is bound as a
-                    // parameter.
-                    sqlList.Append("insert into " + row.TableName + " values(");
+                    // The table name is quoted as an identifier in the SQL, while each value is
+                    // bound as a parameter.
+                    sqlList.Append("insert into " + Quote(row.TableName) + " values(");
 
                     int paramIndex = 0;
                     foreach (string s in row.Values)
