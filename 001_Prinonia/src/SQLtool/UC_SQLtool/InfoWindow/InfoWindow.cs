@@ -29,8 +29,9 @@ namespace SQLtool.UC_SQLtool.InfoWindow
         /// </summary>
         private void InfoWindow_FormClosing(object sender, FormClosingEventArgs e)
         {
-            InfoWindowSettings.Default.InfoWindowLocation = this.Location;
-            InfoWindowSettings.Default.InfoWindowSize = this.Size;
+            System.Drawing.Rectangle b = this.WindowState == FormWindowState.Normal ? this.Bounds : this.RestoreBounds;
+            InfoWindowSettings.Default.InfoWindowLocation = b.Location;
+            InfoWindowSettings.Default.InfoWindowSize = b.Size;
             InfoWindowSettings.Default.Save();
         }
 
