@@ -62,7 +62,7 @@ namespace SQLtool.UC_SQLtool {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("SELECT * FROM columns WHERE (tableName = \'{table}\' OR tableName = \'\"{table}\"\') an" +
-            "d colName = \\\'{field}\\\'")]
+            "d colName = \'{field}\'")]
         public string getFieldDataSQL {
             get {
                 return ((string)(this["getFieldDataSQL"]));
