@@ -37,8 +37,9 @@ namespace SQLtool.UC_SQLtool.UC_InfoDialog {
         /// </summary>
         /// <returns></returns>
         public IEnumerator GetEnumerator() {
-            // The list is its own enumerator. Two loops over it at once share one position, and a
-            // second foreach yields nothing until Reset or Add is called.
+            // The list is its own enumerator. Two loops over it at once share one position, and
+            // each call moves that position back before the first item.
+            position = -1;
             return (IEnumerator)this;
         }
 
