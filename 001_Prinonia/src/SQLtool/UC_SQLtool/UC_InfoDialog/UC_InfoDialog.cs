@@ -30,6 +30,10 @@ namespace SQLtool.UC_SQLtool.UC_InfoDialog
             // Layout stays suspended while rows are added, so the panel lays out once at the end.
             this.SuspendLayout();
             this.tableLayoutPanel1.SuspendLayout();
+            for (int i = this.Controls.Count - 1; i >= 0; i--)
+            {
+                this.Controls[i].Dispose();
+            }
             this.Controls.Clear();
 
             //
