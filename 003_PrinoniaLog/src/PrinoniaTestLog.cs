@@ -261,9 +261,8 @@ namespace Prinonia.Log
                 #region LogEntries
                 IReadRepository<LogEntry> logEntryRepository = unitOfWork.GetRepository<LogEntry>();
                 foreach (LogEntry logEntry in logEntryRepository.All()) {
-                    // Matching by reference relies on the session handing back the same instance
-                    // for the same row.
-                    if (ReferenceEquals(logEntry.OwnerProcess, ownerProcess)) {
+                    // Matching by key, as the given process may come from another session.
+                    if (logEntry.OwnerProcess != null && logEntry.OwnerProcess.Key == ownerProcess.Key) {
                         unitOfWork.Session.Delete(logEntry);
                     }
                 }
