@@ -67,7 +67,14 @@ namespace Prinonia.UI.Wpf.Workflow
 		{
 			// Opens whatever PathTextBox holds through the shell, including the "Ingen sti"
 			// placeholder text.
-			Process.Start(new ProcessStartInfo { FileName = PathTextBox.Text, UseShellExecute = true, Verb = "open" });
+			try
+			{
+				Process.Start(new ProcessStartInfo { FileName = PathTextBox.Text, UseShellExecute = true, Verb = "open" });
+			}
+			catch (System.ComponentModel.Win32Exception exception)
+			{
+				Log.Error(exception);
+			}
 		}
 
 		private void CheckFileExist(string path)
