@@ -101,7 +101,7 @@ namespace Prinonia.UI.Wpf.Workflow
             FillOutQuestion8(textDoc);
             FillOutQuestion9(textDoc);
             FillOutQuestion12(textDoc);
-            // A failed save is only logged. The editor is still launched on the path afterwards.
+            // A failed save is logged and shown to the user, and the editor is not launched.
             try
             {
                 textDoc.SaveToFile(savedFile, true);
@@ -109,6 +109,8 @@ namespace Prinonia.UI.Wpf.Workflow
             catch (Exception ex)
             {
                 Log.Error(ex);
+                MessageBox.Show(@"Svarskrivelsen kunne ikke gemmes: " + ex.Message);
+                return;
             }
 
             // The shell opens the file with whatever application is registered for .docx.
