@@ -46,6 +46,7 @@ namespace Prinonia.UI.Wpf.Workflow
       if (files == null)
       {
         NextQuestion(Successor);
+        return;
       }
       if (documentCount == 0)
       {
@@ -84,12 +85,13 @@ namespace Prinonia.UI.Wpf.Workflow
       {
         YesButton.IsChecked = questions.Readable.IsAnswered;
       }
-      if (questions.Comment.IsAnswered)
+      if (questions.Comment != null && questions.Comment.IsAnswered)
       {
         Comment.AppendText(questions.Comment.AnswerAsText);
       }
       // The boxes stand for "Nej", so a stored true answer shows as unchecked.
-      if (questions.Readable.IsAnswered || questions.Expected.IsAnswered)
+      if (questions.Readable != null && questions.Expected != null
+          && (questions.Readable.IsAnswered || questions.Expected.IsAnswered))
       {
         ReadableCheckBox.IsChecked = !questions.Readable.AnswerAsBoolean;   // Checkbox for Nej
         CorrectCheckBox.IsChecked = !questions.Expected.AnswerAsBoolean;    // Checkbox for Nej
@@ -271,10 +273,14 @@ namespace Prinonia.UI.Wpf.Workflow
         Mouse.OverrideCursor = null;
 
         questions.Comment = QuestionHelper.GetQuestionsEntry(NodeType.Document, QuestionParameters.TypeNumber, documentNo - 1, (int)QuestionIndex.Comment);
-        // If there is no comment entry, the method returns before the navigation buttons are
-        // enabled again.
+        // If there is no comment entry, the navigation buttons are enabled again and the method
+        // returns.
         if (questions.Comment == null)  // repoen
         {
+          GUIHelper.EnableOrDisableButtons(new List<ToggleButton>()
+          {
+            PrevButton, NextButton
+          }, true);
           return;
         }
 
