@@ -155,9 +155,8 @@ namespace Prinonia.UI.Wpf.Workflow
             SimpleAnswerHolder answerObjects = GetAndLoadAnswerHolder();
             answerObjects.Answer.IsAnswered = true;
             answerObjects.Answer.AnswerAsBoolean = true;
-            // Reads EvolutionDetailsTextBox, while the length limit and the focus check use
-            // EvolutionDetailsBox.
-            answerObjects.Answer.AnswerAsText = this.EvolutionDetailsTextBox.Text;
+            // Reads EvolutionDetailsBox, the box that the length limit and the focus check use.
+            answerObjects.Answer.AnswerAsText = this.EvolutionDetailsBox.Text;
             answerObjects.Answer.IsSkipped = !answerObjects.Answer.IsAnswered;
             AppendToComment(answerObjects.Comment);
 
@@ -177,9 +176,10 @@ namespace Prinonia.UI.Wpf.Workflow
         private void InitializeRichTextbox()
         {  
             var highlighter = new Highlighter(new RtfEngine());
-            // The version node text goes to CleanMarkup and the RTF loader without being passed to
-            // the highlighter created above.
+            // The version node text is passed to the highlighter created above before CleanMarkup
+            // and the RTF loader.
             var highlightedText = QuestionHelper.ExecuteMultipleTimes(GetVersioninformationxmlnode,3);
+            highlightedText = highlighter.Highlight("XML", highlightedText);
             highlightedText = QuestionHelper.CleanMarkup(highlightedText);
             EvolutionVersionsRichTextBox.Document.Blocks.Clear();
 
