@@ -91,7 +91,7 @@ namespace Prinonia.UI.Wpf.Workflow
         private void AppendToComment(QuestionsEntry currentQuestion)
         {
             string text = new TextRange(Comment.Document.ContentStart, Comment.Document.ContentEnd).Text;
-            if (!text.IsNullOrEmpty())
+            if (!String.IsNullOrWhiteSpace(text))
             {
                 currentQuestion.IsComment = true;
                 currentQuestion.AnswerAsText = text;
