@@ -180,7 +180,7 @@ namespace Prinonia.UI.Wpf.Workflow
         {
             var range = new TextRange(Comment.Document.ContentStart, Comment.Document.ContentEnd);
             string CommentText = range.Text;
-            if (!CommentText.IsNullOrEmpty())
+            if (!String.IsNullOrWhiteSpace(CommentText))
             {
                 currentQuestion.IsComment = true;
                 currentQuestion.AnswerAsText = CommentText;
