@@ -18,7 +18,9 @@ namespace Telvevio.DomainEntities.TableIndex.Extensions
                 "DELETE ",
                 "DROP ",
                 "CREATE ",
-                "INSERT "
+                "INSERT ",
+                "UPDATE ",
+                "ALTER "
             };
 
         /// <summary>
