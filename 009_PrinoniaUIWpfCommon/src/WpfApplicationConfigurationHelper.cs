@@ -108,7 +108,7 @@ namespace Prinonia.UI.Wpf.Common
             // call; a missing file or unloadable type throws and aborts initialization.
             return WpfAssemblyNames
                 .SelectMany( assemblyName =>
-                     Assembly.LoadFile(Path.Combine(
+                     Assembly.LoadFrom(Path.Combine(
                             applicationPath, 
                             assemblyName+".dll")
                      )
