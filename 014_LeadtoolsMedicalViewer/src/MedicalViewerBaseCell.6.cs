@@ -535,6 +535,7 @@ namespace Leadtools.MedicalViewer
 
       protected override unsafe void OnKeyDown(KeyEventArgs e)
       {
+         base.OnKeyDown(e);
          // Key presses are consumed while an annotation action runs, so Delete cannot remove
          // objects being drawn.
          if (_annotationActionStarted)
