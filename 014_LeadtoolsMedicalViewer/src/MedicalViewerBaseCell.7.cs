@@ -287,10 +287,13 @@ namespace Leadtools.MedicalViewer
 
       internal void SubCell_FlipAnnotationContainer(Int32 subCellIndex, Boolean horizontal)
       {
-         // An index of -1 flips the cell-wide container first and then falls through to index the
-         // frames list with -1.
+         // An index of -1 flips the cell-wide container and returns without indexing the frames
+         // list.
          if (subCellIndex == -1)
+         {
             FlipAnnotationContainer();
+            return;
+         }
          else if (subCellIndex == -2)
             subCellIndex = Base_ActiveSubCell;
 
