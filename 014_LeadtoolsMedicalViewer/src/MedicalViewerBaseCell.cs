@@ -336,6 +336,11 @@ namespace Leadtools.MedicalViewer
 			{
 				value1 = value + 360;
 			}
+			// A whole turn leaves the image unrotated, so the annotations stay where they are.
+			if (value1 % 360 == 0)
+			{
+				return;
+			}
 			// For 180 and 270, the container is flipped and reversed first, and only then is it
 			// translated for the width and height swap. A 270 turn is therefore handled as a half
 			// turn plus the same offsets that a quarter turn would use.
@@ -345,8 +350,7 @@ namespace Leadtools.MedicalViewer
 				this.SubCell_ReverseAnnotationContainer(subCellIndex);
 			}
 			// A half turn keeps the width and height of the bounds, so no translation is needed.
-			// Zero and 360 still enter this branch, but their offsets come out as zero only when
-			// the bounds are square.
+			// Zero and 360 never reach this branch, because they return above.
 			if (value1 != 180)
 			{
 				AnnContainer item = this._subCells[subCellIndex]._container;
