@@ -189,7 +189,7 @@ namespace Leadtools.MedicalViewer
 
         internal int Calculate ()
         {
-            if ( _parent == null )
+            if ( _parent == null || _line1 == null || _line2 == null )
                 return 0;
 
             int min = 0;
