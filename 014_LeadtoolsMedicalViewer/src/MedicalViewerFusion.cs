@@ -232,9 +232,8 @@ namespace Leadtools.MedicalViewer
             {
                 double _oldScale = _scale;
 
-                // The check runs on the old value, not the new one, so the first negative
-                // assignment is accepted.
-                if ( _oldScale < 0 )
+                // The check runs on the new value before it is stored.
+                if ( value < 0 )
                     throw new Exception ( "scale value cannot be less than zero" );
 
                 if ( _oldScale != value )
