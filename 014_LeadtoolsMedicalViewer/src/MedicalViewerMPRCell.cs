@@ -202,6 +202,11 @@ namespace Leadtools.MedicalViewer
       {
          // Same counting rule as the public events: the native MPR callback is cleared only when
          // the count reaches zero.
+         add
+         {
+            _mprRequested += value;
+            _mprRequestedSubclassed++;
+         }
          remove
          {
             _mprRequested -= value;
