@@ -606,8 +606,8 @@ namespace Leadtools.MedicalViewer
 
          if (subCellIndex == -1)
          {
-            // With Append and Replace, each container is saved with page -1 and mode 0; startPage
-            // and pageMode are used only for a single sub-cell.
+            // With Append, each container is saved with page -1 and mode 0; with Replace, sub-cell i
+            // is saved at page startPage + i using pageMode.
             if (operation == MedicalViewerFileOperation.Append)
             {
                // append the annotation at the start page
@@ -640,7 +640,7 @@ namespace Leadtools.MedicalViewer
                {
                   subCell = _subCells[i] as MedicalViewerSubCell;
 
-                  codecs.Save(fileName, subCell._container, AnnCodecsFormat.Dicom, -1, (AnnCodecsSavePageMode)0);
+                  codecs.Save(fileName, subCell._container, AnnCodecsFormat.Dicom, startPage + i, pageMode);
                }
             }
          }
