@@ -130,7 +130,7 @@ namespace Leadtools.MedicalViewer
                 // loading frame
                 for (i=0; i < inputCount; i++)
                 {
-                    imagesArray[i] = mediInputList[i].ImageOrientation;
+                    imagesArray[orientation] = mediInputList[i].ImageOrientation;
 
                     if(frameOfReference == mediInputList[i].FrameOfReferenceUID)
                     {
@@ -177,13 +177,13 @@ namespace Leadtools.MedicalViewer
             }
         
             // This is a second scout rule. A frame whose sequence name no other non-scout frame
-            // shares is also treated as a scout. It indexes _sequenceNames up to inputCount, which
-            // assumes every frame passed the frame-of-reference check.
-            for (j = 0; j < inputCount; j++)
+            // shares is also treated as a scout. It indexes _sequenceNames up to the number of
+            // accepted frames.
+            for (j = 0; j < orientation; j++)
             {
                 // verifying if it is a localizer ...
                 bool test = false;
-                for (k = 0; k < inputCount; k++)
+                for (k = 0; k < orientation; k++)
                 {
                     if(j!=k&&localizerArray[k] == false)
                     {
@@ -271,6 +271,11 @@ namespace Leadtools.MedicalViewer
                     }
                 }
             }
+
+            // Scout frames are also dropped from the input copy so it stays aligned with the
+            // parallel lists.
+            for (n = l - 1; n >= 0; n--)
+                mediInputList.RemoveAt(localizerPosition[slices[n]]);
         
             if (_imagesSeries.Count != 0 && nMax != -1)
             {
@@ -326,9 +331,9 @@ namespace Leadtools.MedicalViewer
             int frame;
             double[] xcrossy = new double[3];
 
-            xcrossy[0] = (orient[4] * orient[2]) - (orient[5] * orient[1]);
-            xcrossy[1] = (orient[5] * orient[0]) - (orient[3] * orient[2]);
-            xcrossy[2] = (orient[3] * orient[1]) - (orient[4] * orient[0]);
+            xcrossy[0] = (orient[1] * orient[5]) - (orient[2] * orient[4]);
+            xcrossy[1] = (orient[2] * orient[3]) - (orient[0] * orient[5]);
+            xcrossy[2] = (orient[0] * orient[4]) - (orient[1] * orient[3]);
 
             double crossY = xcrossy[1];
             double crossX = xcrossy[0];
