@@ -523,7 +523,7 @@ namespace ObtaLin
         }
 
         /// <summary>
-        /// Packs each top-level folder of the work folder into the archive root. Archive paths
+        /// Packs each top-level folder and file of the work folder into the archive root. Archive paths
         /// therefore equal the source paths relative to the drive root. The work folder is deleted
         /// afterwards.
         /// </summary>
@@ -535,6 +535,20 @@ namespace ObtaLin
             SetDefaultProperties(archive, SplitningsMethod.Ingen);
             using (new AutoBatchUpdate(archive))
             {
+                foreach (var fil in new DirectoryInfo(WorkFolder).EnumerateFiles("*.*", SearchOption.TopDirectoryOnly))
+                {
+                    AbstractFile sourceDiskFile = new DiskFile(fil.FullName);
+                    _finish = false;
+                    try
+                    {
+                        sourceDiskFile.CopyTo(fileSystemEvents, null, archive.GetFolder(@"\"), true);
+                    }
+                    catch (Exception ex)
+                    {
+                        WriteLog(_inputdata.LogFolder + "\\" + _logfil, "Pakning afbrudt " + ex.Message, true);
+                        return new StateObject(false, ex.Message);
+                    }
+                }
                 foreach (var dir in new DirectoryInfo(WorkFolder).EnumerateDirectories("*.*", SearchOption.TopDirectoryOnly))
                 {
                     var diskDestinationFolder = archive.GetFolder(@"\");
