@@ -113,7 +113,7 @@ namespace Prinonia.UI.Wpf.Workflow
         private void AppendToComment(QuestionsEntry currentQuestion)
         {
             var comment = new TextRange(Comment.Document.ContentStart, Comment.Document.ContentEnd).Text;
-            if (!comment.IsNullOrEmpty())
+            if (!string.IsNullOrWhiteSpace(comment))
             {
                 currentQuestion.IsComment = true;
                 currentQuestion.AnswerAsText = comment;

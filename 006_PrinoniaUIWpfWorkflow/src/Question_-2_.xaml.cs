@@ -200,11 +200,11 @@ namespace Prinonia.UI.Wpf.Workflow
 
       private void SetComment(QuestionsEntry currentQuestion)
         {
-            // The TextRange text from a RichTextBox normally ends with a line break, so an
-            // untouched box is usually not empty. Only a truly empty string leaves the stored
-            // comment unchanged, and an earlier comment is never cleared here.
+            // The TextRange text from a RichTextBox ends with a line break, so a box holding only
+            // white space leaves the stored comment unchanged, and an earlier comment is never
+            // cleared here.
             string newComment = new TextRange(CommentBox.Document.ContentStart, CommentBox.Document.ContentEnd).Text;
-            if (!newComment.IsNullOrEmpty())
+            if (!string.IsNullOrWhiteSpace(newComment))
             {
                 currentQuestion.IsComment = true;
                 currentQuestion.AnswerAsText = newComment;
