@@ -9,36 +9,36 @@ namespace Prinonia
         /// </summary>
         public bool isCharsLegal(string str)
         {
-            bool flag = true;
-            string str2 = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+            bool legal = true;
+            string allowed = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
             foreach (char ch in str)
             {
-                if (str2.IndexOf(ch) == -1)
+                if (allowed.IndexOf(ch) == -1)
                 {
-                    flag = false;
+                    legal = false;
                     break;
                 }
             }
-            return flag;
+            return legal;
         }
 
         public bool IsStringInteger(string str)
         {
-            bool flag = true;
-            string str2 = "0123456789";
+            bool isInteger = true;
+            string digits = "0123456789";
             if (str.Length == 0)
             {
-                flag = false;
+                isInteger = false;
             }
             foreach (char ch in str)
             {
-                if (str2.IndexOf(ch) == -1)
+                if (digits.IndexOf(ch) == -1)
                 {
-                    flag = false;
+                    isInteger = false;
                     break;
                 }
             }
-            return flag;
+            return isInteger;
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Prinonia
         /// </summary>
         public string NR_til_SANR(string str)
         {
-            string str2 = "-1";
+            string code = "-1";
             try
             {
                 str = str.Trim();
@@ -65,52 +65,52 @@ namespace Prinonia
                 }
                 if (Convert.ToInt32(str) < 0x3e8)
                 {
-                    str2 = str;
+                    code = str;
                 }
                 else
                 {
                     // Larger numbers are offset by 11896 and written in base 36, where digits
                     // above 9 use the characters from '7' + value. For example, 31527 gives 43423
                     // = 33·1296 + 18·36 + 7, which is "XI7".
-                    int num = 0x2e78 + Convert.ToInt32(str);
-                    int num2 = num / 0x510;
-                    int num3 = num - (0x510 * num2);
-                    int num4 = num3 / 0x24;
-                    int num5 = num3 - (0x24 * num4);
-                    str2 = num2 > 9 ? ((char) (0x37 + num2)).ToString() : num2.ToString();
-                    if (num4 > 9)
+                    int offsetNumber = 0x2e78 + Convert.ToInt32(str);
+                    int first = offsetNumber / 0x510;
+                    int rest = offsetNumber - (0x510 * first);
+                    int second = rest / 0x24;
+                    int third = rest - (0x24 * second);
+                    code = first > 9 ? ((char) (0x37 + first)).ToString() : first.ToString();
+                    if (second > 9)
                     {
-                        str2 = str2 + ((char) (0x37 + num4)).ToString();
+                        code = code + ((char) (0x37 + second)).ToString();
                     }
                     else
                     {
-                        str2 = str2 + num4;
+                        code = code + second;
                     }
-                    if (num5 > 9)
+                    if (third > 9)
                     {
-                        str2 = str2 + ((char) (0x37 + num5)).ToString();
+                        code = code + ((char) (0x37 + third)).ToString();
                     }
                     else
                     {
-                        str2 = str2 + num5;
+                        code = code + third;
                     }
                 }
                 // Padding applies only to the decimal branch, since the base-36 branch always
                 // yields three characters.
-                if (str2.Length == 1)
+                if (code.Length == 1)
                 {
-                    str2 = "00" + str2;
+                    code = "00" + code;
                 }
-                else if (str2.Length == 2)
+                else if (code.Length == 2)
                 {
-                    str2 = "0" + str2;
+                    code = "0" + code;
                 }
             }
             catch
             {
                 return "-1";
             }
-            return str2;
+            return code;
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Prinonia
         /// </summary>
         public string SANR_til_NR(string str)
         {
-            string str2 = "-1";
+            string number = "-1";
             try
             {
                 str = str.Trim();
@@ -133,47 +133,47 @@ namespace Prinonia
                 }
                 if (this.IsStringInteger(str))
                 {
-                    str2 = str;
+                    number = str;
                 }
                 else
                 {
-                    int num;
-                    int num2;
-                    int num3;
+                    int secondValue;
+                    int thirdValue;
+                    int result;
                     // A mixed code with a leading digit stands for 1000 to 1063 ("9Y8" to "9ZZ");
                     // any other such code is rejected below.
-                    int num4 = (this.IsStringInteger(str[0].ToString()) ? Convert.ToInt32(str[0].ToString()) : str[0] - '7') * 0x510;
+                    int firstValue = (this.IsStringInteger(str[0].ToString()) ? Convert.ToInt32(str[0].ToString()) : str[0] - '7') * 0x510;
                     if (this.IsStringInteger(str[1].ToString()))
                     {
-                        num = Convert.ToInt32(str[1].ToString()) * 0x24;
+                        secondValue = Convert.ToInt32(str[1].ToString()) * 0x24;
                     }
                     else
                     {
-                        num = (str[1] - '7') * 0x24;
+                        secondValue = (str[1] - '7') * 0x24;
                     }
                     if (this.IsStringInteger(str[2].ToString()))
                     {
-                        num2 = Convert.ToInt32(str[2].ToString());
+                        thirdValue = Convert.ToInt32(str[2].ToString());
                     }
                     else
                     {
-                        num2 = str[2] - '7';
+                        thirdValue = str[2] - '7';
                     }
                     // Removes the 11896 offset. For example, "XI7" gives 42768 + 648 + 7 − 11896 =
                     // 31527.
-                    num3 = ((num4 + num) + num2) - 0x2e78;
-                    if (num3 < 0x3e8)
+                    result = ((firstValue + secondValue) + thirdValue) - 0x2e78;
+                    if (result < 0x3e8)
                     {
                         return "-1";
                     }
-                    str2 = num3.ToString();
+                    number = result.ToString();
                 }
             }
             catch
             {
                 return "-1";
             }
-            return str2;
+            return number;
         }
     }
 }
