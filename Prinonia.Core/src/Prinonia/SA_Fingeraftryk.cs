@@ -40,43 +40,41 @@ namespace Prinonia
         /// </summary>
         private string HEX_SUM(string Hex1, string Hex2)
         {
-            int num2;
-            string str = "";
-            byte num = 0;
-            string str2 = "";
-            string str3 = "";
+            int digit;
+            string sum = "";
+            byte carry = 0;
+            string longer = "";
+            string padded = "";
             if (Hex1.Length > Hex2.Length)
             {
-                string str4 = new string('0', Hex1.Length - Hex2.Length);
-                str2 = Hex1;
-                str3 = str4 + Hex2;
+                longer = Hex1;
+                padded = new string('0', Hex1.Length - Hex2.Length) + Hex2;
             }
             else
             {
-                string str5 = new string('0', Hex2.Length - Hex1.Length);
-                str2 = Hex2;
-                str3 = str5 + Hex1;
+                longer = Hex2;
+                padded = new string('0', Hex2.Length - Hex1.Length) + Hex1;
             }
-            for (int i = str2.Length - 1; i > -1; i--)
+            for (int i = longer.Length - 1; i > -1; i--)
             {
-                num2 = (Convert.ToInt32(str2[i].ToString(), 16) + Convert.ToInt32(str3[i].ToString(), 16)) + num;
-                if (num2 > 15)
+                digit = (Convert.ToInt32(longer[i].ToString(), 16) + Convert.ToInt32(padded[i].ToString(), 16)) + carry;
+                if (digit > 15)
                 {
-                    num2 -= 16;
-                    num = 1;
+                    digit -= 16;
+                    carry = 1;
                 }
                 else
                 {
-                    num = 0;
+                    carry = 0;
                 }
-                str = num2.ToString("X") + str;
+                sum = digit.ToString("X") + sum;
             }
-            if (num > 0)
+            if (carry > 0)
             {
                 // A final carry grows the result by one digit.
-                str = "1" + str;
+                sum = "1" + sum;
             }
-            return str;
+            return sum;
         }
 
         public string HentFingeraftryk(string strDir)
@@ -98,10 +96,10 @@ namespace Prinonia
                 // fingerprint.
                 string dir = (strDir.ToUpper() + @"\");
                 this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(dir.Substring(this.HeadLen)));
-                foreach (string str3 in Directory.GetFiles(strDir))
+                foreach (string file in Directory.GetFiles(strDir))
                 {
-                    this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(str3.Substring(this.HeadLen).ToUpper()));
-                    this.MD5Value = this.HEX_SUM(this.MD5Value, this.FileToMD5(str3));
+                    this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(file.Substring(this.HeadLen).ToUpper()));
+                    this.MD5Value = this.HEX_SUM(this.MD5Value, this.FileToMD5(file));
                 }
                 this.ExamineDir(strDir, startLevel);
             }
@@ -117,16 +115,16 @@ namespace Prinonia
         {
             try
             {
-                foreach (string str in Directory.GetDirectories(strDir))
+                foreach (string subDir in Directory.GetDirectories(strDir))
                 {
-                    string dir = (str.ToUpper() + @"\");
+                    string dir = (subDir.ToUpper() + @"\");
                     this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(dir.Substring(this.HeadLen)));
-                    foreach (string str3 in Directory.GetFiles(str))
+                    foreach (string file in Directory.GetFiles(subDir))
                     {
-                        this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(str3.Substring(this.HeadLen).ToUpper()));
-                        this.MD5Value = this.HEX_SUM(this.MD5Value, this.FileToMD5(str3));
+                        this.MD5Value = this.HEX_SUM(this.MD5Value, this.StringToMD5(file.Substring(this.HeadLen).ToUpper()));
+                        this.MD5Value = this.HEX_SUM(this.MD5Value, this.FileToMD5(file));
                     }
-                    this.ExamineDir(str, StartLevel + 1);
+                    this.ExamineDir(subDir, StartLevel + 1);
                 }
             }
             catch
