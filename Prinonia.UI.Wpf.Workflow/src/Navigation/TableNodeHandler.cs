@@ -277,8 +277,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
                         while (dataReader.Read())
                         {
                             // A database NULL arrives as DBNull and turns into an empty string.
-                            var str1 = dataReader["strValue"].ToString();
-                            yield return new Tuple<int, string>(tally++, str1);
+                            yield return new Tuple<int, string>(tally++, dataReader["strValue"].ToString());
                         }
                     }
                 }
@@ -304,8 +303,7 @@ namespace Prinonia.UI.Wpf.Workflow.Navigation
 
                         while (dataReader.Read())
                         {
-                            var str1 = dataReader["strValue"].ToString();
-                            yield return new Tuple<int, string>(tally++, str1);
+                            yield return new Tuple<int, string>(tally++, dataReader["strValue"].ToString());
                         }
                     }
                 }
