@@ -40,7 +40,7 @@ namespace SQLtool.UC_SQLtool.UC_InfoDialog {
             // The list is its own enumerator. Two loops over it at once share one position, and
             // each call moves that position back before the first item.
             position = -1;
-            return (IEnumerator)this;
+            return this;
         }
 
         private List<KeyValuePair<String, String>> data = new List<KeyValuePair<String, String>>();
