@@ -394,5 +394,18 @@ namespace Prinonia.Tests
             Assert.StartsWith("[4.F_6] Skemaet fileIndex.xsd ", av.Query("SELECT formattedText FROM logEvents")[0][0].ToString());
             Assert.Equal(0L, av.Query("SELECT COUNT(*) FROM files")[0][0]);
         }
+
+        [Fact]
+        public void AnErrorAnswerToATableRequestReleasesTheTable()
+        {
+            // A request that fails in the DataSource is answered with Error set.
+            var target = new DataTarget(10, "test");
+            target.LoadTable("t", "SELECT 1");
+            target.IncomingMessageHandler(null, new CommandMessageArgs("test", new DataResponse("t", RequestType.Fill) { Error = true }));
+
+            var count = System.Threading.Tasks.Task.Run(() => target.GetRecordCount("t"));
+            Assert.True(count.Wait(2000));
+            Assert.Equal(0, count.Result);
+        }
     }
 }

@@ -62,7 +62,7 @@ namespace Prinonia.Core
 
         /// <summary>
         /// Only a response for a table with a pending request clears that request. A response with
-        /// Error set leaves the table locked.
+        /// Error set clears it too, but leaves the buffer as it was.
         /// </summary>
         protected void handleIncomingMessage(DataResponse response)
         {
@@ -85,8 +85,8 @@ namespace Prinonia.Core
                             // again with an empty buffer.
                             _ds.Tables[response.TableName].Rows.Clear();
                         }
-                        _locked[response.TableName] = false;
                     }
+                    _locked[response.TableName] = false;
                 }
             }
             // Close responses release UpdateAndClose whether or not any table is locked.
