@@ -227,7 +227,7 @@ namespace JALMENIA.Remoting
         }
         void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            lock (this)
+            lock (lockObject)
             {
                 if (this.deploymentStatus == CommandDeploymentStatus.Available)
                 {
