@@ -82,12 +82,15 @@ namespace Prinonia.Common
         public IUnitOfWork GetTestDbUnitOfWork(AViD avid)
         {
             ISessionFactory fac;
-            if (_testDbSessionFactories.ContainsKey(avid.FullID))
-                fac = _testDbSessionFactories[avid.FullID];
-            else
+            lock (_testDbSessionFactories)
             {
-                fac = MakeSessionFactory(avid.FullID, "test");
-                _testDbSessionFactories.Add(avid.FullID, fac);
+                if (_testDbSessionFactories.ContainsKey(avid.FullID))
+                    fac = _testDbSessionFactories[avid.FullID];
+                else
+                {
+                    fac = MakeSessionFactory(avid.FullID, "test");
+                    _testDbSessionFactories.Add(avid.FullID, fac);
+                }
             }
 
             return new UnitOfWork(fac);
@@ -95,12 +98,15 @@ namespace Prinonia.Common
         public IUnitOfWork GetLogDbUnitOfWork(AViD avid)
         {
             ISessionFactory fac;
-            if (_logDbSessionFactories.ContainsKey(avid.FullID))
-                fac = _logDbSessionFactories[avid.FullID];
-            else
+            lock (_logDbSessionFactories)
             {
-                fac = MakeSessionFactory(avid.FullID, "log");
-                _logDbSessionFactories.Add(avid.FullID, fac);
+                if (_logDbSessionFactories.ContainsKey(avid.FullID))
+                    fac = _logDbSessionFactories[avid.FullID];
+                else
+                {
+                    fac = MakeSessionFactory(avid.FullID, "log");
+                    _logDbSessionFactories.Add(avid.FullID, fac);
+                }
             }
 
             return new UnitOfWork(fac);
@@ -112,14 +118,17 @@ namespace Prinonia.Common
         public IUnitOfWork GetAvDbUnitOfWork(AViD avid)
         {
             ISessionFactory fac;
-            if (_avDbSessionFactories.ContainsKey(avid.FullID))
+            lock (_avDbSessionFactories)
             {
-                fac = _avDbSessionFactories[avid.FullID];
-            }
-            else
-            {
-                fac = MakeSessionFactory(avid.FullID, "av");
-                _avDbSessionFactories.Add(avid.FullID, fac);
+                if (_avDbSessionFactories.ContainsKey(avid.FullID))
+                {
+                    fac = _avDbSessionFactories[avid.FullID];
+                }
+                else
+                {
+                    fac = MakeSessionFactory(avid.FullID, "av");
+                    _avDbSessionFactories.Add(avid.FullID, fac);
+                }
             }
 
             return new UnitOfWork(fac);
