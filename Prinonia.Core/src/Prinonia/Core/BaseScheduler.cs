@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Prinonia.Common;
 using System.ComponentModel;
-using Telvevio.Common.Async;
 
 namespace Prinonia.Core
 {
@@ -57,7 +56,8 @@ namespace Prinonia.Core
         {
             if (command != null && command is PrinoniaTestCommand)
             {
-                AsyncHelper.RunAsync(new Action<PrinoniaTestCommand>(TestCommands.Add), null, new object[] { command as PrinoniaTestCommand });
+                lock (TestCommands)
+                    TestCommands.Add(command as PrinoniaTestCommand);
             }
         }
 
@@ -65,7 +65,8 @@ namespace Prinonia.Core
         {
             if (command != null && command is PrinoniaTestCommand)
             {
-                TestCommands.Remove(command as PrinoniaTestCommand);
+                lock (TestCommands)
+                    TestCommands.Remove(command as PrinoniaTestCommand);
             }
         }
     }
