@@ -265,6 +265,22 @@ namespace Prinonia.Tests
             Assert.DoesNotContain("Q12", QuestionHelper.GetUnanswered());
 
             Assert.Contains(Section(NodeType.Document).Children[0].Children[0], QuestionHelper.UnansweredQuestions());
+
+            // A sub-question missing from the tree is open: Q7, answered yes, without its entries.
+            var processes = Section(NodeType.Processes).Children[0].Questions;
+            var removed = processes.Skip(12).ToList();
+            removed[0].AnswerAsBoolean = true;
+            foreach (var entry in removed)
+                processes.Remove(entry);
+            try
+            {
+                Assert.Contains("Q7", QuestionHelper.GetUnanswered());
+            }
+            finally
+            {
+                foreach (var entry in removed)
+                    processes.Add(entry);
+            }
         }
 
         [Fact]

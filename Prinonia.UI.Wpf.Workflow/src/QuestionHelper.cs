@@ -37,15 +37,15 @@ namespace Prinonia.UI.Wpf.Workflow
         {
             // Sub-questions are read at even indexes only (0, 2, 4 and so on), so Q1 maps to index
             // 0 and Q7 to index 12.
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 0).IsAnswered) res.Add("Q1");
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 2).IsAnswered) res.Add("Q2");
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 4).IsAnswered) res.Add("Q3");
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 6).IsAnswered) res.Add("Q4");
-            // Q5 to Q7 also count as missing when answered "no", so only a true answer clears
-            // them.
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 8).IsAnswered || !GetGivenQuestionsEntry(NodeType.Processes, 0, 8).AnswerAsBoolean) res.Add("Q5");
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 10).IsAnswered || !GetGivenQuestionsEntry(NodeType.Processes, 0, 10).AnswerAsBoolean) res.Add("Q6");
-            if (!GetGivenQuestionsEntry(NodeType.Processes, 0, 12).IsAnswered || !GetGivenQuestionsEntry(NodeType.Processes, 0, 12).AnswerAsBoolean) res.Add("Q7");
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 0)?.IsAnswered != true) res.Add("Q1");
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 2)?.IsAnswered != true) res.Add("Q2");
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 4)?.IsAnswered != true) res.Add("Q3");
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 6)?.IsAnswered != true) res.Add("Q4");
+            // A sub-question missing from the tree counts as unanswered. Q5 to Q7 also count as
+            // missing when answered "no", so only a true answer clears them.
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 8)?.IsAnswered != true || !GetGivenQuestionsEntry(NodeType.Processes, 0, 8).AnswerAsBoolean) res.Add("Q5");
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 10)?.IsAnswered != true || !GetGivenQuestionsEntry(NodeType.Processes, 0, 10).AnswerAsBoolean) res.Add("Q6");
+            if (GetGivenQuestionsEntry(NodeType.Processes, 0, 12)?.IsAnswered != true || !GetGivenQuestionsEntry(NodeType.Processes, 0, 12).AnswerAsBoolean) res.Add("Q7");
         }
 
         private static void CheckObjectForNull([CanBeNull] object someObject)
