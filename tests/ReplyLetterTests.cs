@@ -119,6 +119,8 @@ namespace Prinonia.Tests
                 Assert.Equal(new[] { "table1.c2", "sagsnr", "nummer" }, tables[3][1]);
                 Assert.Equal(new[] { "table3.c1", "kode", "" }, tables[3][2]);
                 Assert.Equal(4, tables.Count);
+                // The section properties stay after all the content.
+                Assert.IsType<SectionProperties>(body.LastChild);
 
                 Assert.Equal(3, doc.MainDocumentPart.HeaderParts.Count());
                 Assert.Single(doc.MainDocumentPart.FooterParts.Single().ImageParts);

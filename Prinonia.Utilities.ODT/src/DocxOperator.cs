@@ -17,8 +17,8 @@ using Prinonia.Utilities;
 namespace Prinonia.Utilities.ODT
 {
     /// <summary>
-    /// Builds one .docx at the path given to the constructor. Each Add method appends to the end of
-    /// the body, in call order.
+    /// Builds one .docx at the path given to the constructor. Each Add method appends to the body,
+    /// in call order, ahead of the body's SectionProperties, which must stay its last child.
     /// </summary>
     public class DocxOperator
     {
@@ -47,7 +47,7 @@ namespace Prinonia.Utilities.ODT
                 ParseTextForLineBreaks(run, text);
             }
             paragraph.Append(run);
-            Document.MainDocumentPart.Document.Body.AppendChild(paragraph);
+            Document.MainDocumentPart.Document.Body.Elements<SectionProperties>().Last().InsertBeforeSelf(paragraph);
         }
 
         public void AddCenterParagraph(string text)
@@ -59,7 +59,7 @@ namespace Prinonia.Utilities.ODT
             var run = new Run();
             ParseTextForLineBreaks(run, text);
             paragraph.Append(run);
-            Document.MainDocumentPart.Document.Body.AppendChild(paragraph);
+            Document.MainDocumentPart.Document.Body.Elements<SectionProperties>().Last().InsertBeforeSelf(paragraph);
         }
 
         private void AddImageToody(string relationshipId)
@@ -124,7 +124,7 @@ namespace Prinonia.Utilities.ODT
                 );
 
                var body =  Document.MainDocumentPart.Document.Body;
-               body.AppendChild(element);
+               body.Elements<SectionProperties>().Last().InsertBeforeSelf(element);
 
         }
 
@@ -216,7 +216,7 @@ namespace Prinonia.Utilities.ODT
                 var run = new Run();
                 paragraph.AppendChild(run);
                 ParseTextForLineBreaks(run, text);
-                Document.MainDocumentPart.Document.Body.Append(paragraph);
+                Document.MainDocumentPart.Document.Body.Elements<SectionProperties>().Last().InsertBeforeSelf(paragraph);
             }
         }
 
@@ -228,7 +228,7 @@ namespace Prinonia.Utilities.ODT
                                     new Run(
                                         new Break() { Type = BreakValues.Page }));
 
-            body.AppendChild(paragraph);
+            body.Elements<SectionProperties>().Last().InsertBeforeSelf(paragraph);
         }
 
         public void AddParagraph(string text)
@@ -241,7 +241,7 @@ namespace Prinonia.Utilities.ODT
 
             paragraph.AppendChild(run);
 
-            Document.MainDocumentPart.Document.Body.AppendChild(paragraph);
+            Document.MainDocumentPart.Document.Body.Elements<SectionProperties>().Last().InsertBeforeSelf(paragraph);
         }
 
         public void AddParagraphRight(string text)
@@ -256,7 +256,7 @@ namespace Prinonia.Utilities.ODT
             ParseTextForLineBreaks(run, text);
             paragraph.Append(run);
 
-            Document.MainDocumentPart.Document.Body.Append(paragraph);
+            Document.MainDocumentPart.Document.Body.Elements<SectionProperties>().Last().InsertBeforeSelf(paragraph);
         }
 
         public void AddParagraphSimple(string text)
@@ -640,7 +640,7 @@ namespace Prinonia.Utilities.ODT
                 AddingCellsToRow(IsHeader, theList, i, tableRow, textColor);
                 table.Append(tableRow);
             }
-            Document.MainDocumentPart.Document.Body.Append(table);
+            Document.MainDocumentPart.Document.Body.Elements<SectionProperties>().Last().InsertBeforeSelf(table);
         }
 
         private void MakeTableBorders(Table currentTable, BorderValues selectedBorder = BorderValues.Single)
