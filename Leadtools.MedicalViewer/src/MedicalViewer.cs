@@ -1055,20 +1055,22 @@ namespace Leadtools.MedicalViewer
       }
       
       /// <summary>
-      /// Each added handler also hooks DragDrop once more, so OnViewerDragDrop runs once per
-      /// subscriber. Add and remove must stay paired so the two counts match.
+      /// DragDrop is hooked once, while any handler is added, so OnViewerDragDrop raises all
+      /// handlers once per drop.
       /// </summary>
       public event EventHandler<MedicalViewerDragEventArgs> ViewerDragDrop
       {
          add
          {
             _viewerDragDrop += value;
+            DragDrop -= OnViewerDragDrop;
             DragDrop += OnViewerDragDrop;
          }
          remove
          {
             _viewerDragDrop -= value;
-            DragDrop -= OnViewerDragDrop;
+            if (_viewerDragDrop == null)
+               DragDrop -= OnViewerDragDrop;
          }
       }
       
@@ -1079,20 +1081,22 @@ namespace Leadtools.MedicalViewer
       }
       
       /// <summary>
-      /// Each added handler also hooks DragOver once more, so OnViewerDragOver runs once per
-      /// subscriber. Add and remove must stay paired so the two counts match.
+      /// DragOver is hooked once, while any handler is added, so OnViewerDragOver raises all
+      /// handlers once per move.
       /// </summary>
       public event EventHandler<MedicalViewerDragEventArgs> ViewerDragOver
       {
          add
          {
             _viewerDragOver += value;
+            DragOver -= OnViewerDragOver;
             DragOver += OnViewerDragOver;
          }
          remove
          {
             _viewerDragOver -= value;
-            DragOver -= OnViewerDragOver;
+            if (_viewerDragOver == null)
+               DragOver -= OnViewerDragOver;
          }
       }
       
