@@ -142,12 +142,8 @@ namespace Leadtools.MedicalViewer
                      {
                         if (Global.MouseButtonsFromMessage(uMessage) == MouseButtons.Left)
                         {
-                           // StartRunning already forwards this press to the new run designer, so
-                           // the call below delivers the same press a second time.
+                           // StartRunning forwards this press to the new run designer.
                            StartRunning(mouseActionObject, mouseEvent);
-
-                           if (_runDesigner != null)
-                              _runDesigner.MouseDown(mouseEvent);
 
                            _annotationActionStarted = true;
                         }
