@@ -440,7 +440,7 @@ namespace Leadtools.MedicalViewer
 
       internal static void ItemDispoed(System.Object sender, System.EventArgs e)
       {
-         ((MedicalViewerCellCollection<MedicalViewerBaseCell>)sender).Remove((MedicalViewerBaseCell)sender);
+         ((MedicalViewerBaseCell)sender).ParentViewer.Cells.Remove((MedicalViewerBaseCell)sender);
       }
 
       /// <summary>
