@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Validation;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Global;
 using Prinonia.Utilities.ODT;
@@ -62,6 +64,12 @@ namespace Prinonia.Tests
             return table.Elements<TableRow>().Select(r => r.Elements<TableCell>().Select(c => string.Join("\n", c.Descendants<Text>().Select(t => t.Text))).ToList()).ToList();
         }
 
+        /// <summary>Where the document breaks the schema of Word 2010, which knows the pictures' editId.</summary>
+        private static IEnumerable<string> SchemaErrors(WordprocessingDocument doc)
+        {
+            return new OpenXmlValidator(FileFormatVersions.Office2010).Validate(doc).Select(e => e.Path.XPath + ": " + e.Description);
+        }
+
         [Fact]
         public void LetterHoldsReceiversIntroductionFindingsAndSections()
         {
@@ -119,8 +127,12 @@ namespace Prinonia.Tests
                 Assert.Equal(new[] { "table1.c2", "sagsnr", "nummer" }, tables[3][1]);
                 Assert.Equal(new[] { "table3.c1", "kode", "" }, tables[3][2]);
                 Assert.Equal(4, tables.Count);
-                // The section properties stay after all the content.
+                // Only the heading row repeats on each page.
+                Assert.Equal(new[] { true, false, false }, body.Elements<Table>().ElementAt(3).Elements<TableRow>().Select(r => r.Descendants<TableHeader>().Any(h => h.Val == null || h.Val == OnOffOnlyValues.On)));
+                // The section properties stay after all the content, and the document keeps the schema's order.
                 Assert.IsType<SectionProperties>(body.LastChild);
+                Assert.Single(body.LastChild.Elements<TitlePage>());
+                Assert.Empty(SchemaErrors(doc).Where(e => !e.Contains("w:tbl[")));
 
                 Assert.Equal(3, doc.MainDocumentPart.HeaderParts.Count());
                 Assert.Single(doc.MainDocumentPart.FooterParts.Single().ImageParts);
@@ -144,6 +156,40 @@ namespace Prinonia.Tests
                 Assert.Single(body.Elements<Table>());
                 Assert.Contains(paragraphs, p => p.StartsWith("Nu har jeg testet"));
             }
+        }
+
+        [Fact]
+        public void ADocumentMadeAgainOverAnEarlierOneHoldsTwoBulletLists()
+        {
+            string path = Path.Combine(folder, "lists.docx");
+            new DocxOperator(path).SaveDocument();
+
+            var docx = new DocxOperator(path);
+            docx.AddList(new[] { "første", "anden" });
+            docx.AddList(new[] { "tredje" });
+            docx.SaveDocument();
+
+            using (var doc = WordprocessingDocument.Open(path, false))
+            {
+                Assert.Empty(SchemaErrors(doc));
+                var numbering = doc.MainDocumentPart.NumberingDefinitionsPart.Numbering;
+                var bullets = doc.MainDocumentPart.Document.Body.Descendants<NumberingProperties>().ToList();
+                Assert.Equal(3, bullets.Count);
+                Assert.All(bullets, b =>
+                {
+                    var instance = numbering.Elements<NumberingInstance>().Single(n => n.NumberID.Value == b.NumberingId.Val.Value);
+                    var abstractNum = numbering.Elements<AbstractNum>().Single(a => a.AbstractNumberId.Value == instance.AbstractNumId.Val.Value);
+                    Assert.Contains(abstractNum.Elements<Level>(), l => l.LevelIndex.Value == b.NumberingLevelReference.Val.Value);
+                });
+            }
+        }
+
+        [Fact]
+        public void ASaveThatCannotWriteItsFileThrows()
+        {
+            GlobalSettings.ErrorsFound = new List<string>();
+            string path = Path.Combine(folder, "findesikke", "letter.docx");
+            Assert.ThrowsAny<IOException>(() => NewLetter().SaveToFile(path, true));
         }
 
         [Fact]

@@ -26,8 +26,8 @@ namespace Prinonia.Utilities.ODT
         public DocxOperator(string documentPath)
         {
             // The package stays open for the whole life of this object. Changes are written out
-            // when SaveDocument closes it.
-            Document = WordprocessingDocument.Create(Package.Open(documentPath, FileMode.OpenOrCreate), WordprocessingDocumentType.Document);
+            // when SaveDocument closes it. A file already at the path is replaced.
+            Document = WordprocessingDocument.Create(Package.Open(documentPath, FileMode.Create), WordprocessingDocumentType.Document);
             // AddParts must run before the header and footer step, because that step reads the
             // body's SectionProperties that AddParts creates.
             AddParts(Document);
@@ -132,11 +132,11 @@ namespace Prinonia.Utilities.ODT
         {
             textColor = InitializeDefaultColor(textColor);
             // These properties are appended only when IsHeader is true, and then to every row
-            // passed in. TableHeader repeats a row at the top of each page the table spans, and
-            // CantSplit keeps a row on one page.
+            // passed in. TableHeader, on for row 0 alone, repeats that row at the top of each page
+            // the table spans, and CantSplit keeps a row on one page.
             TableRowProperties tableRowProperties = new TableRowProperties(
                     new CantSplit() { Val = OnOffOnlyValues.On },
-                    new TableHeader() { Val = OnOffOnlyValues.On });
+                    new TableHeader() { Val = i == 0 ? OnOffOnlyValues.On : OnOffOnlyValues.Off });
             if (IsHeader)
             {
                 tableRow.AppendChild(tableRowProperties);
@@ -169,7 +169,8 @@ namespace Prinonia.Utilities.ODT
 
         public void AddList(IEnumerable<string> texts, Color color = null)
         {
-            NumberingDefinitionsPart numberingPart = Document.MainDocumentPart.AddNewPart<NumberingDefinitionsPart>("someUniqueIdHere");
+            // A later list reuses the numbering part of the first one.
+            NumberingDefinitionsPart numberingPart = Document.MainDocumentPart.NumberingDefinitionsPart ?? Document.MainDocumentPart.AddNewPart<NumberingDefinitionsPart>("someUniqueIdHere");
             new Numbering(
                 new AbstractNum(
                     new Level(
@@ -188,16 +189,16 @@ namespace Prinonia.Utilities.ODT
             };
             Indentation indentation = new Indentation()
             {
-                Left = "w:left",
+                Left = "720",
 
                 Hanging = "360"
             };
             ParagraphProperties paragraphProperties = new ParagraphProperties(
                 new NumberingProperties(
-                new NumberingLevelReference() { Val = 1 },
+                new NumberingLevelReference() { Val = 0 },
                 new NumberingId()
                 {
-                    Val = 2
+                    Val = 1
                 }),
                 spacingBetweenLines,
                 indentation)
@@ -307,18 +308,20 @@ namespace Prinonia.Utilities.ODT
             var referenceId = MakeHeaderRefWithPicture(mainDocPart, ImageEnum.Logo, HeaderFooterValues.Default);
             var referenceFooterId = MakeFooterRefWithPicture(mainDocPart, ImageEnum.AdressInfo, HeaderFooterValues.First);
          
-            // Old references are dropped before the new ones are appended, so the section never
-            // points at the header and footer parts deleted above.
+            // Old references are dropped before the new ones are put first in the section, where
+            // the schema wants them, so the section never points at the header and footer parts
+            // deleted above.
             sectionProperties.RemoveAllChildren<HeaderReference>();
             sectionProperties.RemoveAllChildren<FooterReference>();      
             // TitlePage makes Word use the First header and footer on page one. Without it the
             // address footer, which exists only as a First footer, would never show.
-            sectionProperties.PrependChild(new TitlePage());  //is needed for treating first page in different way
+            if (sectionProperties.GetFirstChild<TitlePage>() == null)
+                sectionProperties.AppendChild(new TitlePage());  //is needed for treating first page in different way
     
-            sectionProperties.AppendChild(referenceHeaderId);  //relate header and footer to selected pages
-            sectionProperties.AppendChild(referenceId);
-            sectionProperties.AppendChild(referenceEvenHeaderId);
-            sectionProperties.AppendChild(referenceFooterId);
+            sectionProperties.PrependChild(referenceFooterId);  //relate header and footer to selected pages
+            sectionProperties.PrependChild(referenceEvenHeaderId);
+            sectionProperties.PrependChild(referenceId);
+            sectionProperties.PrependChild(referenceHeaderId);
         }
 
         static int EmuPerInch(float intImageHeight, out int iWidth)

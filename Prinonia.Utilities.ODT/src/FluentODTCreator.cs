@@ -37,8 +37,8 @@ namespace Prinonia.Utilities.ODT
         }
 
         /// <summary>
-        /// The report is written to filePath by ReportEngine.CreateReport. IOException from that
-        /// call is logged and swallowed; any other exception is logged and rethrown to the caller.
+        /// The report is written to filePath by ReportEngine.CreateReport. An exception from that
+        /// call is logged and rethrown to the caller.
         /// </summary>
         public void SaveToFile(String filePath, Boolean overwrite)
         {
@@ -82,6 +82,7 @@ namespace Prinonia.Utilities.ODT
             catch (IOException ex)
             {
                 Log.Error( ex);
+                throw;
             }
             catch(Exception ex)
             {
