@@ -34,9 +34,9 @@ namespace Prinonia.Tests
             Directory.Delete(folder, true);
         }
 
-        private static void Run(string file, string sql)
+        private static void Run(string file, string sql, bool create = true)
         {
-            SQLiteConnection.CreateFile(file);
+            if (create) SQLiteConnection.CreateFile(file);
             using (var conn = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = file, Pooling = false }.ConnectionString))
             {
                 conn.Open();
@@ -131,6 +131,21 @@ namespace Prinonia.Tests
             Assert.Equal(new[] { "INTEGER", "Foreign key" }, Children(table2.Nodes[1]));
             Assert.Equal(new[] { "table1( a )" }, Children(table2.Nodes[1].Nodes[1]));
             Assert.Equal(new[] { "table1( b )" }, Children(table2.Nodes[2].Nodes[1]));
+        }
+
+        [Fact]
+        public void ATableWithoutAMetadataRowOrARowCountStillShows()
+        {
+            MakePair();
+            Run(Path.Combine(folder, Avid + ".av"), "CREATE TABLE table3(x INTEGER)", false);
+            Run(Path.Combine(folder, Avid + ".test"), "UPDATE tables SET rows = NULL WHERE tableName = 'table2'", false);
+            tool.setArkiveringsVersion(Avid, folder);
+            TreeView tree = ShowTables();
+
+            Assert.Equal(new[] { "table1", "table2", "table3" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal("Anden tabel", ((DBTreeNode)tree.Nodes[1]).Table.TableDesciption);
+            Assert.Equal(-1, ((DBTreeNode)tree.Nodes[1]).Table.Rows);
+            Assert.Equal(-1, ((DBTreeNode)tree.Nodes[2]).Table.Rows);
         }
 
         [Fact]

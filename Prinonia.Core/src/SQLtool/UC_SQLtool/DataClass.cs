@@ -273,14 +273,13 @@ namespace SQLtool.UC_SQLtool{
                     command.CommandText = sql;
                     sql = null;
                     using (SQLiteDataReader reader = command.ExecuteReader()) {
-                        // The result of Read is ignored; with no matching row the following
-                        // GetValue calls fail, and only a SQLiteException is caught.
-                        reader.Read();
-                        t.Folder = reader.GetValue("folder").ToString();
-                        // Goes through the text form, so a value that is not a whole number throws
-                        // FormatException, which is not caught here.
-                        t.Rows = Convert.ToInt32(reader.GetValue("rows").ToString());
-                        t.TableDesciption = reader.GetValue("description").ToString();
+                        // A table with no matching row keeps the defaults of its constructor.
+                        if(reader.Read()) {
+                            t.Folder = reader.GetValue("folder").ToString();
+                            // A row count that is empty or not a whole number leaves Rows at -1.
+                            if(int.TryParse(reader.GetValue("rows").ToString(), out int rows)) t.Rows = rows;
+                            t.TableDesciption = reader.GetValue("description").ToString();
+                        }
                     }
                 }
                 catch(SQLiteException e) {
@@ -477,7 +476,7 @@ namespace SQLtool.UC_SQLtool{
                         int x2 = 0;
                         for(int i = 0;i < numberOfColumns;i++) {
                             if(!collectionToIngore.Contains(reader.GetName(i))) {
-                                resultArray[x2] = reader.GetString(i);
+                                resultArray[x2] = reader.IsDBNull(i) ? null : reader.GetString(i);
                                 x2++;
                             }
                         }
