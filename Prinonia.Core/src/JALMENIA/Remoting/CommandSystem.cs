@@ -160,9 +160,10 @@ namespace JALMENIA.Remoting
                     OnCommandChanged(true);
             }
         }
+        // The timeout timer is stopped only by a transition, so a message that changes nothing
+        // leaves a Requested or Issued command's timeout running.
         private bool UpdateDeploymentStatus(MessengerProxy remoteHost, Command incomingCommand)
         {
-            _timer.Stop();
             lock(lockObject)
             {
                 switch (incomingCommand.deploymentStatus)
@@ -180,6 +181,7 @@ namespace JALMENIA.Remoting
                         {
                             this.deploymentStatus = CommandDeploymentStatus.Issued;
                             targets.Add(remoteHost, incomingCommand.Progress);
+                            this._timer.Stop();
                             this._timer.Start();
                             return true;
                         }
@@ -188,6 +190,7 @@ namespace JALMENIA.Remoting
                     case CommandDeploymentStatus.Initializing:
                         if (this.deploymentStatus == CommandDeploymentStatus.Issued)
                         {
+                            this._timer.Stop();
                             this.deploymentStatus = CommandDeploymentStatus.Relaying;
                             return true;
                         }
@@ -205,6 +208,7 @@ namespace JALMENIA.Remoting
                     case CommandDeploymentStatus.Issued:
                         if (this.deploymentStatus == CommandDeploymentStatus.Requested && incomingCommand.targets.ContainsKey(this._context))
                         {
+                            this._timer.Stop();
                             this.deploymentStatus = CommandDeploymentStatus.Initializing;
                             this.initialize();
                             return true;
@@ -217,7 +221,10 @@ namespace JALMENIA.Remoting
                             targets.Remove(remoteHost);
                         }
                         if (this.deploymentStatus != CommandDeploymentStatus.Expired)
+                        {
+                            this._timer.Stop();
                             this.finish();
+                        }
                         return false;
 
                     default:
@@ -314,6 +321,7 @@ namespace JALMENIA.Remoting
         }
         void backgroundWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            Error = e.Error != null;
             if (forwardingEnabled)
             {
                 forward();
