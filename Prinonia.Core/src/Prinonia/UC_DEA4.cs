@@ -241,7 +241,7 @@ namespace Prinonia
             jobfilTeksten.AppendText("AVStartDato=" + periodeStart + "\n");
             jobfilTeksten.AppendText("AVSlutDato=" + periodeSlut + "\n");
             jobfilTeksten.AppendText("AflType=Ukendt\n");
-            jobfilTeksten.AppendText("TidligereAfl=\n");
+            jobfilTeksten.AppendText("TidligereAfl=" + tidligereAfl + "\n");
             jobfilTeksten.AppendText("RegelsaetNr=11\n");
             jobfilTeksten.AppendText("\n");
             jobfilTeksten.AppendText("[UDGAVE]\n");
