@@ -163,10 +163,10 @@ namespace Prinonia.UI.Wpf.Workflow
 
             // Only the first whitespace-separated word of column is compared, lowercased, against
             // currentColumn.Number. For example, "a12 Name" is matched as "a12". The loop keeps
-            // calling MoveNext until a column matches.
+            // calling MoveNext until a column matches or the columns run out.
             while (!currentColumn.Number.Equals(column.Split().First().ToLower()))
             {
-                columnsTwoWayEnumerator.MoveNext();
+                if (!columnsTwoWayEnumerator.MoveNext()) break;
                 currentColumn = columnsTwoWayEnumerator.Current;
             }
         }
@@ -309,8 +309,9 @@ namespace Prinonia.UI.Wpf.Workflow
         private async void DistinctRows_Click(object sender, EventArgs e)
         {
             // The popup is built once per column, since ClosePopupWindows clears it when the
-            // column changes, and shows at most ViewDistinctSampleSize values.
-            if (DistinctRowsPopupWindow == null)
+            // column changes, and again once the user has closed it. It shows at most
+            // ViewDistinctSampleSize values.
+            if (DistinctRowsPopupWindow == null || DistinctRowsPopupWindow.IsDisposed)
             {
                 DistinctRowsPopupWindow =
                     new PopupWindow(currentColumn.GetDistinctData().Take(ViewDistinctSampleSize),
@@ -795,9 +796,9 @@ namespace Prinonia.UI.Wpf.Workflow
 
         private void ShowForeignKeyTableViewer()
         {
-            // The popup and its host are created once and reused. Closing the popup only detaches
-            // the viewer from the host.
-            if (elementHost == null)
+            // The popup and its host are reused until the popup is closed, which disposes both,
+            // and are then created anew.
+            if (TableViewForm == null || TableViewForm.IsDisposed)
             {
                 TableViewForm = new PopupWindow();
                 elementHost = new ElementHost();
