@@ -368,17 +368,10 @@ namespace Prinonia.UI.Wpf.Workflow
           // Move to next document
           if (!FindNextDocument())
           {
-            if (!acceptRest)
-            {
-              // With acceptRest false, running out of documents raises typeNo but does not replace
-              // files, so later lookups use the new type number with documentNo from the old type.
-              typeNo++;
-            }
-            else
-            {
-              NextType();
-              break;
-            }
+            // Running out of documents moves on to the next type, which starts from its first
+            // document with its own list.
+            NextType();
+            break;
           }
           // Check if unanserwed questions even exist
           if (typeNo > navigationData.GetSortedListOfDocumentTypes(true, 5).Keys.ToArray().Length - 1)
