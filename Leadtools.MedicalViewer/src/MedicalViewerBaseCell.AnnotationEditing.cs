@@ -687,8 +687,13 @@ namespace Leadtools.MedicalViewer
 
       internal unsafe int Base_ActiveSubCell
       {
+         get
+         {
+            return _activeSubCell;
+         }
          set
          {
+            _activeSubCell = value;
             Module1.SetActiveSubCellIndex((HWND__*)Handle.ToPointer(), value, 0, 1, 1);
          }
       }

@@ -199,12 +199,13 @@ namespace Leadtools.MedicalViewer
 
             _startSelection = false;
             // Only a press that nothing else consumed (bRet false, retVal 0) starts a selection
-            // rectangle or a new drawing.
+            // rectangle, with no annotation tool chosen (None, the state each finished action
+            // returns to), or a new drawing.
             if (!bRet && retVal == 0)
             {
                EndEditDesigner(true);
 
-               if (_currentAction == (int)MedicalViewerActionType.Pan)
+               if (_currentAction == (int)MedicalViewerActionType.None)
                {
                   // Capturing the mouse keeps mouse-move and button-up messages coming while the
                   // rectangle is dragged outside the control.
@@ -218,7 +219,7 @@ namespace Leadtools.MedicalViewer
                   SetNetAnnotationCursor(MedicalViewerCurrentCursor.SelectionRectangle);
                }
                       
-               if (_currentAction != (int)MedicalViewerActionType.Pan)
+               if (_currentAction != (int)MedicalViewerActionType.None)
                {                      
                   Rectangle clippedDisplayedImageRect = SubCell_GetDisplayedClippedImageRectangle(_subCellIndex);
                   Point gotoPoint = new Point(_currentX, _currentY);

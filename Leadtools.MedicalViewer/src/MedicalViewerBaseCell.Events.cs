@@ -538,14 +538,16 @@ namespace Leadtools.MedicalViewer
             add
             {
                 _cellDragDrop += value;
-                // Each subscription attaches the internal DragDrop handler once more, and each
-                // removal detaches one, so the two stay paired.
+                // The internal DragDrop handler is attached once, while any handler is
+                // subscribed, so each subscriber runs once per drop.
+                DragDrop -= new DragEventHandler(OnCellDragDrop);
                 DragDrop += new DragEventHandler(OnCellDragDrop);
             }
             remove
             {
                 _cellDragDrop -= value;
-                DragDrop -= new DragEventHandler(OnCellDragDrop);
+                if (bwa == null)
+                    DragDrop -= new DragEventHandler(OnCellDragDrop);
             }
         }
         
@@ -567,14 +569,16 @@ namespace Leadtools.MedicalViewer
             add
             {
                 _cellDragOver += value;
-                // Each subscription attaches the internal DragOver handler once more, and each
-                // removal detaches one, so the two stay paired.
+                // The internal DragOver handler is attached once, while any handler is
+                // subscribed, so each subscriber runs once per move.
+                DragOver -= new DragEventHandler(OnCellDragOver);
                 DragOver += new DragEventHandler(OnCellDragOver);
             }
             remove
             {
                 _cellDragOver -= value;
-                DragOver -= new DragEventHandler(OnCellDragOver);
+                if (bwb == null)
+                    DragOver -= new DragEventHandler(OnCellDragOver);
             }
         }
         

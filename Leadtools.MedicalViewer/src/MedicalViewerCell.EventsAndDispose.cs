@@ -15,8 +15,13 @@ namespace Leadtools.MedicalViewer
       /// </summary>
       public event EventHandler<MedicalViewerUIChangedEventArgs> UIChanged
       {
-         // Each removal lowers the subscriber count; the count is clamped at zero so that removing
-         // a handler that was never added cannot drive it negative.
+         // Each addition raises the subscriber count and each removal lowers it; the count is
+         // clamped at zero so that removing a handler that was never added cannot drive it negative.
+         add
+         {
+            _UIChanged += value;
+            _UIChangedSubClassed++;
+         }
          remove
          {
             _UIChanged -= value;
@@ -53,6 +58,11 @@ namespace Leadtools.MedicalViewer
       {
          // Same counting rule as UIChanged: the count never goes below zero, and the native
          // generator-clicked callback is detached only at zero.
+         add
+         {
+            _planeCutLineClicked += value;
+            _planeCutLineClickedSubClassed++;
+         }
          remove
          {
             _planeCutLineClicked -= value;
@@ -83,6 +93,11 @@ namespace Leadtools.MedicalViewer
       {
          // Same counting rule as UIChanged: the native region callback is detached only once the
          // last RegionCreated handler is removed.
+         add
+         {
+            _regionCreated += value;
+            _regionCreatedSubclassed++;
+         }
          remove
          {
             _regionCreated -= value;
